@@ -1,0 +1,12 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class B_ItemEffectType
+{
+    public int ID { get=>id; set => id = value; }
+    public string Name { get=>n; set => n = value; }
+
+    [SerializeField] private int id;
+    [SerializeField] private string n;
+}

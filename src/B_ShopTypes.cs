@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class B_ShopTypes
+{
+    public B_ShopType[] Collections {get{return c;}}
+    [SerializeField] private B_ShopType[] c;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class B_VfxPhase
+{
+    public int ID {get=>id;set=>id = value;}
+    public string Name {get=>n;set=>n = value;}
+
+    [SerializeField] private int id;
+    [SerializeField] private string n;
+}

@@ -1,0 +1,4 @@
+public class N_IsInBattle : P_Inspector {
+    public bool inBattleStage;
+    public bool inBattleShadowFight;
+}

@@ -1,0 +1,14 @@
+using System;
+using Enums;
+using SimpleJSON;
+using UnityEngine;
+//------------------------------//
+
+[Serializable()]
+public class N_Items :P_Inspector {
+
+    //------------------------------//
+
+    [SerializeField]N_Item[] c;
+    public N_Item[] Collections { get { return c; } set { c = value; } }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class P_GyroEquipped : P_Inspector {
+
+    public P_Gyro obj;
+
+	public P_GyroEquipped () {}
+}

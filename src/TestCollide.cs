@@ -1,0 +1,14 @@
+/*
+ * When a trigger is entered, checks whether the other object's Gyro is an enemy.
+ */
+using UnityEngine;
+
+public class TestCollide : MonoBehaviour
+{
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.GetComponent<Gyro>().Type == GyroType.Enemy)
+        {
+        }
+    }
+}

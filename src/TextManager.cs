@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TextManager : SingletonMonoBehaviour<TextManager> {
+    public string[] skillName;
+    public string[] skillDesc;
+}

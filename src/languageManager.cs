@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class languageManager : MonoBehaviour {
+
+	void Start () {
+	}
+	
+	void Update () {
+	
+	}
+}
