@@ -1,0 +1,81 @@
+// Stand-in game server: its HTTP side, a minimal HTTP/1.1 responder on 127.0.0.1 (one request per
+// connection). Routes map a path to a function of the query string giving the body; any other
+// path is 404.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace GameServer
+{
+    public class Http
+    {
+        private readonly TcpListener listener;
+        private readonly Dictionary<string, Func<string, string>> routes;
+
+        public Http(int port, Func<int> tcpPort)
+        {
+            listener = new TcpListener(IPAddress.Loopback, port);
+            routes = new Dictionary<string, Func<string, string>>
+            {
+                // X_Client.URL_CONFIG: "host;port;" then name;ipv6;ipv4;status per server (Initializer.check).
+                { "/game-version-control/gyro.php", q => "127.0.0.1;" + tcpPort() + ";Local;127.0.0.1;127.0.0.1;UP" },
+                // PlatformScript.GYRO_STATUS: an empty body means the service is up.
+                { "/status", q => "" },
+            };
+        }
+
+        public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
+
+        public void Start()
+        {
+            listener.Start();
+            new Thread(Accept) { IsBackground = true, Name = "GameServer http" }.Start();
+        }
+
+        public void Stop() { listener.Stop(); }
+
+        private void Accept()
+        {
+            try
+            {
+                while (true)
+                {
+                    TcpClient c = listener.AcceptTcpClient();
+                    new Thread(() => Serve(c)) { IsBackground = true }.Start();
+                }
+            }
+            catch (SocketException) { }
+            catch (ObjectDisposedException) { }
+        }
+
+        private void Serve(TcpClient c)
+        {
+            using (c)
+            {
+                try
+                {
+                    NetworkStream stream = c.GetStream();
+                    StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+                    string[] request = (reader.ReadLine() ?? "").Split(' ');
+                    while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                    string target = request.Length > 1 ? request[1] : "/";
+                    int qi = target.IndexOf('?');
+                    string path = qi < 0 ? target : target.Substring(0, qi);
+                    Func<string, string> route;
+                    string body = routes.TryGetValue(path, out route) ? route(qi < 0 ? "" : target.Substring(qi + 1)) : null;
+                    byte[] bytes = Encoding.UTF8.GetBytes(body ?? "Not Found");
+                    string head = "HTTP/1.1 " + (body == null ? "404 Not Found" : "200 OK") + "\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: "
+                        + bytes.Length + "\r\nConnection: close\r\n\r\n";
+                    byte[] h = Encoding.ASCII.GetBytes(head);
+                    stream.Write(h, 0, h.Length);
+                    stream.Write(bytes, 0, bytes.Length);
+                }
+                catch (IOException) { }
+            }
+        }
+    }
+}
