@@ -61,7 +61,11 @@ namespace GameServer
                     NetworkStream stream = c.GetStream();
                     StreamReader reader = new StreamReader(stream, Encoding.ASCII);
                     string[] request = (reader.ReadLine() ?? "").Split(' ');
-                    while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                    int length = 0;
+                    string header;
+                    while (!string.IsNullOrEmpty(header = reader.ReadLine()))
+                        if (header.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) int.TryParse(header.Substring(15).Trim(), out length);
+                    reader.ReadBlock(new char[length], 0, length);
                     string target = request.Length > 1 ? request[1] : "/";
                     int qi = target.IndexOf('?');
                     string path = qi < 0 ? target : target.Substring(0, qi);

@@ -2,7 +2,8 @@
 // granted) and in-app purchases (iap: c1 the product list; c2 verify, which never finds a payment).
 // The shop list is built from the DB's items table by the rules in data/shop.json: each rule puts
 // the items of one item type (or listed ids) on a shop tab st, priced in currency fid at the item's
-// sell price sp × mul / div (at least 1).
+// worth (its sell price sp, or the bits a pack holds) × mul / div (at least 1); items worth nothing
+// are not sold.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,6 +47,14 @@ namespace GameServer
             else Server.Fail(r, "The purchase was not paid");
         }
 
+        // An item's worth in bits: its sell price, or for a pack without one the bits it holds.
+        private static int Value(State st, JObject item)
+        {
+            int sp = (int?)item["sp"] ?? 0;
+            JObject pack = st.Data("packs").OfType<JObject>().FirstOrDefault(p => (string)p["id"] == (string)item["id"]);
+            return sp > 0 || pack == null ? sp : State.ParseItems((string)pack["r"]).Where(kv => kv.Key == State.Bit).Sum(kv => kv.Value);
+        }
+
         // P_Shop rows {id, fid, fiq, tid, tiq, t, dop, dc, st}; t 2 = always on sale.
         private static List<JObject> Rows(State st)
         {
@@ -57,7 +66,9 @@ namespace GameServer
                 {
                     string id = (string)item["id"];
                     if (ids.Length > 0 ? !ids.Contains(id) : (int?)item["t"] != (int?)rule["type"]) continue;
-                    int price = Math.Max(1, ((int?)item["sp"] ?? 0) * ((int?)rule["mul"] ?? 1) / ((int?)rule["div"] ?? 1));
+                    int value = Value(st, item);
+                    if (value == 0) continue;
+                    int price = Math.Max(1, value * ((int?)rule["mul"] ?? 1) / ((int?)rule["div"] ?? 1));
                     rows.Add(new JObject
                     {
                         ["id"] = rule["st"] + "-" + id, ["fid"] = rule["fid"], ["fiq"] = price, ["tid"] = id, ["tiq"] = 1,

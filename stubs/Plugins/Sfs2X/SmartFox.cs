@@ -239,7 +239,7 @@ namespace Sfs2X
             Queue(SFSEvent.CONNECTION_LOST, "reason", reason);
         }
 
-        // Called under the lock: forget the socket and the logged-in user.
+        // Called under the lock: forget the socket, the logged-in user and the lag monitor.
         private void Drop()
         {
             if (client != null) client.Dispose();
@@ -248,6 +248,8 @@ namespace Sfs2X
             IsConnected = false;
             IsConnecting = false;
             MySelf = null;
+            if (lagTimer != null) lagTimer.Dispose();
+            lagTimer = null;
         }
 
         private void Queue(string type, params object[] keyValues)
