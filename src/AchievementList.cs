@@ -3,8 +3,6 @@ using TMPro;
 using UnityEngine.UI;
 using System;
 using System.Collections;
-using client;
-using server = Stickies.Common;
 
 public class AchievementList : MonoBehaviour
 {

@@ -1,9 +1,5 @@
 using UnityEngine;
 
-using X_Lib;
-using Stickies.Common;
-using client;
-using server = Stickies.Common;
 
 public class ChatData
 {

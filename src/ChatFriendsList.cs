@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using TMPro;
 
 using UnityEngine;
-using X_Lib;
-using server = Stickies.Common;
-using client;
 
 public class ChatFriendsList : MonoBehaviour
 {

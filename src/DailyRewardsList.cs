@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using TMPro;
 using System;
 using System.Globalization;
-using client;
-using server = Stickies.Common;
 
 public class DailyRewardsList : MonoBehaviour
 {

@@ -3,9 +3,6 @@ using UnityEngine.UI;
 using TMPro;
 using System;
 using System.Collections;
-using client;
-using X_Lib;
-using server = Stickies.Common;
 
 public class DailyRewardsPopupList : MonoBehaviour
 {
@@ -31,7 +28,7 @@ public class DailyRewardsPopupList : MonoBehaviour
         {
             if(item.id != string.Empty && item.id != null)
             {
-                string msg = client.X_Client.Instance.DatabaseManager.uis.GetContentByName(lblValue.name);
+                string msg = X_Client.Instance.DatabaseManager.uis.GetContentByName(lblValue.name);
                 string finalMsg = server.Util.GetFormattedString(msg, quantity.ToString());
                 lblValue.text = finalMsg;
                 
@@ -53,7 +50,7 @@ public class DailyRewardsPopupList : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
         if (isQuantity)
         {
-            string msg = client.X_Client.Instance.DatabaseManager.uis.GetContentByName(text.name);
+            string msg = X_Client.Instance.DatabaseManager.uis.GetContentByName(text.name);
             string finalMsg = server.Util.GetFormattedString(msg, label);
             text.text = finalMsg;
         }

@@ -11,7 +11,7 @@ using UnityEngine;
 /// Serves only as a container, so each enum is reached through it, as in
 /// Enums.BATTLE_COMMAND.BEGIN.
 /// </summary>
-public class Enums
+namespace Enums
 {
     public enum DIRECTION
     {
@@ -43,6 +43,7 @@ public class Enums
         DAMAGE = 16,
         SKILL = 17,
         PURIFY = 18,
+        IND = 19,
     }
 
     /// <summary>
@@ -313,5 +314,51 @@ public class Enums
         APPROVE = 2,
         REJECT = -1,
         BLACKLIST = -2
+    }
+
+    /// <summary>
+    /// Label keys of the UI table: each value is its own name, looked up in B_UIs.
+    /// </summary>
+    public static class UI_STRING
+    {
+        public const string lbl_banned = "lbl_banned";
+        public const string lbl_battle_result_error = "lbl_battle_result_error";
+        public const string lbl_bind_fail_guest = "lbl_bind_fail_guest";
+        public const string lbl_bind_fail_msg = "lbl_bind_fail_msg";
+        public const string lbl_bind_fail_title = "lbl_bind_fail_title";
+        public const string lbl_bind_success_msg = "lbl_bind_success_msg";
+        public const string lbl_bind_success_title = "lbl_bind_success_title";
+        public const string lbl_buy_shop_failed = "lbl_buy_shop_failed";
+        public const string lbl_choose_avatar_failed = "lbl_choose_avatar_failed";
+        public const string lbl_choose_gyro_failed = "lbl_choose_gyro_failed";
+        public const string lbl_claim_mail_failed = "lbl_claim_mail_failed";
+        public const string lbl_delete_mail_failed = "lbl_delete_mail_failed";
+        public const string lbl_disc = "lbl_disc";
+        public const string lbl_dual_login = "lbl_dual_login";
+        public const string lbl_equip_process_failed = "lbl_equip_process_failed";
+        public const string lbl_get_data_failed = "lbl_get_data_failed";
+        public const string lbl_idle = "lbl_idle";
+        public const string lbl_kicked = "lbl_kicked";
+        public const string lbl_manual = "lbl_manual";
+        public const string lbl_okay = "lbl_okay";
+        public const string lbl_open_augslot_failed = "lbl_open_augslot_failed";
+        public const string lbl_quit = "lbl_quit";
+        public const string lbl_rto = "lbl_rto";
+        public const string lbl_send_chat_failed = "lbl_send_chat_failed";
+        public const string lbl_send_mail_failed = "lbl_send_mail_failed";
+        public const string lbl_shutdown = "lbl_shutdown";
+        public const string lbl_social_accept_failed = "lbl_social_accept_failed";
+        public const string lbl_social_add_failed = "lbl_social_add_failed";
+        public const string lbl_social_application_failed = "lbl_social_application_failed";
+        public const string lbl_social_inspect_failed = "lbl_social_inspect_failed";
+        public const string lbl_social_reject_failed = "lbl_social_reject_failed";
+        public const string lbl_social_remove_failed = "lbl_social_remove_failed";
+        public const string lbl_social_search_failed = "lbl_social_search_failed";
+        public const string lbl_unknown = "lbl_unknown";
+        public const string lbl_use_item_battle_failed = "lbl_use_item_battle_failed";
+        public const string lbl_use_skill_battle_failed = "lbl_use_skill_battle_failed";
+        public const string lbl_videoads_end_failed = "lbl_videoads_end_failed";
+        public const string lbl_videoads_start_failed = "lbl_videoads_start_failed";
+        public const string lbl_warning = "lbl_warning";
     }
 }

@@ -2,10 +2,7 @@ using UnityEngine.UI;
 
 using System;
 using UnityEngine;
-using server = Stickies.Common;
-using X_Lib;
 using TMPro;
-using client;
 
 public class FriendListChatItem : MonoBehaviour
 {

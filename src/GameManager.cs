@@ -3484,10 +3484,10 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
         }
     }
 
-    private void OnConnectionCompleted(server.NetworkEnum.CONNECTION_RESULT result)
+    private void OnConnectionCompleted(NetworkEnum.CONNECTION_RESULT result)
     {
         SLogger.E("<color=red>Connection Result : " + result.ToString() + "</color>");
-        if (result == server.NetworkEnum.CONNECTION_RESULT.SUCCESS)
+        if (result == NetworkEnum.CONNECTION_RESULT.SUCCESS)
         {
             N_Login nLogin = new N_Login();
             nLogin.token = X_Client.Instance.token;
@@ -3511,15 +3511,15 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
             }
             isShadowFightOpened = false;
         }
-        else if (result == server.NetworkEnum.CONNECTION_RESULT.FAILED)
+        else if (result == NetworkEnum.CONNECTION_RESULT.FAILED)
         {
             retryCount++;
             RestartGame();
         }
-        else if (result == server.NetworkEnum.CONNECTION_RESULT.RESUME)
+        else if (result == NetworkEnum.CONNECTION_RESULT.RESUME)
         {
         }
-        else if (result == server.NetworkEnum.CONNECTION_RESULT.RETRY)
+        else if (result == NetworkEnum.CONNECTION_RESULT.RETRY)
         {
             SingletonMonoBehaviour<UIManager>.Instance.ActivateLoadingProcess(true);
             X_Client.Instance.FailedReconnection();

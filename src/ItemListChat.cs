@@ -97,7 +97,7 @@ public class ItemListChat : MonoBehaviour
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.menu_button);
         SingletonMonoBehaviour<GameManager>.Instance.isPlayerInfo = true;
         SingletonMonoBehaviour<UIManager>.Instance.GetUIPlayerInfo().UseDimmer(true);
-        X_Client.Instance.CommandManager.DoSocial(X_DataCenter.Enums.SOCIAL_COMMAND.INSPECT,-1,-1,name);
+        X_Client.Instance.CommandManager.DoSocial(Enums.SOCIAL_COMMAND.INSPECT,-1,-1,name);
         SingletonMonoBehaviour<UIManager>.Instance.ActivateLoadingProcess(true);
         
     }

@@ -94,7 +94,7 @@ public class ListLeaderboard : MonoBehaviour
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.menu_button);
         SingletonMonoBehaviour<GameManager>.Instance.isPlayerInfo = true;
         SingletonMonoBehaviour<UIManager>.Instance.GetUIPlayerInfo().UseDimmer(false);
-        X_Client.Instance.CommandManager.DoSocial(X_DataCenter.Enums.SOCIAL_COMMAND.INSPECT, -1, -1, labelName.text);
+        X_Client.Instance.CommandManager.DoSocial(Enums.SOCIAL_COMMAND.INSPECT, -1, -1, labelName.text);
         SingletonMonoBehaviour<UIManager>.Instance.ActivateLoadingProcess(true);
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Enums;
-using SimpleJSON;
 
 [Serializable()]
 public class N_DailyLoginPostLogin : P_Inspector

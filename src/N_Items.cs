@@ -1,6 +1,5 @@
 using System;
 using Enums;
-using SimpleJSON;
 using UnityEngine;
 //------------------------------//
 

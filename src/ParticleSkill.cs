@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using static Enums;
+using Enums;
 
 public class ParticleSkill : MonoBehaviour
 {

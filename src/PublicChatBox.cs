@@ -1,7 +1,4 @@
 using UnityEngine;
-using X_Lib;
-using server = Stickies.Common;
-using client;
 using TMPro;
 
 public class PublicChatBox : MonoBehaviour

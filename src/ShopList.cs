@@ -4,7 +4,6 @@ using server;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine.UI;
-using DatabaseDefs;
 
 public class ShopList : MonoBehaviour {
 	private UiShopMenu shopMenu;

@@ -101,7 +101,7 @@ public class SkillManager : MonoBehaviour
 					break;
 				case Enums.STAT_MODIFIER.HP:
 					SingletonMonoBehaviour<UIManager>.Instance.SetBuff(value, Enums.STAT_MODIFIER.HP.ToString(), 1, indexTarget);
-					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(indexTarget, indexActor, value, FloatingTextManager.TextType.Heal);
+					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(indexTarget, indexActor, value, FloatingTextManager.TextType.Heal, false, 1);
 					gyroTarget.ShowFloating(((int)value).ToString(), FloatingTextManager.TextType.Heal);
 					break;
 				case Enums.STAT_MODIFIER.B_HP:

@@ -151,7 +151,7 @@ public class StageList : MonoBehaviour
         // prerequisite id is among the UIManager selection's unlocked stages. The loop does not
         // stop at a match, but only a match calls CheckUnlockState(true), so any single match
         // unlocks it.
-        if (rank == UiPveStageSelection.SelectRank.normal)
+        if (rank == UiPveStageSelection.SelectRank.kilo)
         {
             if(unlockInfo[0] != "-1")
             {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using SimpleJSON;
 using UnityEngine.Networking;
 using server;
 using UnityEngine.UI;

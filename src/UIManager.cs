@@ -1272,7 +1272,7 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
     #endregion
 
     #region MESSAGE POP UP
-    public void ShowMessagePopUp(string messageTitle,string message,string textYes,string textNo,Action function,bool hasBtnClose = true, bool withDimmer = true)
+    public void ShowMessagePopUp(string messageTitle,string message,string textYes = "",string textNo = "",Action function = null,bool hasBtnClose = true, bool withDimmer = true)
     {
         if (!IsDimmerActive() && withDimmer)
         {

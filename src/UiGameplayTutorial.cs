@@ -2,9 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using CnControls;
-using X_Lib;
-using server = Stickies.Common;
-using client;
 using System.Collections;
 
 using System.Collections.Generic;

@@ -4,10 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using X_Business;
-using BansheeGz.BGDatabase;
-using ExitGames.Client.Photon;
-using IndoSmartfox;
 using UnityEngine.SceneManagement;
 
 public class UiSettingsPopup : MonoBehaviour

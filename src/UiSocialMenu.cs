@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using pingak2x;
 using server;
 using TMPro;
 using UnityEngine;

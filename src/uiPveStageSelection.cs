@@ -215,7 +215,7 @@ public class UiPveStageSelection : MonoBehaviour {
       for (int i = 0; i < rewardList.Length; i++)
       {
         rewardList[i] = Instantiate(ItemListPrefab, rewardContainer);
-        rewardList[i].SetData(stageDropData.details[i].ItemID, true, stageDropData.details[i].ItemQuantity);
+        rewardList[i].SetData(stageDropData.details[i].ItemID, true, stageDropData.details[i].ItemQuantity, false);
       }
     }
 
