@@ -14,7 +14,7 @@ public static class AdsStandIn
 
     public static void ShowRewarded(Action<bool> onFinished)
     {
-        Console.WriteLine("[Ads] rewarded shown");
+        Debug.Log("[Ads] rewarded shown");
         if (runner == null)
         {
             GameObject go = new GameObject("~AdsStandIn");
@@ -32,6 +32,6 @@ public static class AdsStandIn
 
     public static void ShowInterstitial()
     {
-        Console.WriteLine("[Ads] interstitial shown");
+        Debug.Log("[Ads] interstitial shown");
     }
 }

@@ -42,7 +42,7 @@ public class PlatformScript : MonoBehaviour
 
     public void Init(string appKey, bool debug)
     {
-        Console.WriteLine("[PlatformScript] init " + appKey + " debug=" + debug);
+        Debug.Log("[PlatformScript] init " + appKey + " debug=" + debug);
     }
 
     // True while no login-result handler (failure listener) is hooked yet, so the login popup hooks in.
@@ -54,7 +54,7 @@ public class PlatformScript : MonoBehaviour
     // Shows the game's own login popup: UIManager.ShowPopup(Popup.Login), found by name.
     public void showLogin()
     {
-        Console.WriteLine("[PlatformScript] show login");
+        Debug.Log("[PlatformScript] show login");
         Type type = null;
         foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             type = type ?? a.GetType("UIManager");
@@ -66,7 +66,7 @@ public class PlatformScript : MonoBehaviour
 
     public string doLogin(string email, string password, string url)
     {
-        Console.WriteLine("[PlatformScript] login " + email);
+        Debug.Log("[PlatformScript] login " + email);
         if (string.IsNullOrEmpty(email) || string.IsNullOrEmpty(password)
             || !Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s.]+$"))
             return EMAIL_WRONG;
@@ -90,16 +90,16 @@ public class PlatformScript : MonoBehaviour
 
     public void doForgetPassword(string email, string url)
     {
-        Console.WriteLine("[PlatformScript] forget password " + email);
+        Debug.Log("[PlatformScript] forget password " + email);
     }
 
-    public void SignInGooglePlatform() { Console.WriteLine("[PlatformScript] sign in google"); }
+    public void SignInGooglePlatform() { Debug.Log("[PlatformScript] sign in google"); }
 
-    public void OpenAchievement() { Console.WriteLine("[PlatformScript] open achievements"); }
+    public void OpenAchievement() { Debug.Log("[PlatformScript] open achievements"); }
 
     public void UnlockAchievement(string achievementId)
     {
-        Console.WriteLine("[PlatformScript] unlock achievement " + achievementId);
+        Debug.Log("[PlatformScript] unlock achievement " + achievementId);
     }
 
     // Time service: the real UTC clock.
@@ -107,12 +107,12 @@ public class PlatformScript : MonoBehaviour
 
     public void setUTCTicks()
     {
-        Console.WriteLine("[PlatformScript] set utc ticks " + DateTime.UtcNow.Ticks);
+        Debug.Log("[PlatformScript] set utc ticks " + DateTime.UtcNow.Ticks);
     }
 
     public IEnumerator execSH(int seconds, bool isFinal)
     {
-        Console.WriteLine("[PlatformScript] clock off by " + seconds + " s, final=" + isFinal);
+        Debug.Log("[PlatformScript] clock off by " + seconds + " s, final=" + isFinal);
         yield break;
     }
 }
