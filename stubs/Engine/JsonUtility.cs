@@ -35,7 +35,9 @@ namespace UnityEngine
             {
                 JsonProperty p = base.CreateProperty(member, memberSerialization);
                 p.Readable = p.Writable = true;
-                if (p.PropertyType == typeof(string)) p.ValueProvider = new EmptyString(p.ValueProvider);
+                Type t = p.PropertyType;
+                if (t == typeof(string) || t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+                    p.ValueProvider = new EmptyValue(p.ValueProvider, t);
                 return p;
             }
 
@@ -52,11 +54,14 @@ namespace UnityEngine
             }
         }
 
-        sealed class EmptyString : IValueProvider
+        // Unity writes a null string as "" and a null array or list as [].
+        sealed class EmptyValue : IValueProvider
         {
             readonly IValueProvider inner;
-            public EmptyString(IValueProvider inner) { this.inner = inner; }
-            public object GetValue(object target) => inner.GetValue(target) ?? "";
+            readonly Type type;
+            public EmptyValue(IValueProvider inner, Type type) { this.inner = inner; this.type = type; }
+            public object GetValue(object target) => inner.GetValue(target)
+                ?? (type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
             public void SetValue(object target, object value) => inner.SetValue(target, value);
         }
 
