@@ -50,7 +50,6 @@ namespace UnityEngine
         public static string streamingAssetsPath => dataPath + "/StreamingAssets";
         public static string persistentDataPath => persistent ?? Path.Combine(AppContext.BaseDirectory, "PersistentData");
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isMobilePlatform => true;
         public static string identifier => "com.example.game";
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }

@@ -27,12 +27,6 @@ namespace UnityEngine
             h = height;
             pixels = Enumerable.Repeat(Color.white, width * height).ToArray();
         }
-        internal void SetSize(int width, int height)
-        {
-            w = width;
-            h = height;
-            pixels = Enumerable.Repeat(Color.white, width * height).ToArray();
-        }
         public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)];
         public void SetPixel(int x, int y, Color color)
         {
@@ -83,7 +77,7 @@ namespace UnityEngine
         public float volume { get => vol; set => vol = Mathf.Clamp01(value); }
         public void Play() => isPlaying = true;
         public void Pause() => isPlaying = false;
-        public void UnPause() => isPlaying = clip != null;
+        public void UnPause() => isPlaying = true;
         public void Stop() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }

@@ -143,13 +143,6 @@ namespace UnityEngine.UI
             foreach (Toggle t in toggles.ToArray())
                 if (t != toggle) t.isOn = false;
         }
-        public void SetAllTogglesOff()
-        {
-            bool old = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (Toggle t in toggles.ToArray()) t.isOn = false;
-            allowSwitchOff = old;
-        }
     }
 
     public class Slider : Selectable
@@ -159,14 +152,12 @@ namespace UnityEngine.UI
         float min, max = 1f, current;
         public float minValue { get => min; set { min = value; this.value = current; } }
         public float maxValue { get => max; set { max = value; this.value = current; } }
-        public bool wholeNumbers { get; set; }
         public float value
         {
             get => current;
             set
             {
                 float v = Mathf.Clamp(value, min, max);
-                if (wholeNumbers) v = Mathf.Round(v);
                 if (v == current) return;
                 current = v;
                 onValueChanged.Invoke(v);
@@ -265,6 +256,4 @@ namespace UnityEngine.UI
     }
 
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 }
