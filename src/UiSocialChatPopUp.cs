@@ -1,10 +1,10 @@
 /*
- * The chat popup with a public tab and a private tab. Public messages (and broadcasts) appear as
- * the server sends them back. The private tab lists the friends (ChatFriendsList); picking one
- * shows the conversation with that friend. A private message is shown as soon as it is sent and
- * raised through onSendPrivateChat; an incoming one from another friend marks that friend unread
- * and raises the header's new-message notice. Each list keeps its last MAX_ROWS rows, reusing the
- * oldest.
+ * The chat popup with a public tab and a private tab. Messages appear as the server sends them,
+ * one's own included (the server answers a sent message with the message it delivered). The private
+ * tab lists the friends (ChatFriendsList); picking one shows the conversation with that friend. A
+ * sent private message is also raised through onSendPrivateChat; an incoming one from a friend not
+ * on view marks that friend unread and raises the header's new-message notice. Each list keeps its
+ * last MAX_ROWS rows, reusing the oldest.
  */
 using System;
 using System.Collections.Generic;
@@ -114,7 +114,6 @@ public class UiSocialChatPopUp : MonoBehaviour
             nChat.Receiver = receiver;
             nChat.Sender = UserDataManager.Nickname;
             nChat.AvatarIconName = UserDataManager.Instance.GetPuser().AvatarIconName.ToString();
-            AddPrivateChat(nChat);
             if (onSendPrivateChat != null)
             {
                 onSendPrivateChat(nChat);
@@ -133,10 +132,10 @@ public class UiSocialChatPopUp : MonoBehaviour
         {
             AddRow(containerPublic, publicRows, nChat, type);
         }
-        else if (type == ChatType.Other)
+        else
         {
             AddPrivateChat(nChat);
-            if (!gameObject.activeInHierarchy || tab != Tab.Private || receiver != nChat.Sender)
+            if (type == ChatType.Other && (!gameObject.activeInHierarchy || tab != Tab.Private || receiver != nChat.Sender))
             {
                 chatFriendsList.ReceivePrivateChat(nChat.Sender);
                 SingletonMonoBehaviour<UIManager>.Instance.GetHeaderUI().GetUiNotificationBar().SetHaveMessage();
