@@ -69,7 +69,7 @@ namespace GameServer
                 case 911:
                     string f = q.GetUtfString("f") ?? "";
                     if (f == "") Server.Fail(r, "Empty feedback");
-                    else u.Feedback.Add(f);
+                    else Console.WriteLine("[GameServer] feedback from " + u.Nick + " (" + u.Id + "): " + f);
                     break;
                 default:
                     Server.Fail(r, "Unknown activity");

@@ -78,7 +78,10 @@ namespace GameServer
                     stream.Write(h, 0, h.Length);
                     stream.Write(bytes, 0, bytes.Length);
                 }
-                catch (IOException) { }
+                catch (Exception e)
+                {
+                    if (!(e is IOException)) Console.Error.WriteLine("[GameServer] http: " + e);
+                }
             }
         }
     }

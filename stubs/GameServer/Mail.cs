@@ -1,5 +1,5 @@
-// Stand-in game server: mail between users (ml). c1 the inbox, c2 send (to a nickname, with up to
-// the attachments N_Items; attachments cost crystals and leave the sender's inventory; the
+// Stand-in game server: mail between users (ml). c1 the inbox, c2 send (to a nickname, with
+// inventory items attached as N_Items; attachments cost crystals and leave the sender's inventory; the
 // recipient is pushed c6), c3 read, c4 claim the attachments, c5 delete. c3–c5 name the mail by
 // its id in "f" and are answered with that id in "m".
 using System.Collections.Generic;
@@ -58,7 +58,7 @@ namespace GameServer
             string error = to == null || to == u ? "Player not found"
                 : to.Relations.TryGetValue(u.Id, out v) && v == -2 ? "This player does not accept your mail"
                 : string.IsNullOrEmpty(q.GetUtfString("su")) ? "A mail needs a subject"
-                : items.Any(i => i.Value < 1 || i.Key == State.Crystal || st.Count(u, i.Key) < items.Where(x => x.Key == i.Key).Sum(x => x.Value)) ? "You do not have these items"
+                : items.Any(i => i.Value < 1 || !u.Items.ContainsKey(i.Key) || st.Count(u, i.Key) < items.Where(x => x.Key == i.Key).Sum(x => x.Value)) ? "You do not have these items"
                 : items.Count > 0 && u.Crystals < AttachmentCost ? "Not enough crystals"
                 : null;
             if (error != null)

@@ -96,8 +96,10 @@ namespace GameServer
                     lock (State) Receive(s, m);
                 }
             }
-            catch (IOException) { }
-            catch (ObjectDisposedException) { }
+            catch (Exception e)
+            {
+                if (!(e is IOException || e is ObjectDisposedException)) Console.Error.WriteLine("[GameServer] session closed: " + e);
+            }
             finally
             {
                 lock (State)

@@ -35,7 +35,6 @@ namespace GameServer
         public readonly Dictionary<string, int[]> Stages = new Dictionary<string, int[]>(); // stage id → {wins, losses}
         public bool InBattle, InShadow;
         public int Battles, Wins, Rating;
-        public readonly List<string> Feedback = new List<string>();
         public Session Session;
     }
 
@@ -129,16 +128,6 @@ namespace GameServer
             long n = (now - u.EnergyAt) / EnergyRegenSeconds;
             u.Energy = (int)Math.Min(EnergyMax, u.Energy + n);
             u.EnergyAt = u.Energy >= EnergyMax ? now : u.EnergyAt + n * EnergyRegenSeconds;
-        }
-
-        // For the battle stages: spends energy if there is enough.
-        public bool SpendEnergy(User u, int cost)
-        {
-            Regen(u);
-            if (u.Energy < cost) return false;
-            u.Energy -= cost;
-            Activity.Advance(this, u, Activity.Mission, 2, cost); // SPEND_ENERGY
-            return true;
         }
 
         public int Count(User u, string id)

@@ -1,6 +1,6 @@
 // Stand-in for SmartFox 2X's Sfs2X.Entities.Data (ISFSObject, SFSObject, SFSDataWrapper, SFSDataType):
 // a typed key/value bag. ToJson writes each value with its type ({"k":{"t":"INT","v":5}}), so a
-// long stays a long and a bool a bool when it crosses the wire; NewFromJsonData reads it back.
+// long stays a long and a bool a bool when it crosses the wire (see WireMessage).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -49,7 +49,7 @@ namespace Sfs2X.Entities.Data
 
         public string ToJson() { return ToJObject().ToString(Newtonsoft.Json.Formatting.None); }
 
-        public JObject ToJObject()
+        internal JObject ToJObject()
         {
             JObject o = new JObject();
             foreach (KeyValuePair<string, SFSDataWrapper> kv in data)
@@ -61,9 +61,7 @@ namespace Sfs2X.Entities.Data
             return o;
         }
 
-        public static SFSObject NewFromJsonData(string json) { return FromJObject(JObject.Parse(json)); }
-
-        public static SFSObject FromJObject(JObject o)
+        internal static SFSObject FromJObject(JObject o)
         {
             SFSObject s = new SFSObject();
             foreach (KeyValuePair<string, JToken> kv in o)
