@@ -26,6 +26,7 @@ namespace UnityEngine
                     Type t = f.FieldType;
                     if (t == typeof(object) || t.IsInterface || typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)
                         || typeof(IDictionary).IsAssignableFrom(t) || t.IsPointer) continue;
+                    list.RemoveAll(m => m.Name == f.Name);
                     list.Add(f);
                 }
                 return list;
