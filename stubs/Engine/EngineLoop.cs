@@ -29,6 +29,7 @@ namespace UnityEngine
         {
             Application.Configure(dataPath, persistentDataPath);
             PlayerPrefs.Reload();
+            Resources.Forget();
         }
 
         public static void RedirectHost(string host, string baseUrl)

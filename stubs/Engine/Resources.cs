@@ -36,6 +36,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
+        internal static void Forget() => cache.Clear();
+
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
