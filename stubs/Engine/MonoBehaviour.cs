@@ -239,7 +239,7 @@ namespace UnityEngine
                 if (e.rate >= 0) e.due += Math.Max(e.rate, 0.001f);
                 else invokes.Remove(e);
                 MethodInfo m = FindMethod(e.target.GetType(), e.method, Type.EmptyTypes);
-                if (m == null) Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
+                if (m == null) Debug.LogWarning("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
                 else Call(e.target, m);
             }
         }
