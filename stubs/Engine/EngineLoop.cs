@@ -212,20 +212,26 @@ namespace UnityEngine
             MethodInfo[] candidates = comp.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
                 .Where(m => m.Name == methodName).ToArray();
             if (candidates.Length == 0) { Print("! " + typeName + " has no public method " + methodName); return; }
-            MethodInfo method = candidates.FirstOrDefault(m => m.GetParameters().Length == args.Count)
-                ?? candidates.FirstOrDefault(m => m.GetParameters().Count(p => !p.IsOptional) <= args.Count && m.GetParameters().Length >= args.Count);
-            if (method == null) { Print("! " + typeName + "." + methodName + " takes no " + args.Count + " argument(s)"); return; }
-            ParameterInfo[] ps = method.GetParameters();
-            object[] values = new object[ps.Length];
-            for (int i = 0; i < ps.Length; i++)
+            // Overloads by argument count (optional parameters take their defaults), then by argument types.
+            IEnumerable<MethodInfo> fitting = candidates.Where(m => m.GetParameters().Length == args.Count).Concat(candidates.Where(m =>
+                m.GetParameters().Length > args.Count && m.GetParameters().Count(p => !p.IsOptional) <= args.Count));
+            MethodInfo method = null;
+            object[] values = null;
+            string problem = "! " + typeName + "." + methodName + " takes no " + args.Count + " argument(s)";
+            foreach (MethodInfo m in fitting)
             {
-                if (i >= args.Count) { values[i] = ps[i].DefaultValue; continue; }
-                if (!Convert(args[i], ps[i].ParameterType, out values[i]))
+                ParameterInfo[] ps = m.GetParameters();
+                object[] vs = new object[ps.Length];
+                int bad = -1;
+                for (int i = 0; i < ps.Length && bad < 0; i++)
                 {
-                    Print("! cannot read \"" + args[i] + "\" as " + ps[i].ParameterType.Name + " for " + ps[i].Name);
-                    return;
+                    if (i >= args.Count) vs[i] = ps[i].DefaultValue;
+                    else if (!Convert(args[i], ps[i].ParameterType, out vs[i])) bad = i;
                 }
+                if (bad < 0) { method = m; values = vs; break; }
+                if (method == null) problem = "! cannot read \"" + args[bad] + "\" as " + ps[bad].ParameterType.Name + " for " + ps[bad].Name;
             }
+            if (method == null) { Print(problem); return; }
             object result;
             try { result = method.Invoke(comp, BindingFlags.DoNotWrapExceptions, null, values, null); }
             catch (Exception e) { Debug.LogException(e); return; }
