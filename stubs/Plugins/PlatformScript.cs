@@ -45,10 +45,10 @@ public class PlatformScript : MonoBehaviour
         Debug.Log("[PlatformScript] init " + appKey + " debug=" + debug);
     }
 
-    // True while no login-result handler (failure listener) is hooked yet, so the login popup hooks in.
+    // True while nothing listens for a successful login yet (the game hooks GameManager first).
     public bool isEventNull()
     {
-        return _LoginFailed == null;
+        return _LoginSuccess == null;
     }
 
     // Shows the game's own login popup: UIManager.ShowPopup(Popup.Login), found by name.
