@@ -779,6 +779,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
     {
         if (message != null && message != string.Empty)
         {
+            SendChat(message, Enums.CHAT_COMMAND.BROADCAST);
         }
     }
     #endregion
@@ -1091,7 +1092,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
                         SingletonMonoBehaviour<UIManager>.Instance.GetMailbox.ClearSend();
                         
                         N_Items itemToSend = SingletonMonoBehaviour<UIManager>.Instance.GetMailbox.GetItemsToSend();
-                        if (itemToSend != null)
+                        if (itemToSend != null && itemToSend.Collections != null)
                         {
                             foreach (N_Item item in itemToSend.Collections)
                             {
@@ -2513,6 +2514,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
 
 				switch (social.cmd)
 				{
+                    case Enums.SOCIAL_COMMAND.BLACKLIST:
                     case Enums.SOCIAL_COMMAND.SYNC:
                         DataViewManager.Instance.RefreshSocial(social.socials.Collections, onSyncSocialFinished);
                         SingletonMonoBehaviour<UIManager>.Instance.GetSocialMenu().RefreshRequestedList(social);

@@ -34,6 +34,8 @@ public class ListSocial : MonoBehaviour
     private Button playerInfoInvisibleBtn;
     [SerializeField]
     private Button chatBtn;
+    [SerializeField]
+    private Button blackListBtn;
     private UiSocialMenu socialMenu;
 
     [SerializeField]
@@ -72,6 +74,7 @@ public class ListSocial : MonoBehaviour
             playerInfoBtn.onClick.AddListener(ClickPlayerInfo);
             playerInfoInvisibleBtn.onClick.AddListener(ClickPlayerInfo);
             chatBtn.onClick.AddListener(ClickChat);
+            blackListBtn.onClick.AddListener(ClickBlackListPlayer);
         }
 	private void OnEnable()
         {
@@ -225,6 +228,7 @@ public class ListSocial : MonoBehaviour
         private void ClickBlackListPlayer()
         {
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.button);
+            socialMenu.SetSelectedNSocial(nSocial);
             socialMenu.OpenPopUpBlackList(userId, playerName);
         }
 

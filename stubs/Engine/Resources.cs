@@ -9,6 +9,7 @@
 //   child <path> [<Component> ...]       a child (path with '/', created if missing) with those components
 //   length <Component>.<field> <n>       an array/list field gets n placeholder elements
 //   inactive <path>                      that child starts inactive
+//   set <path> <Component>.<field> <v>   a serialized number, text or flag of that child's component
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -84,6 +85,7 @@ namespace UnityEngine
             GameObject root = new GameObject(name) { inert = true };
             Dictionary<string, int> lengths = new Dictionary<string, int>();
             List<string> inactive = new List<string>();
+            List<string[]> sets = new List<string[]>();
             bool first = true;
             foreach (string raw in File.ReadAllLines(file))
             {
@@ -101,12 +103,25 @@ namespace UnityEngine
                     lengths[words[1]] = n;
                 else if (words[0] == "inactive" && words.Length == 2)
                     inactive.Add(words[1]);
+                else if (words[0] == "set" && words.Length == 4)
+                    sets.Add(words);
                 else
                     Debug.LogWarning("Prefab " + file + ": cannot read \"" + line + "\"");
             }
             Placeholders.Fill(root, lengths);
+            foreach (string[] set in sets) Set(Child(root, set[1]), set[2], set[3], file);
             foreach (string path in inactive) Child(root, path).SetActive(false);
             return root;
+        }
+
+        static void Set(GameObject go, string target, string value, string file)
+        {
+            int dot = target.LastIndexOf('.');
+            Type t = dot > 0 ? FindType(target.Substring(0, dot)) : null;
+            Component c = t == null ? null : go.GetComponent(t);
+            System.Reflection.FieldInfo f = c == null ? null : Serialization.Fields(t).FirstOrDefault(x => x.Name == target.Substring(dot + 1));
+            if (f == null) Debug.LogWarning("Prefab " + file + ": cannot set " + target);
+            else f.SetValue(c, Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         static void AddComponents(GameObject go, IEnumerable<string> names, string file)

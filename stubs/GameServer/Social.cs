@@ -1,7 +1,7 @@
 // Stand-in game server: friends (ss). Sync the own relations (c1), send a friend request (c2, pushed
 // to the other as c2), accept (c3) or reject (c4) one, search players by nickname (c5), blacklist
-// (c6), the incoming requests (c7), get (c8), remove (c9) and inspect a player (c12). Friends are
-// pushed c10/c11 when a user comes online or goes offline.
+// (c6, answered with all relations as c1), the incoming requests (c7), get (c8), remove (c9) and
+// inspect a player (c12). Friends are pushed c10/c11 when a user comes online or goes offline.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -23,7 +23,7 @@ namespace GameServer
             switch (c)
             {
                 case 1:
-                    r.PutUtfString("j", List(u.Relations.Select(kv => Entry(st.ById(kv.Key), kv.Value))));
+                    r.PutUtfString("j", Relations(st, u));
                     return;
                 case 5:
                     string text = (q.GetUtfString("tn") ?? "").ToLowerInvariant();
@@ -60,7 +60,7 @@ namespace GameServer
                 case 6:
                     u.Relations[t.Id] = Blacklist;
                     if (Of(t, u) != Blacklist) t.Relations.Remove(u.Id);
-                    r.PutUtfString("j", List(u.Relations.Where(kv => kv.Value == Blacklist).Select(kv => Entry(st.ById(kv.Key), Blacklist))));
+                    r.PutUtfString("j", Relations(st, u));
                     break;
                 case 8:
                     break;
@@ -115,6 +115,11 @@ namespace GameServer
                 ["nn"] = x.Nick, ["id"] = x.Id, ["st"] = status, ["io"] = x.Session != null ? 1 : 0,
                 ["ain"] = x.Avatar.ToString(), ["lla"] = x.LastLogin,
             };
+        }
+
+        private static string Relations(State st, User u)
+        {
+            return List(u.Relations.Select(kv => Entry(st.ById(kv.Key), kv.Value)));
         }
 
         private static string List(IEnumerable<JObject> entries)
