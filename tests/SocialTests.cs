@@ -67,4 +67,94 @@ public class SocialTests
         gb.Run("tap UiHeader.ClickBackButton", "wait 0.5");
         Assert.Contains(Row("lblPlayerName \"" + a + "\""), Social(gb));
     }
+
+    [Fact]
+    public void D5_RemoveAFriendThenBlacklistThePlayer()
+    {
+        string a = Play.UniqueName("sa"), b = Play.UniqueName("sb");
+        GameSession[] games = AtHome(a, b);
+        using GameSession ga = games[0], gb = games[1];
+        Befriend(gb, b, ga);
+
+        gb.Run("click " + Row("removeFriendBtn"), "tap UiSocialMenu.RemoveFriend");
+        Assert.Contains(a + " was removed from your friends.", gb.WaitFor("was removed"));
+        Assert.DoesNotContain(Row("lblPlayerName"), gb.Run("tap UiSocialMenu.ClosePopUp", "wait 0.5", "screen"));
+
+        gb.Run("type inputFieldComponent " + a, "click searchBtn");
+        gb.WaitFor(Row("lblPlayerName \"" + a + "\""));
+        gb.Run("click " + Row("blackListBtn"), "tap UiSocialMenu.BlackListPlayer");
+        gb.WaitFor("You have no friends yet.");
+        Assert.Contains(Row("lblPlayerName \"" + a + "\""), gb.Run("tap UiSocialMenu.ShowBlackList", "wait 0.5", "screen"));
+
+        // The blacklisted player's public chat no longer reaches the one who blacklisted them.
+        gb.Run("tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowChatPopUp");
+        ga.Run("tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowChatPopUp", "type inputMessage can you hear me", "tap UiSocialChatPopUp.SendChat");
+        ga.WaitFor("msgSelfLabel \"can you hear me\"");
+        Assert.DoesNotContain("can you hear me", gb.Run("wait 1", "screen"));
+    }
+
+    [Fact]
+    public void D6_AFriendGoingOfflineAndComingBack()
+    {
+        string a = Play.UniqueName("sa"), b = Play.UniqueName("sb");
+        GameSession[] games = AtHome(a, b);
+        using GameSession ga = games[0];
+        Befriend(ga, a, games[1]);
+
+        games[1].Dispose();
+        ga.WaitFor(Row("lastLoginLbl \"is offline\""));
+        using GameSession back = new GameSession(games[1].Prefs);
+        ga.WaitFor(Row("lastLoginLbl \"is online\""));
+    }
+
+    [Fact]
+    public void D7_D10_InspectFromTheFriendListTheChatAndTheHeaderAndMessageFromAProfile()
+    {
+        string a = Play.UniqueName("sa"), b = Play.UniqueName("sb");
+        GameSession[] games = AtHome(a, b);
+        using GameSession ga = games[0], gb = games[1];
+        Befriend(ga, a, gb);
+
+        ga.Run("click " + Row("playerInfoBtn"));
+        Assert.Contains("PlayerInfo(Clone)/lblGyroName \"TEMPEST\"", ga.WaitFor("PlayerInfo(Clone)/lblPlayerName \"" + b + "\""));
+        // D10 from a profile: its message button opens the private chat with that friend.
+        ga.Run("wait 0.5", "tap UiPlayerInfo.SendMessage");
+        ga.WaitFor("lblReceiver \"" + b + "\"");
+        ga.Run("tap UiSocialChatPopUp.Hide", "wait 0.5", "tap UiHeader.ShowPlayerInfo");
+        ga.WaitFor("PlayerInfo(Clone)/lblPlayerName \"" + a + "\"");
+
+        gb.Run("tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowChatPopUp", "type inputMessage look at me", "tap UiSocialChatPopUp.SendChat");
+        ga.Run("wait 0.5", "tap UiPlayerInfo.Hide", "wait 0.5", "tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowChatPopUp");
+        ga.WaitFor("msgOtherLabel \"look at me\"");
+        ga.Run("click itemListChatPrefab(Clone)/otherBtn");
+        ga.WaitFor("PlayerInfo(Clone)/lblPlayerName \"" + b + "\"");
+    }
+
+    [Fact]
+    public void D9_D10_PublicChatReachesEveryoneAPrivateOneOnlyTheFriend()
+    {
+        string a = Play.UniqueName("sa"), b = Play.UniqueName("sb"), c = Play.UniqueName("sc");
+        GameSession[] games = AtHome(a, b, c);
+        using GameSession ga = games[0], gb = games[1], gc = games[2];
+        Befriend(ga, a, gb);
+
+        // Private, from the friend list's chat button: only the friend gets it, with the message notice.
+        ga.Run("click " + Row("chatBtn"));
+        ga.WaitFor("lblReceiver \"" + b + "\"");
+        ga.Run("type inputMessage just for you", "tap UiSocialChatPopUp.SendChat");
+        ga.WaitFor("containerPrivate/itemListChatPrefab(Clone)/msgSelfLabel \"just for you\"");
+        gb.WaitFor("You got a message!");
+        gb.Run("tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowChatPopUp", "tap UiSocialChatPopUp.ShowPrivateTab");
+        gb.WaitFor("listContainer/prefab(Clone)/playerName \"" + a + "\"");
+        gb.Run("click listContainer/prefab(Clone)/button");
+        gb.WaitFor("containerPrivate/itemListChatPrefab(Clone)/msgOtherLabel \"just for you\"");
+
+        // Public: everyone online gets it.
+        gc.Run("tap UiHome.ShowChatPopUp");
+        ga.Run("tap UiSocialChatPopUp.ShowPublicTab", "type inputMessage hello everyone", "tap UiSocialChatPopUp.SendChat");
+        gb.WaitFor("containerPublic/itemListChatPrefab(Clone)/msgOtherLabel \"hello everyone\"");
+        string s = gc.WaitFor("containerPublic/itemListChatPrefab(Clone)/msgOtherLabel \"hello everyone\"");
+        Assert.Contains("containerPublic/itemListChatPrefab(Clone)/nameOtherLabel \"" + a + "\"", s);
+        Assert.DoesNotContain("just for you", s);
+    }
 }
