@@ -405,6 +405,8 @@ public class UiMailbox : MonoBehaviour {
         imgToUser.sprite = plusIcon;
         imgAttach1.sprite = plusIcon;
         imgAttach2.sprite = plusIcon;
+        itemsToSend = new N_Item[2];
+        idTemp = new string[2] { string.Empty, string.Empty };
     }
 
     public int GetMailCost() {

@@ -21,6 +21,24 @@ public class SocialTests
         })).ToArray().Select(t => t.Result).ToArray();
     }
 
+    // A returning player who has earned these items (e.g. crystals from rewards) since the first start.
+    static GameSession Returning(string name, string items)
+    {
+        GameSession first = Play.NewPlayerAtHome(name);
+        first.WaitFor("lblPlayerName \"" + name + "\"");
+        first.Dispose();
+        State st = GameSession.Server.State;
+        lock (st)
+        {
+            User u = st.ByNick(name);
+            UserActivity.Step(u, 8);
+            st.GiveAll(u, State.ParseItems(items));
+        }
+        GameSession game = new GameSession(first.Prefs);
+        game.WaitFor("Home(Clone)/lblGyroName");
+        return game;
+    }
+
     // Opens the social menu on its friend list.
     static string Social(GameSession game) => game.Run("tap UiHome.ShowSocialMenu", "wait 1", "screen");
 
@@ -156,5 +174,93 @@ public class SocialTests
         string s = gc.WaitFor("containerPublic/itemListChatPrefab(Clone)/msgOtherLabel \"hello everyone\"");
         Assert.Contains("containerPublic/itemListChatPrefab(Clone)/nameOtherLabel \"" + a + "\"", s);
         Assert.DoesNotContain("just for you", s);
+    }
+
+    [Fact]
+    public async Task D15_D12_D13_D14_SendMailWithAndWithoutAttachmentsReadClaimAndDelete()
+    {
+        string a = Play.UniqueName("sa"), b = Play.UniqueName("sb");
+        Task<GameSession> sender = Task.Run(() => Returning(a, "IM087,300"));
+        using GameSession gb = AtHome(b)[0], ga = await sender;
+        Befriend(ga, a, gb);
+        ga.Run("tap UiHeader.ClickBackButton", "wait 0.5");
+        string[] compose = { "click btnMailbox", "wait 1", "click tabCompose", "click btnRecipient", "wait 1", "click isrPrefab(Clone)/imgRecipient" };
+
+        // D15 with two of the first inventory item attached: 150 crystals, the items leave.
+        ga.Run(compose);
+        ga.Run("type ifSubject Gift", "click btnAttach1", "wait 0.5", "click attachParent/isaPrefab(Clone)", "click btnMax", "click btnAttachQ");
+        Assert.Contains("crystalCost \"150\"", ga.Run("click btnSend", "screen"));
+        ga.Run("click btnSendConfirm");
+        Assert.Contains("Mail sent.", ga.WaitFor("lblAmountCrystal \"150\""));
+        // D15 without attachments, right after: none carried over, nothing spent.
+        ga.Run(compose);
+        ga.Run("type ifSubject Plain", "type ifContent Just words", "click btnSend", "click btnSendConfirm", "wait 1");
+        Assert.Contains("lblAmountCrystal \"150\"", ga.Run("click btnMailbox", "wait 1", "click tabCompose", "click btnAttach1", "wait 0.5", "screen"));
+        Assert.Contains("isaPrefab(Clone)/txtItemQuantity \"3\"", ga.Run("screen"));
+
+        // D12: the newest mail first; opening it shows its text and marks it read (ml 3).
+        gb.WaitFor("You got mail!");
+        gb.Run("tap UiHeader.ClickBackButton", "wait 0.5", "click btnMailbox");
+        gb.WaitFor("Total Mail(s): 2/60");
+        string mail = gb.Run("click inboxParent/inboxItemPrefab(Clone)", "wait 0.5", "screen");
+        Assert.Contains("contentText \"Just words\"", mail);
+        Assert.DoesNotContain("inboxAttachmentPrefab(Clone)", mail);
+        State st = GameSession.Server.State;
+        lock (st) Assert.Equal(new[] { 0, 1 }, st.Mails.Where(m => m.To == st.ByNick(b).Id).Select(m => m.Read));
+        // D14 without attachments: deleted at once.
+        gb.Run("tap UiMailbox.DeleteMail");
+        gb.WaitFor("Total Mail(s): 1/60");
+
+        mail = gb.Run("click inboxParent/inboxItemPrefab(Clone)", "wait 0.5", "screen");
+        Assert.Contains("Mailbox(Clone)/subjectText \"Gift\"", mail);
+        Assert.Contains("inboxAttachmentPrefab(Clone)/itemNameText \"Repair Kit x2\"", mail);
+        // D14: a mail that still holds attachments asks first.
+        Assert.Contains("This mail still has an attachment. Delete it?", gb.Run("tap UiMailbox.DeleteMail", "wait 0.5", "screen"));
+        gb.Run("click buttonYes");
+        // D13: the claim shows what arrived and puts it in the inventory.
+        gb.Run("click btnClaim");
+        Assert.Contains("claimedAttachmentPrefab(Clone)/lblItemValue \"2X\"", gb.WaitFor("claimedAttachmentPrefab(Clone)/lblItemName \"REPAIR KIT\""));
+        gb.Run("tap UiMailbox.DeleteMail");
+        gb.WaitFor("Total Mail(s): 0/60");
+        gb.Run("click tabCompose", "click btnAttach1", "wait 0.5");
+        Assert.Contains("isaPrefab(Clone)/txtItemQuantity \"7\"", gb.Run("screen"));
+    }
+
+    [Fact]
+    public void D4_D15_D5_RejectedRequestMailWithoutCrystalsAndBlacklistedRecipient()
+    {
+        string a = Play.UniqueName("sa"), b = Play.UniqueName("sb");
+        GameSession[] games = AtHome(a, b);
+        using GameSession ga = games[0], gb = games[1];
+
+        // A rejected request leaves no relation: the application list empties, and the other may ask again.
+        Social(gb);
+        gb.Run("type inputFieldComponent " + a, "click searchBtn");
+        gb.WaitFor(Row("lblPlayerName"));
+        gb.Run("click " + Row("addFriendBtn"));
+        Social(ga);
+        ga.Run("click applicationBtnTab");
+        ga.WaitFor(Row("lblPlayerName \"" + b + "\""));
+        ga.Run("click " + Row("rejectFriendBtn"));
+        Assert.Contains("No friend requests.", ga.WaitFor("You rejected " + b + "."));
+        ga.Run("tap UiHeader.ClickBackButton", "wait 0.5");
+        gb.Run("tap UiHeader.ClickBackButton", "wait 0.5");
+        Befriend(ga, a, gb);
+
+        // Attachments cost 150 crystals: without them the server refuses and nothing leaves.
+        ga.Run("tap UiHeader.ClickBackButton", "wait 0.5", "click btnMailbox", "wait 1", "click tabCompose", "click btnRecipient", "wait 1",
+            "click isrPrefab(Clone)/imgRecipient", "type ifSubject Gift", "click btnAttach1", "wait 0.5", "click attachParent/isaPrefab(Clone)",
+            "click btnAttachQ", "click btnSend", "click btnSendConfirm");
+        Assert.Contains("lblAmountCrystal \"0\"", ga.WaitFor("MessagePopUp(Clone)/lblMessage \"Not enough crystals\""));
+        ga.Run("click buttonYes", "tap UiMailbox.ClickClose", "wait 0.5", "click btnMailbox", "wait 1", "click tabCompose", "click btnAttach1", "wait 0.5");
+        Assert.Contains("isaPrefab(Clone)/txtItemQuantity \"5\"", ga.Run("screen"));
+
+        // Once blacklisted, the player is no recipient any more.
+        gb.Run("tap UiHeader.ClickBackButton", "wait 0.5");
+        Assert.Contains(Row("lblPlayerName \"" + a + "\""), Social(gb));
+        gb.Run("click " + Row("blackListBtn"), "tap UiSocialMenu.BlackListPlayer");
+        gb.WaitFor("You have no friends yet.");
+        ga.Run("tap UiMailbox.ClickClose", "wait 0.5", "click btnMailbox", "wait 1", "click tabCompose", "click btnRecipient", "wait 1");
+        Assert.DoesNotContain("recipientParent/isrPrefab(Clone)", ga.Run("screen"));
     }
 }
