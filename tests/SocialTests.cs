@@ -51,11 +51,13 @@ public class SocialTests
         b.Run("type inputFieldComponent " + aName, "click searchBtn");
         b.WaitFor(Row("lblPlayerName \"" + aName + "\""));
         b.Run("click " + Row("addFriendBtn"));
+        a.WaitFor("New friend request from");
         Social(a);
         a.Run("click applicationBtnTab");
         a.WaitFor(Row("lblPlayerName"));
         a.Run("click " + Row("acceptFriendBtn"));
         a.WaitFor("You are now friends with");
+        a.WaitFor(Row("lastLoginLbl \"Online\""));
     }
 
     [Fact]
@@ -238,6 +240,7 @@ public class SocialTests
         gb.Run("type inputFieldComponent " + a, "click searchBtn");
         gb.WaitFor(Row("lblPlayerName"));
         gb.Run("click " + Row("addFriendBtn"));
+        ga.WaitFor("New friend request from " + b + ".");
         Social(ga);
         ga.Run("click applicationBtnTab");
         ga.WaitFor(Row("lblPlayerName \"" + b + "\""));
