@@ -106,6 +106,11 @@ public class UiManageGyroInfo : MonoBehaviour
     {
         this.gameObject.SetActive(false);
     }
+    private void SetEquipItems ()
+    {
+        itemEquippedScrpt.SetIcons();
+        isEquippedItemInitiated = true;
+    }
     public void EquipGyro ()
     {
         SingletonMonoBehaviour<UIManager>.Instance.ActivateLoadingProcess(true);

@@ -1,7 +1,10 @@
 /*
  * Turns the server's item and gyro strings into client objects. Item lists come as "ID,q;ID,q",
  * gyro and slot lists as "ID;ID". Items resolve to the database's shared P_Item (its quantity set
- * from the string), gyros to the database's P_Gyro; ids the database does not know are skipped.
+ * from the string: the workshop reads owned counts from these objects), gyros to the database's
+ * P_Gyro; ids the database does not know are skipped. An item the player holds whose count the
+ * string does not repeat (a reward list: "IM046,2" while 5 are held) comes as a copy carrying the
+ * listed quantity, so the held count is not overwritten before the reward is added to it.
  * An empty or null string gives null wherever the callers index the result.
  */
 using System;
@@ -21,11 +24,34 @@ public static class X_Tractor
             P_Item item = X_Client.Instance.DatabaseManager.GetPItemByID(n.ItemID);
             if (item != null)
             {
+                if (item.quantity != n.Quantity && Held(item))
+                {
+                    item = Copy(item);
+                }
                 item.quantity = n.Quantity;
                 items.Add(item);
             }
         }
         return items.ToArray();
+    }
+
+    private static bool Held(P_Item item)
+    {
+        P_Item[][] owned = { UserDataManager.Potions, UserDataManager.Parts, UserDataManager.GyroData, UserDataManager.Blueprints,
+            UserDataManager.AugmentationChip, UserDataManager.PackItem, UserDataManager.ToolsItems };
+        return Array.Exists(owned, list => list != null && Array.IndexOf(list, item) >= 0);
+    }
+
+    private static P_Item Copy(P_Item item)
+    {
+        P_Item copy = new P_Item(new B_Item());
+        copy.id = item.id;
+        copy.name = item.name;
+        copy.description = item.description;
+        copy.sellPrice = item.sellPrice;
+        copy.type = item.type;
+        copy.rank = item.rank;
+        return copy;
     }
 
     public static P_Gyro[] Gyros(string s)

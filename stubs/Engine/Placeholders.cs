@@ -1,11 +1,12 @@
 // Stand-in for the scene and prefab data Unity would deserialize into the scripts' fields. When a
 // prefab or a scene object is built, every serialized field that is still null gets a blank
 // placeholder: a Component field a child object named after the field carrying that component (an
-// existing child of that name is reused), a GameObject field such a child, an asset field (Sprite,
-// AudioClip, Material...) a blank asset named after the field, a [Serializable] class a new instance,
+// existing child, else descendant, of that name is reused), a GameObject field such a child, an
+// asset field (Sprite, AudioClip, Material...) a blank asset named after the field, a [Serializable] class a new instance,
 // a string "", an array or list an empty one unless the prefab gives a length (then that many
 // elements, children named <field>_<i>). New children are filled the same way, breadth first, to
-// depth 3 and within a budget of objects per build. A reference to a SingletonMonoBehaviour stays null.
+// depth 3 and within a budget of objects per build. A reference to a SingletonMonoBehaviour stays null;
+// a game script's reference to a script its enclosing objects carry points to that one.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -92,6 +93,9 @@ namespace UnityEngine
             {
                 Type ct = Concrete(t);
                 if (ct == null || IsSingleton(t)) return null;
+                // A game script's reference to the script of an enclosing object (a row to its screen) points there.
+                for (Transform up = host.transform.parent; up != null && t.Assembly != typeof(Object).Assembly; up = up.parent)
+                    if (up.gameObject.GetComponent(t) is Component owner) return owner;
                 GameObject child = Child(b, host, name, depth);
                 if (child == null) return null;
                 return typeof(Transform).IsAssignableFrom(t) ? child.transform : child.GetComponent(ct) ?? child.AddComponent(ct);
@@ -115,7 +119,7 @@ namespace UnityEngine
 
         static GameObject Child(Build b, GameObject host, string name, int depth)
         {
-            Transform existing = host.transform.Find(name);
+            Transform existing = Named(host.transform, name);
             if (existing != null)
             {
                 b.Enqueue(existing.gameObject, depth + 1);
@@ -127,6 +131,14 @@ namespace UnityEngine
             go.transform.SetParent(host.transform, false);
             b.Enqueue(go, depth + 1);
             return go;
+        }
+
+        // A child of that name, else the first such descendant (a field's object the prefab file put deeper).
+        static Transform Named(Transform t, string name)
+        {
+            Transform found = t.Find(name);
+            for (int i = 0; found == null && i < t.children.Count; i++) found = Named(t.children[i], name);
+            return found;
         }
 
         static Type Concrete(Type t)
