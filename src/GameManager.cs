@@ -2401,7 +2401,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
                 SingletonMonoBehaviour<UIManager>.Instance.RefreshInventoryNItem(n_items[i], n_items[i].Quantity);
                 SingletonMonoBehaviour<UIManager>.Instance.GetShop().OpenPurchasedIAPPopUp(p_items[i], n_items[i].Quantity);
               
-                string sku = SingletonMonoBehaviour<ResourceManager>.Instance.GetSKUFromItemName(p_items[i].id, p_items[i].quantity);
+                string sku = SingletonMonoBehaviour<ResourceManager>.Instance.GetSKUFromItemName(p_items[i].id, n_items[i].Quantity);
                 if (!sku.Equals(string.Empty)) {
                     
                     SingletonMonoBehaviour<UIManager>.Instance.GetOfferPopup().Hide();

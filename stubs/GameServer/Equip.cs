@@ -79,7 +79,8 @@ namespace GameServer
                         break;
                     }
                     u.Chips[next] = "0";
-                    r.PutInt("ns", u.Chips.Count(x => x != "-1"));
+                    // The client takes its reply code from ns (X_Client.cs:939): this command's own, 5.
+                    r.PutInt("ns", 5);
                     break;
                 default:
                     Server.Fail(r, "Unknown equipment command");
