@@ -20,7 +20,7 @@ public class WorkshopTests
 
     // A player whose items have since changed (earned in battles, which are not this area's, or
     // spent: a negative count), starting the game again.
-    static GameSession Returning(string prefix, string changes, out string name)
+    static GameSession Returning(string prefix, string changes, out string name, System.Action<User> since = null)
     {
         name = Play.UniqueName(prefix);
         GameSession first = Play.NewPlayerAtHome(name);
@@ -34,6 +34,7 @@ public class WorkshopTests
             foreach (var item in State.ParseItems(changes))
                 if (item.Value < 0) st.Take(u, item.Key, -item.Value);
                 else st.Give(u, item.Key, item.Value);
+            since?.Invoke(u);
         }
         GameSession game = new GameSession(first.Prefs);
         game.WaitFor("Home(Clone)/lblGyroName");
@@ -310,5 +311,19 @@ public class WorkshopTests
         game.WaitFor("lblAmountBit \"2000\"");
         game.Run("wait 0.5", "tap UiRewardPopup.Hide", "wait 1");
         Assert.DoesNotContain("prefabList(Clone)", game.Send("screen"));
+    }
+
+    [Fact]
+    public void B10_ADailyRewardOfAHeldItemAddsToItsCount()
+    {
+        // The second day's reward is 2 of the potion the player holds 5 of.
+        using GameSession game = Returning("b10h", "", out string name,
+            u => u.DailyStart = u.DailyLast = System.DateTime.Today.AddDays(-1));
+        game.Run("wait 1", "tap UiNewsPopup.Hide");
+        game.WaitFor("prefabList(Clone)/lblValue \"x2\"");
+        game.Run("wait 0.5", "tap UiRewardPopup.Hide", "tap UiHome.ShowWorkshopMenu", "wait 1", "click togglePotion",
+            "tap UiWorkshopMenu.OpenInventoryPotion", "tap ItemListWorkshop.ShowDescription");
+        game.WaitFor("amountLabel \"7\"");
+        Assert.Equal(7, Count(name, "IM046"));
     }
 }
