@@ -86,7 +86,7 @@ public class WorkshopTests
     }
 
     [Fact]
-    public void B3_EquipAndEmptyAPotionSlot()
+    public void B3_EquipPotionsInTheTwoSlots()
     {
         using GameSession game = AtHome("b3", out string name);
         game.Run("tap UiHome.ShowWorkshopMenu", "wait 1", "tap UiWorkshopMenu.OpenAugmentation", "tap UiWorkshopMenu.OpenChoosePotion 0",
@@ -96,10 +96,17 @@ public class WorkshopTests
         game.WaitFor("itemEquippedScrpt/labels_0 \"Repair Kit\"");
         Assert.Equal(new[] { "IM046", "" }, Player(name).Potions);
 
+        // Moved to the second slot: the first is emptied, then the potion picked for the second.
         game.Run("tap UiWorkshopMenu.OpenChoosePotion 0", "tap UiWorkshopMenu.EmptySlotPotion", "tap UiWorkshopMenu.SetPotion",
-            "tap UiWorkshopMenu.ClosePopUp", "wait 1");
-        Assert.DoesNotContain("labels_0", game.Send("screen"));
-        Assert.Equal(new[] { "", "" }, Player(name).Potions);
+            "tap UiWorkshopMenu.ClosePopUp", "wait 0.5", "tap UiWorkshopMenu.OpenChoosePotion 1", "wait 0.3", "click itemListPrefab(Clone)/button",
+            "tap UiWorkshopMenu.SelectEquipPotion", "tap UiWorkshopMenu.SetPotion", "tap UiWorkshopMenu.ClosePopUp");
+        game.WaitFor("itemEquippedScrpt/labels_1 \"Repair Kit\"");
+        Assert.Equal(new[] { "", "IM046" }, Player(name).Potions);
+
+        // The gyro's page shows what it carries.
+        game.Run("tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowManageGyroList", "click toggleOwned", "tap GyroListItem.ClickBtn");
+        string info = game.WaitFor("ManageGyroInfo(Clone)/itemEquippedScrpt/labels_1 \"Repair Kit\"");
+        Assert.DoesNotContain("labels_0", info);
     }
 
     [Fact]
