@@ -764,6 +764,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
     {
         if (newName != UserDataManager.Nickname)
         {
+            X_Client.Instance.CommandManager.Register(newName);
         }
         else
         {
@@ -1238,6 +1239,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
         if (packet.status == 1)
         {
             SingletonMonoBehaviour<UIManager>.Instance.ActivateLoadingProcess(false);
+            if (packet.msg != string.Empty) UserDataManager.Instance.UpdateNickname(packet.msg);
             if (isTutorial || UserDataManager.Instance.GetPuser().TutorialStep < 8)
             {
                 if (tutorialManager != null)

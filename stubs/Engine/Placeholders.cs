@@ -1,11 +1,12 @@
 // Stand-in for the scene and prefab data Unity would deserialize into the scripts' fields. When a
 // prefab or a scene object is built, every serialized field that is still null gets a blank
 // placeholder: a Component field a child object named after the field carrying that component (an
-// existing child of that name is reused), a GameObject field such a child, an asset field (Sprite,
-// AudioClip, Material...) a blank asset named after the field, a [Serializable] class a new instance,
-// a string "", an array or list an empty one unless the prefab gives a length (then that many
-// elements, children named <field>_<i>). New children are filled the same way, breadth first, to
-// depth 3 and within a budget of objects per build. A reference to a SingletonMonoBehaviour stays null.
+// existing child of that name, or a deeper object of that name the prefab declares, is reused), a
+// GameObject field such a child, an asset field (Sprite, AudioClip, Material...) a blank asset named
+// after the field, a [Serializable] class a new instance, a string "", an array or list an empty one
+// unless the prefab gives a length (then that many elements, children named <field>_<i>). New
+// children are filled the same way, breadth first, to depth 3 below each object the prefab declares
+// and within a budget of objects per build. A reference to a SingletonMonoBehaviour stays null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +27,7 @@ namespace UnityEngine
             internal int budget = Budget;
             internal readonly Queue<(GameObject go, int depth)> queue = new Queue<(GameObject, int)>();
             internal readonly HashSet<GameObject> seen = new HashSet<GameObject>(ReferenceEqualityComparer.Instance);
+            internal List<GameObject> declared;
 
             internal void Enqueue(GameObject go, int depth)
             {
@@ -36,7 +38,8 @@ namespace UnityEngine
         internal static void Fill(GameObject root, Dictionary<string, int> lengths)
         {
             Build b = new Build { lengths = lengths ?? new Dictionary<string, int>() };
-            EnqueueTree(b, root, 0);
+            EnqueueTree(b, root);
+            b.declared = new List<GameObject>(b.seen);
             while (b.queue.Count > 0)
             {
                 (GameObject go, int depth) = b.queue.Dequeue();
@@ -46,10 +49,11 @@ namespace UnityEngine
             }
         }
 
-        static void EnqueueTree(Build b, GameObject go, int depth)
+        // The objects already there (declared by the prefab) each start a new depth count.
+        static void EnqueueTree(Build b, GameObject go)
         {
-            b.Enqueue(go, depth);
-            foreach (Transform child in go.transform.children) EnqueueTree(b, child.gameObject, depth + 1);
+            b.Enqueue(go, 0);
+            foreach (Transform child in go.transform.children) EnqueueTree(b, child.gameObject);
         }
 
         static void FillObject(Build b, object target, GameObject host, int depth, int nesting)
@@ -115,7 +119,8 @@ namespace UnityEngine
 
         static GameObject Child(Build b, GameObject host, string name, int depth)
         {
-            Transform existing = host.transform.Find(name);
+            Transform existing = host.transform.Find(name)
+                ?? b.declared.Find(g => g.name == name && g != host && g.transform.IsChildOf(host.transform))?.transform;
             if (existing != null)
             {
                 b.Enqueue(existing.gameObject, depth + 1);

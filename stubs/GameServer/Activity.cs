@@ -4,7 +4,8 @@
 // data/achievements.json, data/missions.json), stage records (c12), "in battle?" (c13), binding a
 // guest account to a platform account (c442), the install-source flag (c443) and feedback (c911).
 // Counters advance on the actions they count (Advance); the client is pushed act c5 with the new
-// value and act c6 when an achievement or mission becomes complete.
+// value and act c6 when an achievement or mission becomes complete. A counter's id is type*100+kind;
+// an achievement's id is its counter's id, by which the client finds it to unlock (GameManager.cs:1768).
 using System;
 using System.Collections.Generic;
 using System.Linq;

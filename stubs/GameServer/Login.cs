@@ -19,6 +19,7 @@ namespace GameServer
         // equips potion IM046 (the tutorial shows IM003 as 1 and IM046 as 5, DataViewManager.cs:150-165)
         // and an augmentation chip (the first of item type 9).
         private const string StartItems = "IM003,1;IM061,1;IM046,5";
+        private const string RenameTool = "IM175"; // UiWorkshopMenu.UseToolsItem
 
         public static void Handle(Session s, string uid, ISFSObject p)
         {
@@ -73,8 +74,10 @@ namespace GameServer
             Social.Presence(s.State, u, false);
         }
 
-        // r {pl:0} after login, or r {n, pl:1} to register the nickname: the user's items, gyros and
-        // equipment, plus the daily-login reward (j1) the first time each day.
+        // r {pl:0} after login, or r {n, pl:1} to register the nickname (a registered player renames
+        // with a rename tool, which the rename uses up; the nickname set comes back in msg): the user's
+        // items, gyros and equipment, plus the daily-login reward (j1) the first time each day after the
+        // tutorial (the tutorial asks for it with su c7).
         public static void PostLogin(Session s, ISFSObject q, SFSObject r)
         {
             State st = s.State;
@@ -82,11 +85,6 @@ namespace GameServer
             if (q.ContainsKey("pl") && q.GetInt("pl") == 1)
             {
                 string n = (q.GetUtfString("n") ?? "").Trim();
-                if (u.Nick != "")
-                {
-                    Server.Fail(r, "Your nickname is already set");
-                    return;
-                }
                 if (n.Length < 4)
                 {
                     Server.Fail(r, "A nickname needs at least 4 characters");
@@ -97,7 +95,13 @@ namespace GameServer
                     Server.Fail(r, "That nickname is already taken");
                     return;
                 }
+                if (u.Nick != "" && !st.Take(u, RenameTool, 1))
+                {
+                    Server.Fail(r, "You need a rename tool");
+                    return;
+                }
                 u.Nick = n;
+                r.PutUtfString("msg", n);
             }
             List<KeyValuePair<string, int>> items = State.One(State.Bit, u.Bits);
             items.AddRange(State.One(State.Crystal, u.Crystals));
@@ -111,8 +115,8 @@ namespace GameServer
                 ["AugChipsE"] = string.Join(";", u.Chips),
             };
             r.PutUtfString("j", post.ToString(Newtonsoft.Json.Formatting.None));
-            int day;
-            string reward = Daily.Grant(st, u, out day);
+            int day = 0;
+            string reward = u.Tutorial < 8 ? null : Daily.Grant(st, u, out day);
             if (reward != null)
                 r.PutUtfString("j1", new JObject { ["c"] = new JArray(day), ["r"] = reward }.ToString(Newtonsoft.Json.Formatting.None));
         }
