@@ -68,7 +68,7 @@ public class DailyTests
         using GameSession same = new GameSession(next.Prefs);
         same.WaitFor("nextButtonOn");
         same.Run("tap UiNewsPopup.Hide", "wait 1");
-        Assert.DoesNotContain("lblItemName", same.WaitFor("btnMailbox"));
+        Assert.DoesNotContain("RewardPopUp", same.WaitFor("btnMailbox"));
         Assert.Equal(7, Count(name, "IM046"));
     }
 
@@ -89,7 +89,8 @@ public class DailyTests
         screen = game.Send("screen");
         Assert.DoesNotContain("count \"", screen);
         Assert.DoesNotContain("lblMissionName", screen);
-        Assert.Contains("DailyMenu(Clone)", game.Run("tap UiDailyMenu.ShowTabDailyMission", "screen"));
+        game.Run("tap UiDailyMenu.ShowTabDailyMission");
+        game.WaitFor("lblMissionName");
     }
 
     [Fact]
@@ -137,8 +138,28 @@ public class DailyTests
         lock (State)
         {
             User u = State.ByNick(name);
-            Assert.Equal(new[] { "104" }, u.Claims.Keys.Where(k => !k.StartsWith("MS")).ToArray());
+            Assert.Equal(new[] { "104" }, u.Claims.Keys.ToArray());
         }
+    }
+
+    [Fact]
+    public void E1_E3_ANewDayAfterTheLastDayStartsTheCycleAgainAndClearsTheMissions()
+    {
+        string name = Play.UniqueName("cy");
+        using GameSession game = Again(Play.NewPlayerAtHome(name), name, u =>
+        {
+            u.DailyStart = DateTime.Today.AddDays(-7);
+            u.DailyLast = u.MissionDay = DateTime.Today.AddDays(-1);
+            u.Counters[206] = 1000;
+            u.Claims["MS04"] = 1;
+        });
+        game.WaitFor("nextButtonOn");
+        game.Run("tap UiNewsPopup.Hide", "wait 1");
+        Assert.Contains("lblValue \"x500\"", game.WaitFor("lblItemName \"BIT\""));
+        game.Run("tap UiRewardPopup.Hide", "tap UiHome.ShowDailyMenu");
+        string screen = game.WaitFor("lblMissionName \"COLLECT 1000 BITS\"");
+        Assert.Contains("lblMissionCounter \"Collect: <color=#ff0000>500</color>/<color=#fefefe>1000</color>\"", screen);
+        Assert.DoesNotContain("claimButton [button]", screen);
     }
 
     [Fact]

@@ -1,12 +1,12 @@
 // Stand-in for the scene and prefab data Unity would deserialize into the scripts' fields. When a
 // prefab or a scene object is built, every serialized field that is still null gets a blank
 // placeholder: a Component field a child object named after the field carrying that component (an
-// existing child of that name, or a deeper object of that name the prefab declares, is reused), a
-// GameObject field such a child, an asset field (Sprite, AudioClip, Material...) a blank asset named
-// after the field, a [Serializable] class a new instance, a string "", an array or list an empty one
-// unless the prefab gives a length (then that many elements, children named <field>_<i>). New
-// children are filled the same way, breadth first, to depth 3 below each object the prefab declares
-// and within a budget of objects per build. A reference to a SingletonMonoBehaviour stays null.
+// existing child, else descendant, of that name is reused), a GameObject field such a child, an
+// asset field (Sprite, AudioClip, Material...) a blank asset named after the field, a [Serializable] class a new instance,
+// a string "", an array or list an empty one unless the prefab gives a length (then that many
+// elements, children named <field>_<i>). New children are filled the same way, breadth first, to
+// depth 3 and within a budget of objects per build. A reference to a SingletonMonoBehaviour stays null;
+// a game script's reference to a script its enclosing objects carry points to that one.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,7 +27,6 @@ namespace UnityEngine
             internal int budget = Budget;
             internal readonly Queue<(GameObject go, int depth)> queue = new Queue<(GameObject, int)>();
             internal readonly HashSet<GameObject> seen = new HashSet<GameObject>(ReferenceEqualityComparer.Instance);
-            internal List<GameObject> declared;
 
             internal void Enqueue(GameObject go, int depth)
             {
@@ -39,7 +38,6 @@ namespace UnityEngine
         {
             Build b = new Build { lengths = lengths ?? new Dictionary<string, int>() };
             EnqueueTree(b, root);
-            b.declared = new List<GameObject>(b.seen);
             while (b.queue.Count > 0)
             {
                 (GameObject go, int depth) = b.queue.Dequeue();
@@ -49,7 +47,7 @@ namespace UnityEngine
             }
         }
 
-        // The objects already there (declared by the prefab) each start a new depth count.
+        // The objects the prefab declares each start a new depth count.
         static void EnqueueTree(Build b, GameObject go)
         {
             b.Enqueue(go, 0);
@@ -96,6 +94,9 @@ namespace UnityEngine
             {
                 Type ct = Concrete(t);
                 if (ct == null || IsSingleton(t)) return null;
+                // A game script's reference to the script of an enclosing object (a row to its screen) points there.
+                for (Transform up = host.transform.parent; up != null && t.Assembly != typeof(Object).Assembly; up = up.parent)
+                    if (up.gameObject.GetComponent(t) is Component owner) return owner;
                 GameObject child = Child(b, host, name, depth);
                 if (child == null) return null;
                 return typeof(Transform).IsAssignableFrom(t) ? child.transform : child.GetComponent(ct) ?? child.AddComponent(ct);
@@ -119,8 +120,7 @@ namespace UnityEngine
 
         static GameObject Child(Build b, GameObject host, string name, int depth)
         {
-            Transform existing = host.transform.Find(name)
-                ?? b.declared.Find(g => g.name == name && g != host && g.transform.IsChildOf(host.transform))?.transform;
+            Transform existing = Named(host.transform, name);
             if (existing != null)
             {
                 b.Enqueue(existing.gameObject, depth + 1);
@@ -132,6 +132,14 @@ namespace UnityEngine
             go.transform.SetParent(host.transform, false);
             b.Enqueue(go, depth + 1);
             return go;
+        }
+
+        // A child of that name, else the first such descendant (a field's object the prefab file put deeper).
+        static Transform Named(Transform t, string name)
+        {
+            Transform found = t.Find(name);
+            for (int i = 0; found == null && i < t.children.Count; i++) found = Named(t.children[i], name);
+            return found;
         }
 
         static Type Concrete(Type t)
