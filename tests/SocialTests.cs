@@ -48,14 +48,14 @@ public class SocialTests
     static void Befriend(GameSession a, string aName, GameSession b)
     {
         Social(b);
-        b.Run("type inputFieldComponent " + aName, "click searchBtn");
+        b.Run("click searchBtnTab", "type inputFieldComponent " + aName, "click searchBtn");
         b.WaitFor(Row("lblPlayerName \"" + aName + "\""));
-        b.Run("click " + Row("addFriendBtn"));
+        b.Run("click addFriendBtn");
         a.WaitFor("New friend request from");
         Social(a);
         a.Run("click applicationBtnTab");
         a.WaitFor(Row("lblPlayerName"));
-        a.Run("click " + Row("acceptFriendBtn"));
+        a.Run("click acceptFriendBtn");
         a.WaitFor("You are now friends with");
         a.WaitFor(Row("lastLoginLbl \"Online\""));
     }
@@ -69,16 +69,18 @@ public class SocialTests
 
         Social(gb);
         // Fewer than 4 characters: the code's notice, no search.
-        Assert.Contains("labelContain4Char \"Enter at least 4 characters.\"", gb.Run("type inputFieldComponent " + a.Substring(0, 3), "click searchBtn", "screen"));
+        Assert.Contains("labelContain4Char \"Enter at least 4 characters.\"", gb.Run("click searchBtnTab", "type inputFieldComponent " + a.Substring(0, 3), "click searchBtn", "screen"));
+        gb.Run("type inputFieldComponent NOBODY" + a, "click searchBtn");
+        gb.WaitFor("notFoundLabel \"No player named NOBODY" + a + ".\"");
         gb.Run("type inputFieldComponent " + a, "click searchBtn");
         gb.WaitFor(Row("lblPlayerName \"" + a + "\""));
-        gb.Run("click " + Row("addFriendBtn"));
+        gb.Run("click addFriendBtn");
         ga.WaitFor("New friend request from " + b + ".");
 
         Social(ga);
         ga.Run("click applicationBtnTab");
         ga.WaitFor(Row("lblPlayerName \"" + b + "\""));
-        string s = ga.Run("click " + Row("acceptFriendBtn"), "wait 1", "screen");
+        string s = ga.Run("click acceptFriendBtn", "wait 1", "screen");
         Assert.Contains("You are now friends with " + b + ".", s);
         Assert.Contains(Row("lblPlayerName \"" + b + "\""), s);
         Assert.Contains(Row("lastLoginLbl \"Online\""), s);
@@ -96,13 +98,13 @@ public class SocialTests
         using GameSession ga = games[0], gb = games[1];
         Befriend(gb, b, ga);
 
-        gb.Run("click " + Row("removeFriendBtn"), "tap UiSocialMenu.RemoveFriend");
+        gb.Run("click removeFriendBtn", "tap UiSocialMenu.RemoveFriend");
         Assert.Contains(a + " was removed from your friends.", gb.WaitFor("was removed"));
         Assert.DoesNotContain(Row("lblPlayerName"), gb.Run("tap UiSocialMenu.ClosePopUp", "wait 0.5", "screen"));
 
-        gb.Run("type inputFieldComponent " + a, "click searchBtn");
+        gb.Run("click searchBtnTab", "type inputFieldComponent " + a, "click searchBtn");
         gb.WaitFor(Row("lblPlayerName \"" + a + "\""));
-        gb.Run("click " + Row("blackListBtn"), "tap UiSocialMenu.BlackListPlayer");
+        gb.Run("click blackListBtn", "tap UiSocialMenu.BlackListPlayer");
         gb.WaitFor("You have no friends yet.");
         Assert.Contains(Row("lblPlayerName \"" + a + "\""), gb.Run("tap UiSocialMenu.ShowBlackList", "wait 0.5", "screen"));
 
@@ -135,7 +137,7 @@ public class SocialTests
         using GameSession ga = games[0], gb = games[1];
         Befriend(ga, a, gb);
 
-        ga.Run("click " + Row("playerInfoBtn"));
+        ga.Run("click playerInfoBtn");
         Assert.Contains("PlayerInfo(Clone)/lblGyroName \"TEMPEST\"", ga.WaitFor("PlayerInfo(Clone)/lblPlayerName \"" + b + "\""));
         // D10 from a profile: its message button opens the private chat with that friend.
         ga.Run("wait 0.5", "tap UiPlayerInfo.SendMessage");
@@ -146,7 +148,7 @@ public class SocialTests
         gb.Run("tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowChatPopUp", "type inputMessage look at me", "tap UiSocialChatPopUp.SendChat");
         ga.Run("wait 0.5", "tap UiPlayerInfo.Hide", "wait 0.5", "tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowChatPopUp");
         ga.WaitFor("msgOtherLabel \"look at me\"");
-        ga.Run("click itemListChatPrefab(Clone)/otherBtn");
+        ga.Run("click otherBtn");
         ga.WaitFor("PlayerInfo(Clone)/lblPlayerName \"" + b + "\"");
     }
 
@@ -159,23 +161,24 @@ public class SocialTests
         Befriend(ga, a, gb);
 
         // Private, from the friend list's chat button: only the friend gets it, with the message notice.
-        ga.Run("click " + Row("chatBtn"));
+        ga.Run("click chatBtn");
         ga.WaitFor("lblReceiver \"" + b + "\"");
         ga.Run("type inputMessage just for you", "tap UiSocialChatPopUp.SendChat");
-        ga.WaitFor("containerPrivate/itemListChatPrefab(Clone)/msgSelfLabel \"just for you\"");
+        ga.WaitFor("containerPrivate/itemListChatPrefab(Clone)/selfContainer/msgSelfLabel \"just for you\"");
         gb.WaitFor("You got a message!");
         gb.Run("tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowChatPopUp", "tap UiSocialChatPopUp.ShowPrivateTab");
         gb.WaitFor("listContainer/prefab(Clone)/playerName \"" + a + "\"");
         gb.Run("click listContainer/prefab(Clone)/button");
-        gb.WaitFor("containerPrivate/itemListChatPrefab(Clone)/msgOtherLabel \"just for you\"");
+        gb.WaitFor("containerPrivate/itemListChatPrefab(Clone)/otherContainer/msgOtherLabel \"just for you\"");
 
         // Public: everyone online gets it.
         gc.Run("tap UiHome.ShowChatPopUp");
         ga.Run("tap UiSocialChatPopUp.ShowPublicTab", "type inputMessage hello everyone", "tap UiSocialChatPopUp.SendChat");
-        gb.WaitFor("containerPublic/itemListChatPrefab(Clone)/msgOtherLabel \"hello everyone\"");
-        string s = gc.WaitFor("containerPublic/itemListChatPrefab(Clone)/msgOtherLabel \"hello everyone\"");
-        Assert.Contains("containerPublic/itemListChatPrefab(Clone)/nameOtherLabel \"" + a + "\"", s);
-        Assert.DoesNotContain("just for you", s);
+        gb.Run("tap UiSocialChatPopUp.ShowPublicTab");
+        gb.WaitFor("containerPublic/itemListChatPrefab(Clone)/otherContainer/msgOtherLabel \"hello everyone\"");
+        string s = gc.WaitFor("containerPublic/itemListChatPrefab(Clone)/otherContainer/msgOtherLabel \"hello everyone\"");
+        Assert.Contains("containerPublic/itemListChatPrefab(Clone)/otherContainer/nameOtherLabel \"" + a + "\"", s);
+        Assert.DoesNotContain("You got a message!", s);
     }
 
     [Fact]
@@ -214,7 +217,7 @@ public class SocialTests
         gb.WaitFor("Total Mail(s): 1/60");
 
         mail = gb.Run("click inboxParent/inboxItemPrefab(Clone)", "wait 0.5", "screen");
-        Assert.Contains("Mailbox(Clone)/subjectText \"Gift\"", mail);
+        Assert.Contains("menuInbox/subjectText \"Gift\"", mail);
         Assert.Contains("inboxAttachmentPrefab(Clone)/itemNameText \"Repair Kit x2\"", mail);
         // D14: a mail that still holds attachments asks first.
         Assert.Contains("This mail still has an attachment. Delete it?", gb.Run("tap UiMailbox.DeleteMail", "wait 0.5", "screen"));
@@ -237,14 +240,14 @@ public class SocialTests
 
         // A rejected request leaves no relation: the application list empties, and the other may ask again.
         Social(gb);
-        gb.Run("type inputFieldComponent " + a, "click searchBtn");
+        gb.Run("click searchBtnTab", "type inputFieldComponent " + a, "click searchBtn");
         gb.WaitFor(Row("lblPlayerName"));
-        gb.Run("click " + Row("addFriendBtn"));
+        gb.Run("click addFriendBtn");
         ga.WaitFor("New friend request from " + b + ".");
         Social(ga);
         ga.Run("click applicationBtnTab");
         ga.WaitFor(Row("lblPlayerName \"" + b + "\""));
-        ga.Run("click " + Row("rejectFriendBtn"));
+        ga.Run("click rejectFriendBtn");
         Assert.Contains("No friend requests.", ga.WaitFor("You rejected " + b + "."));
         ga.Run("tap UiHeader.ClickBackButton", "wait 0.5");
         gb.Run("tap UiHeader.ClickBackButton", "wait 0.5");
@@ -261,9 +264,50 @@ public class SocialTests
         // Once blacklisted, the player is no recipient any more.
         gb.Run("tap UiHeader.ClickBackButton", "wait 0.5");
         Assert.Contains(Row("lblPlayerName \"" + a + "\""), Social(gb));
-        gb.Run("click " + Row("blackListBtn"), "tap UiSocialMenu.BlackListPlayer");
+        gb.Run("click blackListBtn", "tap UiSocialMenu.BlackListPlayer");
         gb.WaitFor("You have no friends yet.");
         ga.Run("tap UiMailbox.ClickClose", "wait 0.5", "click btnMailbox", "wait 1", "click tabCompose", "click btnRecipient", "wait 1");
         Assert.DoesNotContain("recipientParent/isrPrefab(Clone)", ga.Run("screen"));
+    }
+
+    [Fact]
+    public void D8_ChangeTheAvatarFromOnesOwnProfile()
+    {
+        string a = Play.UniqueName("sa");
+        using GameSession ga = AtHome(a)[0];
+        ga.Run("tap UiHeader.ShowPlayerInfo");
+        ga.WaitFor("PlayerInfo(Clone)/lblPlayerName \"" + a + "\"");
+        ga.Run("wait 0.5", "tap UiPlayerInfo.OpenChooseAvatar", "wait 0.5", "tap avatar3:AvatarList.ChooseAvatar", "wait 1");
+        // su 3 stores it on the server; the profile opened again reports the new avatar.
+        State st = GameSession.Server.State;
+        lock (st) Assert.Equal(3, st.ByNick(a).Avatar);
+        ga.Run("tap UiPlayerInfo.Hide", "wait 0.5", "tap UiHeader.ShowPlayerInfo", "wait 1");
+        Assert.Contains("\"nickname\":\"" + a + "\",\"avatar_icon\":3", ga.All.ToString());
+    }
+
+    [Fact]
+    public void D11_BuyTheBroadcastToolAndBroadcastToEveryone()
+    {
+        string a = Play.UniqueName("sa"), b = Play.UniqueName("sb");
+        GameSession[] games = AtHome(a, b);
+        using GameSession ga = games[0], gb = games[1];
+
+        // The tool is sold in the shop's item tab for bits.
+        ga.Run("tap UiHome.ShowShopMenu", "wait 1", "tap UiShopMenu.ShowPotionShop");
+        ga.WaitFor("lblItemName \"BROADCAST TOOL\"");
+        ga.Run("click shopVerticalPrefab(Clone)/button");
+        ga.WaitFor("popUpItemName \"BROADCAST TOOL\"");
+        ga.Run("tap UiShopMenu.BuyItem");
+        ga.WaitFor("labelItemName \"BROADCAST TOOL\"");
+
+        // Used from the workshop's tools: the broadcast pop-up; every player sees the banner.
+        ga.Run("tap UiShopMenu.ClosePurchasedPopUp", "tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowWorkshopMenu", "wait 1",
+            "tap UiWorkshopMenu.OpenInventoryTools", "wait 1", "tap ItemListWorkshop.ShowDescription");
+        ga.WaitFor("itemName \"BROADCAST TOOL\"");
+        ga.Run("tap UiWorkshopMenu.UseToolsItem", "type inputField Hello everyone", "tap UiPublicBroadcast.SendBroadcast");
+        Assert.Contains("Broadcast(Clone)/lblSender \"" + a + "\"", gb.WaitFor("Broadcast(Clone)/lblMessage \"Hello everyone\""));
+        ga.WaitFor("Broadcast(Clone)/lblMessage \"Hello everyone\"");
+        State st = GameSession.Server.State;
+        lock (st) Assert.Equal(0, st.Count(st.ByNick(a), "IM176"));
     }
 }
