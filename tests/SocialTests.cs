@@ -150,6 +150,12 @@ public class SocialTests
         ga.WaitFor("msgOtherLabel \"look at me\"");
         ga.Run("click otherBtn");
         ga.WaitFor("PlayerInfo(Clone)/lblPlayerName \"" + b + "\"");
+
+        // From the leaderboard: its first row's player.
+        ga.Run("wait 0.5", "tap UiPlayerInfo.Hide", "wait 0.5", "tap UiSocialChatPopUp.Hide", "tap UiHome.ShowLeaderBoard");
+        string top = ga.WaitFor("listLeaderboardPrefab(Clone)/labelName").Split('\n').First(l => l.Contains("listLeaderboardPrefab(Clone)/labelName"));
+        ga.Run("tap ListLeaderboard.ClickPlayerInfo");
+        ga.WaitFor("PlayerInfo(Clone)/lblPlayerName " + top.Substring(top.IndexOf('"')));
     }
 
     [Fact]
