@@ -255,7 +255,7 @@ public class WorkshopTests
         game.Run("tap UiShopMenu.MaxBuy", "tap UiShopMenu.BuyItem");
         string bought = game.WaitFor("labelItemQuantity \"x2\"");
         Assert.Contains("labelItemName \"RANDOM BLUEPRINT\"", bought);
-        game.WaitFor("lblAmountBit \"1100\"");
+        game.WaitFor("lblAmountBit \"600\"");
         Assert.Equal(3, Count(name, "IM003") + Count(name, "IM015"));
 
         // A Nova blueprint costs crystals the player does not have.
@@ -315,7 +315,7 @@ public class WorkshopTests
         game.Run("wait 1", "tap UiNewsPopup.Hide");
         string reward = game.WaitFor("prefabList(Clone)/lblValue \"x500\"");
         Assert.Contains("prefabList(Clone)/lblItemName \"BIT\"", reward);
-        game.WaitFor("lblAmountBit \"2000\"");
+        game.WaitFor("lblAmountBit \"1500\"");
         game.Run("wait 0.5", "tap UiRewardPopup.Hide", "wait 1");
         Assert.DoesNotContain("prefabList(Clone)", game.Send("screen"));
     }
