@@ -903,6 +903,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
         }
         else
         {
+            SingletonMonoBehaviour<UIManager>.Instance.HidePopup(UIManager.Popup.Login);
             StopCoroutine(readyToConnect(uid, token));
             StartCoroutine(readyToConnect(uid, token));
         }
@@ -1596,7 +1597,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
             {
                 RestartGame();
 
-                N_Login resultLogin = JsonUtility.FromJson<N_Login>(packet.j);
+                N_Login resultLogin = (N_Login)packet.obj;
                 UserDataManager.SetUniqueIdTokenEmail(resultLogin.uniqueId, resultLogin.token, string.Empty);
 
                 SingletonMonoBehaviour<UIManager>.Instance.ShowMessagePopUp(

@@ -1913,6 +1913,7 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
             case Popup.Lose:
                 break;
             case Popup.Login:
+                this.loginPopup.Hide();
                 break;
             case Popup.Nickname:
                 RemoveDimmerForPopup();

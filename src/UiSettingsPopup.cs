@@ -137,7 +137,7 @@ public class UiSettingsPopup : MonoBehaviour
 
     public void Show()
     {
-        if (UserDataManager.Instance.UserToken.Contains("GA")) 
+        if (UserDataManager.Instance.UniqueId.EndsWith("-GA")) 
         {
             btnBindAccountOn.SetActive(true);
             btnBindAccountOff.SetActive(false);

@@ -1396,6 +1396,7 @@ public class X_Client : MonoBehaviour
                         N_Login o = JsonUtility.FromJson<N_Login>(packet.j);
                         X_Client.Instance.uniqueId = o.uniqueId;
                         X_Client.Instance.token = o.token;
+                        packet.obj = o;
                         o.print();
                     }
                     break;

@@ -1,13 +1,15 @@
 // Stand-in game server: its HTTP side, a minimal HTTP/1.1 responder on 127.0.0.1 (one request per
 // connection). Routes map a path to a function of the query string giving the body; any other
-// path is 404.
+// path is 404 (so are the cross-promotion icons: the game shows a blank one).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -16,7 +18,7 @@ namespace GameServer
         private readonly TcpListener listener;
         private readonly Dictionary<string, Func<string, string>> routes;
 
-        public Http(int port, Func<int> tcpPort)
+        public Http(int port, Func<int> tcpPort, State state)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
             routes = new Dictionary<string, Func<string, string>>
@@ -25,7 +27,17 @@ namespace GameServer
                 { "/game-version-control/gyro.php", q => "127.0.0.1;" + tcpPort() + ";Local;127.0.0.1;127.0.0.1;UP" },
                 // PlatformScript.GYRO_STATUS: an empty body means the service is up.
                 { "/status", q => "" },
+                // CPMenu: the other apps of the asking platform (plt), the asking app (pkg) left out, as a JSON array.
+                { "/crosspromotion/serve_ads.php", q => { lock (state) return new JArray(state.Data("apps").Where(a => (string)a["Platform"] == Query(q, "plt")
+                    && (string)a["Package"] != Query(q, "pkg"))).ToString(Newtonsoft.Json.Formatting.None); } },
             };
+        }
+
+        private static string Query(string query, string key)
+        {
+            foreach (string pair in query.Split('&'))
+                if (pair.StartsWith(key + "=")) return Uri.UnescapeDataString(pair.Substring(key.Length + 1));
+            return null;
         }
 
         public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }

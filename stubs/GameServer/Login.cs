@@ -12,7 +12,7 @@ namespace GameServer
 {
     public static class Login
     {
-        public const int Version = 28; // X_Client.VERSION; an older client is told to update
+        public const int Version = 28; // X_Client.VERSION: the default oldest version let in (State.RequiredVersion)
 
         // A new user's kit, as the tutorial implies: it converts a gyro data with the random
         // blueprint IM003 into the blueprint IM015 it then builds (UiWorkshopMenu.cs:3046), and
@@ -29,9 +29,9 @@ namespace GameServer
                 s.Send(new WireMessage("login_error", null, "Malformed login request"));
                 return;
             }
-            if (p.ContainsKey("v") && p.GetInt("v") < Version)
+            if (p.ContainsKey("v") && p.GetInt("v") < st.RequiredVersion)
             {
-                s.Send(new WireMessage("login_error", null, "UPDATE_CLIENT|" + Version));
+                s.Send(new WireMessage("login_error", null, "UPDATE_CLIENT|" + st.RequiredVersion));
                 return;
             }
             if (s.User != null)

@@ -16,8 +16,11 @@ namespace GameServer
         {
             State = new State(dbFolder);
             server = new Server(State, tcpPort);
-            http = new Http(httpPort, () => server.Port);
+            http = new Http(httpPort, () => server.Port, State);
         }
+
+        // The oldest client version let in; an older one is told to update (UPDATE_CLIENT).
+        public int RequiredVersion { get { return State.RequiredVersion; } set { State.RequiredVersion = value; } }
 
         public int TcpPort { get { return server.Port; } }
         public int HttpPort { get { return http.Port; } }

@@ -55,6 +55,7 @@ namespace GameServer
         public readonly Dictionary<string, User> Users = new Dictionary<string, User>();
         public readonly List<Letter> Mails = new List<Letter>();
         public int NextUserId = 1, NextMailId = 1;
+        public int RequiredVersion = Login.Version;
         private readonly Dictionary<string, JArray> data = new Dictionary<string, JArray>();
 
         public State(string dbFolder)
