@@ -232,6 +232,31 @@ public class AccountTests
         }
     }
 
+    // A match entered from home and left through pause and quit.
+    static void PlayAndQuitAMatch(GameSession game)
+    {
+        game.Run("tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPveMode", "tap UiSelectPveMode.ShowPveNormalMode");
+        game.WaitFor("TRAINING GROUND");
+        game.Run("tap StageList.ShowPopUp", "wait 1", "tap UiPveStageSelection.ToBattle");
+        game.WaitFor("lblTimerGameplay \"5");
+        game.Run("tap UiGameplay.Pause", "tap UiPause.Quit", "tap UiQuit.Yes");
+        game.WaitFor("btnMailbox");
+    }
+
+    [Fact]
+    public void A15_RateUsAfterTheSecondMatchUntilRated()
+    {
+        using GameSession game = AtHome(Play.UniqueName("u"));
+        PlayAndQuitAMatch(game);
+        Assert.DoesNotContain("btnRateNow", game.Run("wait 1", "screen"));
+        PlayAndQuitAMatch(game);
+        game.WaitFor("btnRateNow");
+        Assert.Contains("[OpenURL] https://play.google.com/store/apps/details?id=", game.Run("tap UiRateUsPopup.OkayButton"));
+        PlayAndQuitAMatch(game);
+        PlayAndQuitAMatch(game);
+        Assert.DoesNotContain("btnRateNow", game.Run("wait 1", "screen"));
+    }
+
     [Fact]
     public void A16_AnEnergyPackFromTheHeaderRaisesEnergy()
     {
