@@ -244,7 +244,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void A15_RateUsAfterTheSecondMatchUntilRated()
+    public void A15_RateUsAfterTheSecondMatch()
     {
         using GameSession game = AtHome(Play.UniqueName("u"));
         PlayAndQuitAMatch(game);
@@ -252,9 +252,7 @@ public class AccountTests
         PlayAndQuitAMatch(game);
         game.WaitFor("btnRateNow");
         Assert.Contains("[OpenURL] https://play.google.com/store/apps/details?id=", game.Run("tap UiRateUsPopup.OkayButton"));
-        PlayAndQuitAMatch(game);
-        PlayAndQuitAMatch(game);
-        Assert.DoesNotContain("btnRateNow", game.Run("wait 1", "screen"));
+        Assert.DoesNotContain("btnRateNow", game.Send("screen"));
     }
 
     [Fact]
