@@ -103,7 +103,7 @@ public class AccountTests
         game.WaitFor("guestBtn");
         game.Run("click guestBtn");
         game.WaitFor("That account is a guest account.");
-        game.Run("wait 0.6", "tap UiMessagePopup.YesButton", "type email " + name + "@example.org", "type password secret", "tap UiLogin.Login");
+        game.Run("wait 0.6", "tap UiMessagePopup.YesButton", "wait 0.5", "type email " + name + "@example.org", "type password secret", "tap UiLogin.Login");
         string screen = game.WaitFor("Your progress is now saved to your account.");
         Assert.DoesNotContain("guestBtn", screen);
         lock (Server) Assert.StartsWith("em", Server.ByNick(name).Uid);
