@@ -1,9 +1,7 @@
 // A9-A19: the header, settings, the account (bind, log out, second login, lost connection, kick,
 // forced update) and the home screen's side doors (feedback, energy packs, ads, links, cross-promotion).
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Text;
 using System.Text.RegularExpressions;
 using GameServer;
 using Sfs2X.Entities.Data;
@@ -221,10 +219,15 @@ public class AccountTests
         host.Start();
         try
         {
-            string output = PlayAgainst(host, "?Version 28", "tap UiTitleScreen.SelectLanguage 0", "wait 5.5", "tap UiTitleScreen.Agree",
-                "?guestBtn", "click guestBtn", "?nameServer", "click buttonConn", "?VER 29", "click btnUpdate");
-            Assert.Contains("VER 28", output);
-            Assert.Contains("[OpenURL] https://play.google.com/store/apps/details?id=", output);
+            using GameSession game = new GameSession(null, host);
+            game.WaitFor("Version 28");
+            game.Run("tap UiTitleScreen.SelectLanguage 0", "wait 5.5", "tap UiTitleScreen.Agree");
+            game.WaitFor("guestBtn");
+            game.Run("click guestBtn");
+            game.WaitFor("nameServer");
+            game.Run("click buttonConn");
+            Assert.Contains("VER 28", game.WaitFor("VER 29"));
+            Assert.Contains("[OpenURL] https://play.google.com/store/apps/details?id=", game.Send("click btnUpdate"));
         }
         finally
         {
@@ -313,44 +316,5 @@ public class AccountTests
         Assert.DoesNotContain("Top Battles", screen);
         Assert.Contains("[OpenURL] https://play.google.com/store/apps/details?id=com.example.puzzle",
             game.Run("tap prefabPortrait(Clone):AppObject.ClickDownload"));
-    }
-
-    // Player against a stand-in server of the test's own (GameSession always joins the shared one,
-    // whose settings the other tests rely on). Script lines "?text" wait until the screen shows it.
-    static string PlayAgainst(ServerHost host, params string[] script)
-    {
-        ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
-        foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), "--host", "http://127.0.0.1:" + host.HttpPort,
-            "--prefs", Directory.CreateTempSubdirectory("prefs").FullName })
-            start.ArgumentList.Add(arg);
-        using Process player = Process.Start(start);
-        StringBuilder all = new StringBuilder();
-        string Send(string line)
-        {
-            player.StandardInput.WriteLine(line);
-            StringBuilder output = new StringBuilder();
-            string printed;
-            while ((printed = player.StandardOutput.ReadLine()) != null && printed != ">") output.AppendLine(printed);
-            all.Append(output);
-            return output.ToString();
-        }
-        try
-        {
-            foreach (string line in script)
-            {
-                if (!line.StartsWith("?")) Send(line);
-                for (int i = 0; line.StartsWith("?") && !Send("screen").Contains(line.Substring(1)); i++)
-                {
-                    Assert.True(i < 60, "screen never showed " + line.Substring(1) + ":\n" + all);
-                    Send("wait 0.5");
-                }
-            }
-            return all.ToString();
-        }
-        finally
-        {
-            player.StandardInput.WriteLine("quit");
-            if (!player.WaitForExit(10000)) player.Kill(true);
-        }
     }
 }

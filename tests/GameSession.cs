@@ -25,7 +25,7 @@ public sealed class GameSession : IDisposable
     public readonly string Prefs;
     public readonly StringBuilder All = new StringBuilder();
 
-    public GameSession(string prefs = null)
+    public GameSession(string prefs = null, ServerHost server = null)
     {
         Prefs = prefs ?? Directory.CreateTempSubdirectory("prefs").FullName;
         ProcessStartInfo start = new ProcessStartInfo("dotnet")
@@ -35,7 +35,7 @@ public sealed class GameSession : IDisposable
             UseShellExecute = false,
         };
         foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"),
-            "--host", "http://127.0.0.1:" + Server.HttpPort, "--prefs", Prefs })
+            "--host", "http://127.0.0.1:" + (server ?? Server).HttpPort, "--prefs", Prefs })
             start.ArgumentList.Add(arg);
         process = Process.Start(start);
         process.OutputDataReceived += (s, e) =>
