@@ -1175,6 +1175,7 @@ public class X_Client : MonoBehaviour
                         N_Stat n_ = new N_Stat();
                         n_.StatModifier = (Enums.STAT_MODIFIER)packet.sfsObj.GetInt("st");
                         n_.Value = packet.sfsObj.GetInt("v");
+                        n_.IndexTarget = packet.sfsObj.GetInt("i");
                         packet.obj = n_;
                     }
                     break;
@@ -1656,6 +1657,7 @@ public class X_Client : MonoBehaviour
                         N_Stat n_ = new N_Stat();
                         n_.StatModifier = (Enums.STAT_MODIFIER)packet.sfsObj.GetInt("st");
                         n_.Value = packet.sfsObj.GetInt("v");
+                        n_.IndexTarget = packet.sfsObj.GetInt("i");
                         packet.obj = n_;
                     }
                     break;
