@@ -52,7 +52,7 @@ namespace GameServer
             string[] enemies = ((string)stage["eids"]).Split(';');
             int seconds = sid == TutorialStage ? 0 : SecondsPerWave * enemies.Length;
             Fight f = new Fight(st, u, "bs", sid, enemies, seconds, (int?)stage["de"] ?? 0);
-            f.OnEnd = (win, j) => Result(st, u, stage, f, win, j);
+            f.OnEnd = (win, j, end) => Result(st, u, stage, f, win, j);
             u.InBattle = true;
 
             r.PutInt("d", seconds);
@@ -143,7 +143,7 @@ namespace GameServer
         public readonly string Cmd, StageId;
         public readonly string[] Enemies;
         public readonly Dictionary<int, Fighter> Side = new Dictionary<int, Fighter>();
-        public Action<bool, JObject> OnEnd; // adds its rewards to END's N_BattleResult
+        public Action<bool, JObject, SFSObject> OnEnd; // adds its results to END (N_BattleResult j, and the END message)
         public int Wave;
         private readonly int seconds, waveDelay;
         private bool begun, over, falling;
@@ -346,8 +346,8 @@ namespace GameServer
             Stop();
             int bt = begun ? (int)(DateTime.UtcNow - start).TotalSeconds : 0;
             JObject j = new JObject { ["sid"] = StageId, ["r"] = win ? 1 : 0, ["bt"] = bt };
-            OnEnd(win, j);
             SFSObject end = r ?? Reply(2);
+            OnEnd(win, j, end);
             end.PutUtfString("j", j.ToString(Newtonsoft.Json.Formatting.None));
             end.PutUtfString("j1", new JObject { ["bt"] = bt, ["dd"] = dealt, ["dt"] = taken, ["hl"] = Side[Player].Hp }.ToString(Newtonsoft.Json.Formatting.None));
             if (r == null) Push(end);

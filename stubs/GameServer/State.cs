@@ -110,7 +110,7 @@ namespace GameServer
 
         public User NewUser(string uid)
         {
-            User u = new User { Id = NextUserId++, Uid = uid, Energy = EnergyMax, EnergyAt = NowMs / 1000 };
+            User u = new User { Id = NextUserId++, Uid = uid, Energy = EnergyMax, EnergyAt = NowMs / 1000, Rating = Shadow.StartRating };
             u.Bits = (int?)GameMatrix["initial_coin"] ?? 0;
             Users[uid] = u;
             return u;
