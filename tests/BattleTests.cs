@@ -99,9 +99,96 @@ public class BattleTests
         Assert.Contains("enemyStat/lblHP \"140\"", game.Run("tap skillJoystick_0:SensitiveJoystick.Release", "wait 1", "screen"));
         string won = FightToEnd(game);
         Assert.Contains("rightDesc \"X100 Bit\"", won);
-        Assert.Contains("labelDamageOutPut \"900\"", won);
+        game.WaitFor("labelDamageOutPut \"900\"");
         Assert.True(Server(name, u => u.Stages.ContainsKey("SE001") && u.Energy == 95 && u.Bits == 1650));
         Assert.Contains("lblAmountBit \"1650\"", game.Run("tap UiWinLosePopUp.ContinueButton", "wait 1", "screen"));
         Assert.Contains("DUSTY ARENA", game.Send("screen"));
+    }
+
+    [Fact]
+    public void C2_LossWhenServerClockRunsOutThenRetry()
+    {
+        string name = Play.UniqueName("c2l");
+        using GameSession game = ToStages(name, "ShowPveNormalMode");
+        game.WaitFor("TRAINING GROUND");
+        game.Run("tap StageList.ShowPopUp", "wait 1", "tap UiPveStageSelection.ToBattle");
+        game.WaitFor("lblTimerGameplay \"60\"");
+        // The server ends the battle a second before the client's countdown would.
+        string lost = game.WaitFor("WinLosePopUp", 70);
+        Assert.Contains("lblTimerGameplay \"1\"", game.All.ToString());
+        Assert.Contains("event stage_lose", game.All.ToString());
+        Assert.Contains("labelTimeFinishStage", lost);
+        Assert.True(Server(name, u => !u.InBattle && !u.Stages.ContainsKey("SE001") && u.Energy == 95));
+        game.Run("tap UiWinLosePopUp.RetryButton");
+        Assert.Contains("enemyStat/lblHP \"900\"", game.WaitFor("lblTimerGameplay \"60\""));
+        Assert.True(Server(name, u => u.InBattle && u.Energy == 90));
+    }
+
+    [Fact]
+    public void C5_PauseResumeAndQuitEndsTheBattleOnTheServer()
+    {
+        string name = Play.UniqueName("c5");
+        using GameSession game = ToStages(name, "ShowPveNormalMode");
+        game.WaitFor("TRAINING GROUND");
+        game.Run("tap StageList.ShowPopUp", "wait 1", "tap UiPveStageSelection.ToBattle");
+        game.WaitFor("lblTimerGameplay \"5");
+        Assert.Contains("PausePopup(Clone)/bgmSlider", game.Run("tap UiGameplay.Pause", "wait 1", "screen"));
+        Assert.DoesNotContain("PausePopup", game.Run("tap UiPause.Hide", "wait 1", "screen"));
+        Assert.Contains("PausePopup(Clone)/bgmSlider", game.Run("tap UiGameplay.Pause", "tap UiPause.Quit", "tap UiQuit.No", "wait 1", "screen"));
+        Assert.True(Server(name, u => u.InBattle));
+        string home = game.Run("tap UiPause.Quit", "tap UiQuit.Yes", "wait 2", "screen");
+        Assert.Contains("lblGyroName \"TEMPEST\"", home);
+        Assert.Contains("event stage_lose", game.All.ToString());
+        Assert.True(Server(name, u => !u.InBattle && !u.Stages.ContainsKey("SE001")));
+    }
+
+    [Fact]
+    public void C6_GauntletServerPushesEachWaveAndTheLastOneWins()
+    {
+        string name = Play.UniqueName("c6");
+        using GameSession game = ToStages(name, "ShowPveBossMode");
+        game.WaitFor("KILO GAUNTLET");
+        game.Run("tap StageList.ShowPopUp", "wait 1", "tap UiPveStageSelection.ToBattle");
+        game.WaitFor("lblEnemyName \"VORTEX\"");
+        string won = FightToEnd(game);
+        string all = game.All.ToString();
+        Assert.True(all.IndexOf("lblEnemyName \"VORTEX\"") < all.IndexOf("lblEnemyName \"TEMPEST\""));
+        Assert.True(all.IndexOf("lblEnemyName \"TEMPEST\"") < all.IndexOf("lblEnemyName \"IRONCLAD\""));
+        Assert.Contains("rightDesc \"X400 Bit\"", won);
+        game.WaitFor("labelDamageOutPut \"2880\"");
+        Assert.True(Server(name, u => u.Stages.ContainsKey("SE005") && u.Energy == 90));
+    }
+
+    [Fact]
+    public void C7_ShadowBattleRatingRefreshFightAndTopTen()
+    {
+        string rival = Play.UniqueName("c7r");
+        Play.NewPlayerAtHome(rival).Dispose();
+        string name = Play.UniqueName("c7");
+        using GameSession game = AfterTutorialBattle(name);
+        game.Run("tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPvpMode", "wait 1", "tap UiSelectPvpMode.GoToShadowBattleMode");
+        string shadow = game.WaitFor("labelRatingGet");
+        Assert.Contains("playerRankValue \"500\"", shadow);
+        Assert.Contains("playerTierLabel \"Bronze\"", shadow);
+        Assert.Contains("refreshPrice \"0\"", shadow);
+        // Three free refreshes a day, then each costs bits.
+        for (int i = 0; i < 4; i++)
+        {
+            game.Run("tap UIShadowBattle.RefreshOpponent", "wait 0.5");
+            game.WaitFor("labelRatingGet");
+        }
+        Assert.Contains("lblAmountBit \"1450\"", game.Send("screen"));
+        Assert.True(Server(name, u => u.Bits == 1450));
+        string opponent = Server(name, u => u.Rating.ToString());
+        game.Run("tap UIShadowBattle.PlayShadowFight");
+        game.WaitFor("GameplayUi");
+        string won = FightToEnd(game);
+        Assert.Contains("labelRatingGet \"+15\"", won);
+        Assert.Contains("labelRatingValue \"515\"", game.WaitFor("labelRatingValue \"515\""));
+        Assert.Contains("rightDesc \"X10 Battle Token\"", won);
+        Assert.True(Server(name, u => u.Rating == 515 && u.Wins == 1 && u.Battles == 1 && u.Items["IM174"] == 10 && !u.InShadow));
+        game.Run("tap UiWinLosePopUp.ContinueButton", "wait 1", "tap UIShadowBattle.ShowLeaderboard");
+        string top = game.WaitFor("labelValueRankPlayer \"515\"");
+        Assert.Contains("labelName \"" + name + "\"", top);
     }
 }
