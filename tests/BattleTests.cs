@@ -191,4 +191,27 @@ public class BattleTests
         string top = game.WaitFor("labelValueRankPlayer \"515\"");
         Assert.Contains("labelName \"" + name + "\"", top);
     }
+
+    [Fact]
+    public void C3_C4_EnemySkillHitsThenAPotionHeals()
+    {
+        string name = Play.UniqueName("c4");
+        using GameSession game = AfterTutorialBattle(name);
+        game.Run("tap UiHome.ShowWorkshopMenu", "wait 1", "tap UiWorkshopMenu.OpenAugmentation", "tap UiWorkshopMenu.OpenChoosePotion 0",
+            "wait 0.3", "click itemListPrefab(Clone)/button");
+        game.WaitFor("lblPotionSelectedname \"REPAIR KIT\"");
+        game.Run("tap UiWorkshopMenu.SelectEquipPotion", "tap UiWorkshopMenu.SetPotion", "tap UiWorkshopMenu.ClosePopUp",
+            "tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPveMode", "tap UiSelectPveMode.ShowPveNormalMode");
+        game.WaitFor("TRAINING GROUND");
+        game.Run("tap StageList.ShowPopUp", "wait 1", "tap UiPveStageSelection.ToBattle");
+        Assert.Contains("labelpotionValue_0 \"5\"", game.WaitFor("labelpotionValue_0"));
+        // The enemy's own logic casts its skill once it has waited 10 s: 90 x 8 - 55.
+        game.WaitFor("playerStat/lblHP \"295\"", 20);
+        Assert.True(Server(name, u => u.Items["IM046"] == 5));
+        game.Run("tap UiGameplay.UsePotion 0");
+        string healed = game.WaitFor("labelpotionValue_0 \"4\"");
+        Assert.DoesNotContain("playerStat/lblHP \"295\"", healed);
+        Assert.True(Server(name, u => u.Items["IM046"] == 4));
+    }
 }
+

@@ -200,7 +200,9 @@ namespace UnityEngine.AI
         public float angularSpeed { get; set; } = 120f;
         public Vector3 destination { get; set; }
         public bool isStopped { get; set; }
-        public float remainingDistance => Vector3.Distance(transform.position, destination);
+        // No path is walked here, so none remains: the agent counts as where it was sent (Unity's
+        // remainingDistance is the rest of the path it walks).
+        public float remainingDistance => 0f;
         public bool SetDestination(Vector3 target)
         {
             destination = target;
