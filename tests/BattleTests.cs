@@ -44,9 +44,19 @@ public class BattleTests
         return game.WaitFor("WinLosePopUp", 1);
     }
 
+    // A new player past the tutorial, on the home screen (the header's gyro list and its back button lead there).
+    static GameSession AtHome(string name)
+    {
+        GameSession game = Play.NewPlayerAtHome(name);
+        game.WaitFor("lblPlayerName \"" + name + "\"");
+        game.Run("tap UiHeader.GoToGyroList", "wait 0.5", "tap UiHeader.ClickBackButton");
+        game.WaitFor("Home(Clone)/lblGyroName");
+        return game;
+    }
+
     static GameSession ToStages(string name, string mode)
     {
-        GameSession game = AfterTutorialBattle(name);
+        GameSession game = AtHome(name);
         game.Run("tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPveMode", "tap UiSelectPveMode." + mode);
         return game;
     }
@@ -63,7 +73,7 @@ public class BattleTests
         string name = Play.UniqueName("c8");
         using GameSession game = AfterTutorialBattle(name);
         Assert.Contains("lblAmountBit \"1550\"", game.Send("screen"));
-        Assert.True(Server(name, u => u.Tutorial >= 3 && u.Stages.ContainsKey("SE999") && !u.InBattle));
+        Assert.True(Server(name, u => u.Tutorial >= 3 && u.Stages.ContainsKey("SE999") && !u.InBattle && u.Items["IM047"] == 2 && u.Items["IM048"] == 2));
     }
 
     [Fact]
@@ -100,8 +110,8 @@ public class BattleTests
         string won = FightToEnd(game);
         Assert.Contains("rightDesc \"X100 Bit\"", won);
         game.WaitFor("labelDamageOutPut \"900\"");
-        Assert.True(Server(name, u => u.Stages.ContainsKey("SE001") && u.Energy == 95 && u.Bits == 1650));
-        Assert.Contains("lblAmountBit \"1650\"", game.Run("tap UiWinLosePopUp.ContinueButton", "wait 1", "screen"));
+        Assert.True(Server(name, u => u.Stages.ContainsKey("SE001") && u.Energy == 95 && u.Bits == 1600));
+        Assert.Contains("lblAmountBit \"1600\"", game.Run("tap UiWinLosePopUp.ContinueButton", "wait 1", "screen"));
         Assert.Contains("DUSTY ARENA", game.Send("screen"));
     }
 
@@ -165,7 +175,7 @@ public class BattleTests
         string rival = Play.UniqueName("c7r");
         Play.NewPlayerAtHome(rival).Dispose();
         string name = Play.UniqueName("c7");
-        using GameSession game = AfterTutorialBattle(name);
+        using GameSession game = AtHome(name);
         game.Run("tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPvpMode", "wait 1", "tap UiSelectPvpMode.GoToShadowBattleMode");
         string shadow = game.WaitFor("labelRatingGet");
         Assert.Contains("playerRankValue \"500\"", shadow);
@@ -177,8 +187,8 @@ public class BattleTests
             game.Run("tap UIShadowBattle.RefreshOpponent", "wait 0.5");
             game.WaitFor("labelRatingGet");
         }
-        Assert.Contains("lblAmountBit \"1450\"", game.Send("screen"));
-        Assert.True(Server(name, u => u.Bits == 1450));
+        Assert.Contains("lblAmountBit \"1400\"", game.Send("screen"));
+        Assert.True(Server(name, u => u.Bits == 1400));
         string opponent = Server(name, u => u.Rating.ToString());
         game.Run("tap UIShadowBattle.PlayShadowFight");
         game.WaitFor("GameplayUi");
@@ -196,7 +206,7 @@ public class BattleTests
     public void C3_C4_EnemySkillHitsThenAPotionHeals()
     {
         string name = Play.UniqueName("c4");
-        using GameSession game = AfterTutorialBattle(name);
+        using GameSession game = AtHome(name);
         game.Run("tap UiHome.ShowWorkshopMenu", "wait 1", "tap UiWorkshopMenu.OpenAugmentation", "tap UiWorkshopMenu.OpenChoosePotion 0",
             "wait 0.3", "click itemListPrefab(Clone)/button");
         game.WaitFor("lblPotionSelectedname \"REPAIR KIT\"");

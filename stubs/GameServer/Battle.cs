@@ -20,6 +20,7 @@ namespace GameServer
     public static class Battle
     {
         public const string TutorialStage = "SE999"; // TutorialManager.OnClick512aClickBattle: no timer there
+        private const string TutorialKit = "IM047,2;IM048,2"; // what the tutorial's win adds besides the drops (GameManager.SetDefaultItem)
         private const int SecondsPerWave = 60;         // the battle length the client gives a shadow battle (GameManager.ProcessShadowFight)
 
         public static void Handle(Session s, ISFSObject q, SFSObject r)
@@ -75,7 +76,11 @@ namespace GameServer
             {
                 items = Roll(st, sid);
                 st.GiveAll(u, items);
-                if (!u.Stages.TryGetValue(sid, out record)) u.Stages[sid] = record = new int[2];
+                if (!u.Stages.TryGetValue(sid, out record))
+                {
+                    u.Stages[sid] = record = new int[2];
+                    if (sid == TutorialStage) st.GiveAll(u, State.ParseItems(TutorialKit));
+                }
                 record[0]++;
                 bool boss = (int)stage["t"] == 2;
                 Activity.Advance(st, u, Activity.Achievement, boss ? 2 : 3, 1); // CLEAR_BOSS_STAGE / CLEAR_NORMAL_STAGE
