@@ -210,7 +210,7 @@ public class BattleTests
         game.Run("tap UiHome.ShowWorkshopMenu", "wait 1", "tap UiWorkshopMenu.OpenAugmentation", "tap UiWorkshopMenu.OpenChoosePotion 0",
             "wait 0.3", "click itemListPrefab(Clone)/button");
         game.WaitFor("lblPotionSelectedname \"REPAIR KIT\"");
-        game.Run("tap UiWorkshopMenu.SelectEquipPotion", "tap UiWorkshopMenu.SetPotion", "tap UiWorkshopMenu.ClosePopUp",
+        game.Run("tap UiWorkshopMenu.SelectEquipPotion", "tap UiWorkshopMenu.SetPotion", "tap UiWorkshopMenu.ClosePopUp", "tap UiHeader.ClickBackButton",
             "tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPveMode", "tap UiSelectPveMode.ShowPveNormalMode");
         game.WaitFor("TRAINING GROUND");
         game.Run("tap StageList.ShowPopUp", "wait 1", "tap UiPveStageSelection.ToBattle");
