@@ -117,7 +117,6 @@ namespace GameServer
     // One gyro in a fight, with its stats from gyroDetails.
     public class Fighter
     {
-        public readonly string Gyro;
         public readonly string[] Skills;
         public readonly int MaxHp;
         public int Hp, Atk, Armor;
@@ -126,7 +125,6 @@ namespace GameServer
 
         public Fighter(JObject g)
         {
-            Gyro = (string)g["id"];
             Skills = ((string)g["s"] ?? "").Split(',');
             Hp = MaxHp = (int)g["hp"];
             Atk = (int)g["atk"];
@@ -143,11 +141,11 @@ namespace GameServer
         public static readonly Random Dice = new Random();
         private static readonly Dictionary<User, Fight> fights = new Dictionary<User, Fight>();
 
-        public readonly State St;
-        public readonly User U;
-        public readonly string Cmd, StageId;
+        private readonly State St;
+        private readonly User U;
+        private readonly string Cmd, StageId;
         public readonly string[] Enemies;
-        public readonly Dictionary<int, Fighter> Side = new Dictionary<int, Fighter>();
+        private readonly Dictionary<int, Fighter> Side = new Dictionary<int, Fighter>();
         public Action<bool, JObject, SFSObject> OnEnd; // adds its results to END (N_BattleResult j, and the END message)
         public int Wave;
         private readonly int seconds, waveDelay;
@@ -322,8 +320,11 @@ namespace GameServer
                 return;
             }
             int stat = (int)potion["st"], v = (int)potion["v"];
-            if (stat == 5) v = Math.Min(v, p.MaxHp - p.Hp); // HP: heals up to the gyro's full HP
-            if (stat == 5) p.Hp += v;
+            if (stat == 5)
+            {
+                v = Math.Min(v, p.MaxHp - p.Hp); // HP: heals up to the gyro's full HP
+                p.Hp += v;
+            }
             else if (stat == 1) p.Atk += v;
             else if (stat == 7) p.Armor += v;
             r.PutInt("st", stat);
@@ -331,6 +332,7 @@ namespace GameServer
             r.PutUtfString("ii", id);
         }
 
+        // The HP stat (5) of a gyro of the battle: the HP the server holds now.
         private void GetStat(int index, int stat, SFSObject r)
         {
             Fighter g;

@@ -46,13 +46,14 @@ namespace GameServer
                     break;
                 case 104:
                 case 105:
-                    if (c == 105 && l.Free <= 0 && !st.Take(u, State.Bit, RefreshPrice))
+                    if (c == 105 && l.Free <= 0 && st.Count(u, State.Bit) < RefreshPrice)
                         Server.Fail(r, "Not enough bits");
                     else if (!Pick(st, u, l, c == 105))
                         Server.Fail(r, "No opponent yet");
                     else
                     {
                         if (c == 105 && l.Free > 0) l.Free--;
+                        else if (c == 105) st.Take(u, State.Bit, RefreshPrice);
                         r.PutUtfString("j", Json(UserData(st, u, l)));
                     }
                     break;
