@@ -223,5 +223,30 @@ public class BattleTests
         Assert.DoesNotContain("playerStat/lblHP \"295\"", healed);
         Assert.True(Server(name, u => u.Items["IM046"] == 4));
     }
+
+    [Fact]
+    public void C2_AStageNeedsItsEnergy()
+    {
+        string name = Play.UniqueName("c2e");
+        GameSession first = Play.NewPlayerAtHome(name);
+        first.WaitFor("lblPlayerName \"" + name + "\"");
+        first.Dispose();
+        State st = GameSession.Server.State;
+        lock (st)
+        {
+            User u = st.ByNick(name);
+            UserActivity.Step(u, 8);
+            u.Energy = 3;
+            u.EnergyAt = State.NowMs / 1000;
+        }
+        using GameSession game = new GameSession(first.Prefs);
+        game.WaitFor("Home(Clone)/lblGyroName");
+        game.Run("tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPveMode", "tap UiSelectPveMode.ShowPveNormalMode");
+        game.WaitFor("TRAINING GROUND");
+        string refused = game.Run("tap StageList.ShowPopUp", "wait 1", "tap UiPveStageSelection.ToBattle", "wait 1", "screen");
+        Assert.Contains("NotEnoughtEnergyPopUp(Clone)/lblEnergyValue \"5\"", refused);
+        Assert.DoesNotContain("GameplayUi", refused);
+        Assert.True(Server(name, u => u.Energy == 3 && !u.InBattle));
+    }
 }
 
