@@ -219,8 +219,8 @@ public class BattleTests
         game.WaitFor("playerStat/lblHP \"295\"", 20);
         Assert.True(Server(name, u => u.Items["IM046"] == 5));
         game.Run("tap UiGameplay.UsePotion 0");
-        string healed = game.WaitFor("labelpotionValue_0 \"4\"");
-        Assert.DoesNotContain("playerStat/lblHP \"295\"", healed);
+        // A repair kit heals 300 (data/potions.json).
+        Assert.Contains("playerStat/lblHP \"595\"", game.WaitFor("labelpotionValue_0 \"4\""));
         Assert.True(Server(name, u => u.Items["IM046"] == 4));
     }
 

@@ -119,14 +119,14 @@ namespace GameServer
     {
         public readonly string[] Skills;
         public readonly int MaxHp;
-        public int Hp, Atk, Armor;
+        public int Hp, Told, Atk, Armor; // Told: the HP the client shows, as the server's answers moved it
         public DateTime InvincibleUntil;
         public readonly Dictionary<string, DateTime> ReadyAt = new Dictionary<string, DateTime>();
 
         public Fighter(JObject g)
         {
             Skills = ((string)g["s"] ?? "").Split(',');
-            Hp = MaxHp = (int)g["hp"];
+            Hp = Told = MaxHp = (int)g["hp"];
             Atk = (int)g["atk"];
             Armor = (int)g["amr"];
         }
@@ -266,6 +266,7 @@ namespace GameServer
                         // A hit of the actor's attack for each second of the skill's cooldown, less the target's armor.
                         int damage = t.InvincibleUntil > now ? 0 : Math.Min(t.Hp, Math.Max(1, a.Atk * cd - t.Armor));
                         t.Hp -= damage;
+                        t.Told -= damage;
                         if (target == Player) taken += damage;
                         else dealt += damage;
                         stats.Add(Stat(16, damage, 0, sdi, target)); // DAMAGE
@@ -324,6 +325,7 @@ namespace GameServer
             {
                 v = Math.Min(v, p.MaxHp - p.Hp); // HP: heals up to the gyro's full HP
                 p.Hp += v;
+                p.Told += v;
             }
             else if (stat == 1) p.Atk += v;
             else if (stat == 7) p.Armor += v;
@@ -332,7 +334,8 @@ namespace GameServer
             r.PutUtfString("ii", id);
         }
 
-        // The HP stat (5) of a gyro of the battle: the HP the server holds now.
+        // The HP stat (5) of a gyro of the battle: the HP it gained that the client has not been told
+        // of (the client adds the answer after a potion and for a heal over time, GameManager's N_Stat branch).
         private void GetStat(int index, int stat, SFSObject r)
         {
             Fighter g;
@@ -342,8 +345,9 @@ namespace GameServer
                 return;
             }
             r.PutInt("st", stat);
-            r.PutInt("v", g.Hp);
+            r.PutInt("v", g.Hp - g.Told);
             r.PutInt("i", index);
+            g.Told = g.Hp;
         }
 
         // END, pushed (r null) or as the reply to the player's quit.
