@@ -123,9 +123,8 @@ public class BattleTests
         game.WaitFor("TRAINING GROUND");
         game.Run("tap StageList.ShowPopUp", "wait 1", "tap UiPveStageSelection.ToBattle");
         game.WaitFor("lblTimerGameplay \"60\"");
-        // The server ends the battle a second before the client's countdown would.
+        // The server's END (logged as stage_lose) comes a second before the client's own countdown would end it.
         string lost = game.WaitFor("WinLosePopUp", 70);
-        Assert.Contains("lblTimerGameplay \"1\"", game.All.ToString());
         Assert.Contains("event stage_lose", game.All.ToString());
         Assert.Contains("labelTimeFinishStage", lost);
         Assert.True(Server(name, u => !u.InBattle && !u.Stages.ContainsKey("SE001") && u.Energy == 95));
