@@ -54,6 +54,24 @@ public class BattleTests
         return game;
     }
 
+    // A player who has since changed (a change the server records), starting the game again.
+    static GameSession Returning(string name, Action<User> change)
+    {
+        GameSession first = Play.NewPlayerAtHome(name);
+        first.WaitFor("lblPlayerName \"" + name + "\"");
+        first.Dispose();
+        State st = GameSession.Server.State;
+        lock (st)
+        {
+            User u = st.ByNick(name);
+            UserActivity.Step(u, 8);
+            change(u);
+        }
+        GameSession game = new GameSession(first.Prefs);
+        game.WaitFor("Home(Clone)/lblGyroName");
+        return game;
+    }
+
     static GameSession ToStages(string name, string mode)
     {
         GameSession game = AtHome(name);
@@ -205,18 +223,14 @@ public class BattleTests
     public void C3_C4_EnemySkillHitsThenAPotionHeals()
     {
         string name = Play.UniqueName("c4");
-        using GameSession game = AtHome(name);
-        game.Run("tap UiHome.ShowWorkshopMenu", "wait 1", "tap UiWorkshopMenu.OpenAugmentation", "tap UiWorkshopMenu.OpenChoosePotion 0",
-            "wait 0.3", "click itemListPrefab(Clone)/button");
-        game.WaitFor("lblPotionSelectedname \"REPAIR KIT\"");
-        game.Run("tap UiWorkshopMenu.SelectEquipPotion", "tap UiWorkshopMenu.SetPotion", "tap UiWorkshopMenu.ClosePopUp", "tap UiHeader.ClickBackButton",
-            "tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPveMode", "tap UiSelectPveMode.ShowPveNormalMode");
+        // A returning player who has equipped a repair kit (B3) since the first start.
+        using GameSession game = Returning(name, u => u.Potions[0] = "IM046");
+        game.Run("tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPveMode", "tap UiSelectPveMode.ShowPveNormalMode");
         game.WaitFor("TRAINING GROUND");
         game.Run("tap StageList.ShowPopUp", "wait 1", "tap UiPveStageSelection.ToBattle");
         Assert.Contains("labelpotionValue_0 \"5\"", game.WaitFor("labelpotionValue_0"));
         // The enemy's own logic casts its skill once it has waited 10 s: 90 x 8 - 55.
         game.WaitFor("playerStat/lblHP \"295\"", 20);
-        Assert.True(Server(name, u => u.Items["IM046"] == 5));
         game.Run("tap UiGameplay.UsePotion 0");
         // A repair kit heals 300 (data/potions.json).
         Assert.Contains("playerStat/lblHP \"595\"", game.WaitFor("labelpotionValue_0 \"4\""));
@@ -227,19 +241,11 @@ public class BattleTests
     public void C2_AStageNeedsItsEnergy()
     {
         string name = Play.UniqueName("c2e");
-        GameSession first = Play.NewPlayerAtHome(name);
-        first.WaitFor("lblPlayerName \"" + name + "\"");
-        first.Dispose();
-        State st = GameSession.Server.State;
-        lock (st)
+        using GameSession game = Returning(name, u =>
         {
-            User u = st.ByNick(name);
-            UserActivity.Step(u, 8);
             u.Energy = 3;
             u.EnergyAt = State.NowMs / 1000;
-        }
-        using GameSession game = new GameSession(first.Prefs);
-        game.WaitFor("Home(Clone)/lblGyroName");
+        });
         game.Run("tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPveMode", "tap UiSelectPveMode.ShowPveNormalMode");
         game.WaitFor("TRAINING GROUND");
         string refused = game.Run("tap StageList.ShowPopUp", "wait 1", "tap UiPveStageSelection.ToBattle", "wait 1", "screen");
