@@ -764,6 +764,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
     {
         if (newName != UserDataManager.Nickname)
         {
+            X_Client.Instance.CommandManager.Register(newName);
         }
         else
         {
@@ -1238,6 +1239,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
         if (packet.status == 1)
         {
             SingletonMonoBehaviour<UIManager>.Instance.ActivateLoadingProcess(false);
+            if (packet.msg != string.Empty) UserDataManager.Instance.UpdateNickname(packet.msg);
             if (isTutorial || UserDataManager.Instance.GetPuser().TutorialStep < 8)
             {
                 if (tutorialManager != null)
@@ -2401,7 +2403,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
                 SingletonMonoBehaviour<UIManager>.Instance.RefreshInventoryNItem(n_items[i], n_items[i].Quantity);
                 SingletonMonoBehaviour<UIManager>.Instance.GetShop().OpenPurchasedIAPPopUp(p_items[i], n_items[i].Quantity);
               
-                string sku = SingletonMonoBehaviour<ResourceManager>.Instance.GetSKUFromItemName(p_items[i].id, p_items[i].quantity);
+                string sku = SingletonMonoBehaviour<ResourceManager>.Instance.GetSKUFromItemName(p_items[i].id, n_items[i].Quantity);
                 if (!sku.Equals(string.Empty)) {
                     
                     SingletonMonoBehaviour<UIManager>.Instance.GetOfferPopup().Hide();

@@ -131,12 +131,12 @@ namespace GameServer
             return st.Users.Values.Where(x => x.Nick != "").OrderByDescending(x => x.Rating).ThenBy(x => x.Id);
         }
 
-        // N_ShadowBattleInformation.
+        // N_ShadowBattleInformation: rp is the place on the leaderboard.
         private static JObject Info(State st, User u)
         {
             return new JObject
             {
-                ["uid"] = u.Id, ["r"] = u.Rating, ["rp"] = 1 + st.Users.Values.Count(x => x.Nick != "" && x.Rating > u.Rating),
+                ["uid"] = u.Id, ["r"] = u.Rating, ["rp"] = Ranked(st).ToList().IndexOf(u) + 1,
                 ["geid"] = u.Gyro, ["n"] = u.Nick, ["ain"] = u.Avatar,
             };
         }
