@@ -3,6 +3,7 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GameServer;
 using Xunit;
 
@@ -23,9 +24,11 @@ public class BattleTests
             "tap TutorialManager.OnClick59ClickBattleMode", "wait 1", "tap TutorialManager.OnClick510aSelectStage",
             "tap TutorialManager.OnClick512aClickBattle");
         game.WaitFor("lblEnemyName \"VORTEX\"");
+        int bits = Server(name, u => u.Bits);
         game.Run("wait 1.5", "tap TutorialManager.StartBatlleGameplay");
         FightToEnd(game);
         Assert.Contains("rightDesc \"X50 Bit\"", game.WaitFor("WinLosePopUp"));
+        Assert.Equal(bits + 50, Server(name, u => u.Bits));
         game.Run("tap UiWinLosePopUp.ContinueButton", "wait 1", "tap TutorialManager.OnClickContinueWinTutorial",
             "tap TutorialManager.OnClick632OpenGyropedia", "wait 1", "tap TutorialManager.OnFinishTutorial");
         game.WaitFor("lblGyroName \"TEMPEST\"");
@@ -79,6 +82,9 @@ public class BattleTests
         return game;
     }
 
+    static int HeaderBits(GameSession game) =>
+        int.Parse(Regex.Match(game.Send("screen"), "lblAmountBit \"(\\d+)\"").Groups[1].Value);
+
     static T Server<T>(string nick, Func<User, T> read)
     {
         State st = GameSession.Server.State;
@@ -90,7 +96,6 @@ public class BattleTests
     {
         string name = Play.UniqueName("c8");
         using GameSession game = AfterTutorialBattle(name);
-        Assert.Contains("lblAmountBit \"1550\"", game.Send("screen"));
         Assert.True(Server(name, u => u.Tutorial >= 3 && u.Stages.ContainsKey("SE999") && !u.InBattle && u.Items["IM047"] == 2 && u.Items["IM048"] == 2));
     }
 
@@ -119,6 +124,7 @@ public class BattleTests
         string name = Play.UniqueName("c2");
         using GameSession game = ToStages(name, "ShowPveNormalMode");
         game.WaitFor("TRAINING GROUND");
+        int bits = Server(name, u => u.Bits), shown = HeaderBits(game);
         game.Run("tap StageList.ShowPopUp", "wait 1", "tap UiPveStageSelection.ToBattle");
         string start = game.WaitFor("lblTimerGameplay \"5");
         Assert.Contains("enemyStat/lblHP \"900\"", start);
@@ -128,8 +134,9 @@ public class BattleTests
         string won = FightToEnd(game);
         Assert.Contains("rightDesc \"X100 Bit\"", won);
         game.WaitFor("labelDamageOutPut \"900\"");
-        Assert.True(Server(name, u => u.Stages.ContainsKey("SE001") && u.Energy == 95 && u.Bits == 1600));
-        Assert.Contains("lblAmountBit \"1600\"", game.Run("tap UiWinLosePopUp.ContinueButton", "wait 1", "screen"));
+        Assert.True(Server(name, u => u.Stages.ContainsKey("SE001") && u.Energy == 95 && u.Bits == bits + 100));
+        game.Run("tap UiWinLosePopUp.ContinueButton", "wait 1");
+        Assert.Equal(shown + 100, HeaderBits(game));
         Assert.Contains("DUSTY ARENA", game.Send("screen"));
     }
 
@@ -199,14 +206,14 @@ public class BattleTests
         Assert.Contains("playerTierLabel \"Bronze\"", shadow);
         Assert.Contains("refreshPrice \"0\"", shadow);
         // Three free refreshes a day, then each costs bits.
+        int bits = Server(name, u => u.Bits), shown = HeaderBits(game);
         for (int i = 0; i < 4; i++)
         {
             game.Run("tap UIShadowBattle.RefreshOpponent", "wait 0.5");
             game.WaitFor("labelRatingGet");
         }
-        Assert.Contains("lblAmountBit \"1400\"", game.Send("screen"));
-        Assert.True(Server(name, u => u.Bits == 1400));
-        string opponent = Server(name, u => u.Rating.ToString());
+        Assert.Equal(shown - 100, HeaderBits(game));
+        Assert.True(Server(name, u => u.Bits == bits - 100));
         game.Run("tap UIShadowBattle.PlayShadowFight");
         game.WaitFor("GameplayUi");
         string won = FightToEnd(game);
