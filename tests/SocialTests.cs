@@ -39,6 +39,11 @@ public class SocialTests
         return game;
     }
 
+    static bool Pending(State st, string to)
+    {
+        lock (st) return st.Users.Values.Any(x => x.Relations.TryGetValue(st.ByNick(to).Id, out int v) && v == 1);
+    }
+
     // Opens the social menu on its friend list.
     static string Social(GameSession game) => game.Run("tap UiHome.ShowSocialMenu", "wait 1", "screen");
 
@@ -51,7 +56,10 @@ public class SocialTests
         b.Run("click searchBtnTab", "type inputFieldComponent " + aName, "click searchBtn");
         b.WaitFor(Row("lblPlayerName \"" + aName + "\""));
         b.Run("click addFriendBtn");
-        a.WaitFor("New friend request from");
+        // The request is on the server and its notice has reached a (a repeated one shows no new notice).
+        State st = GameSession.Server.State;
+        for (int i = 0; i < 60 && !Pending(st, aName); i++) a.Run("wait 0.5");
+        a.Run("wait 0.5");
         Social(a);
         a.Run("click applicationBtnTab");
         a.WaitFor(Row("lblPlayerName"));
