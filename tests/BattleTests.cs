@@ -9,8 +9,9 @@ using Xunit;
 
 public class BattleTests
 {
-    // C8's way: a new player fights the tutorial battle, then finishes the tutorial at home.
-    static GameSession AfterTutorialBattle(string name)
+    // C8: a new player fights the tutorial battle, then follows the tutorial through the workshop
+    // (convert, build, chip, potion) to the gyro it built, and home.
+    static GameSession ThroughTutorial(string name)
     {
         GameSession game = Play.NewGuestConnected();
         game.WaitFor("registerBtn");
@@ -29,9 +30,27 @@ public class BattleTests
         FightToEnd(game);
         Assert.Contains("rightDesc \"X50 Bit\"", game.WaitFor("WinLosePopUp"));
         Assert.Equal(bits + 50, Server(name, u => u.Bits));
+        Assert.Equal(3, Server(name, u => u.Tutorial));
         game.Run("tap UiWinLosePopUp.ContinueButton", "wait 1", "tap TutorialManager.OnClickContinueWinTutorial",
-            "tap TutorialManager.OnClick632OpenGyropedia", "wait 1", "tap TutorialManager.OnFinishTutorial");
-        game.WaitFor("lblGyroName \"TEMPEST\"");
+            "tap TutorialManager.OnClick62GoToWorkshop", "wait 1", "tap TutorialManager.OnClick66OnClickConvert",
+            "tap TutorialManager.OnClick611OpenChooseBlueprint", "wait 0.3", "click itemListPrefab(Clone)/button",
+            "tap UiWorkshopMenu.SelectRandomBlueprint", "tap UiWorkshopMenu.ClosePopUp", "tap TutorialManager.OnClick6112OpenChooseGyroData",
+            "wait 0.3", "click itemListPrefab(Clone)/button", "tap UiWorkshopMenu.SelectGyroData", "tap UiWorkshopMenu.ClosePopUp",
+            "tap TutorialManager.OnClick613Convert");
+        game.WaitFor("lblItemGetConvert \"NOVA BLUEPRINT\"");
+        game.Run("wait 1", "tap UiWorkshopMenu.ClosePopUp", "tap TutorialManager.OnClick616OpenBuild", "tap ItemListWorkshop.ShowDescription",
+            "tap UiWorkshopMenu.BuildBlueprint");
+        game.WaitFor("lblGetGyro \"You got Nova!\"");
+        game.Run("tap UiConvert.BackButton", "tap TutorialManager.OnBuildedGyro", "tap TutorialManager.OnClick621OpenAugmented",
+            "tap TutorialManager.OnClick623OpenChooseAugmented", "wait 0.3", "click itemListPrefab(Clone)/button",
+            "tap UiWorkshopMenu.SelectAugmentedChip", "tap UiWorkshopMenu.SetAugmented", "tap UiWorkshopMenu.ClosePopUp", "wait 1",
+            "tap TutorialManager.OnClick626OpenChoosePotion", "wait 0.3", "click itemListPrefab(Clone)/button",
+            "tap UiWorkshopMenu.SelectEquipPotion", "tap UiWorkshopMenu.SetPotion", "tap UiWorkshopMenu.ClosePopUp", "wait 1");
+        Assert.Equal(7, Server(name, u => u.Tutorial));
+        game.Run("tap TutorialManager.OnClick630OnClickBack", "wait 0.5", "tap TutorialManager.OnClick632OpenGyropedia", "wait 0.5",
+            "tap TutorialManager.OnClick633a", "tap UiManageGyroList.EvolveOnHome GD034", "wait 0.5",
+            "tap TutorialManager.OnClick639EquipGyro", "wait 1", "tap TutorialManager.OnFinishTutorial");
+        game.WaitFor("Home(Clone)/lblGyroName \"NOVA\"");
         return game;
     }
 
@@ -95,8 +114,9 @@ public class BattleTests
     public void C8_TutorialBattleEndsByServerEndAndFinishesAtHome()
     {
         string name = Play.UniqueName("c8");
-        using GameSession game = AfterTutorialBattle(name);
-        Assert.True(Server(name, u => u.Tutorial >= 3 && u.Stages.ContainsKey("SE999") && !u.InBattle && u.Items["IM047"] == 2 && u.Items["IM048"] == 2));
+        using GameSession game = ThroughTutorial(name);
+        Assert.True(Server(name, u => u.Tutorial == 8 && u.Gyro == "GD034" && u.Stages.ContainsKey("SE999") && !u.InBattle
+            && u.Items["IM047"] == 2 && u.Items["IM048"] == 2 && u.Potions[0] == "IM046"));
     }
 
     [Fact]

@@ -17,7 +17,8 @@ namespace GameServer
         // A new user's kit, as the tutorial implies: it converts a gyro data with the random
         // blueprint IM003 into the blueprint IM015 it then builds (UiWorkshopMenu.cs:3046), and
         // equips potion IM046 (the tutorial shows IM003 as 1 and IM046 as 5, DataViewManager.cs:150-165)
-        // and an augmentation chip (the first of item type 9).
+        // and an augmentation chip (the first of item type 9). The tutorial's stage SE999 drops the
+        // same kit, as the client takes its win's rewards for the whole inventory (UiWinLosePopUp.cs:198-210).
         private const string StartItems = "IM003,1;IM061,1;IM046,5";
         private const string RenameTool = "IM175"; // UiWorkshopMenu.UseToolsItem
 
