@@ -17,21 +17,8 @@ public class AccountTests
         lock (Server) change(Server.ByNick(name));
     }
 
-    // A returning player at home: new (Play), then at a new start, the tutorial counted as done on
-    // the server too (Play skips its battle and workshop steps, so home stays hidden at its end).
-    static GameSession AtHome(string name)
-    {
-        string prefs;
-        using (GameSession first = Play.NewPlayerAtHome(name))
-        {
-            first.WaitFor("lblPlayerName \"" + name + "\"");
-            prefs = first.Prefs;
-        }
-        OnServer(name, u => u.Tutorial = 8);
-        GameSession game = new GameSession(prefs);
-        game.WaitFor("btnMailbox");
-        return game;
-    }
+    // A returning player at home.
+    static GameSession AtHome(string name) => Play.Returning(name);
 
     static void Bind(GameSession game, string email)
     {

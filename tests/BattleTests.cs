@@ -66,37 +66,9 @@ public class BattleTests
         return game.WaitFor("WinLosePopUp", 1);
     }
 
-    // A new player past the tutorial, on the home screen (the header's gyro list and its back button lead there).
-    static GameSession AtHome(string name)
-    {
-        GameSession game = Play.NewPlayerAtHome(name);
-        game.WaitFor("lblPlayerName \"" + name + "\"");
-        game.Run("tap UiHeader.GoToGyroList", "wait 0.5", "tap UiHeader.ClickBackButton");
-        game.WaitFor("Home(Clone)/lblGyroName");
-        return game;
-    }
-
-    // A player who has since changed (a change the server records), starting the game again.
-    static GameSession Returning(string name, Action<User> change)
-    {
-        GameSession first = Play.NewPlayerAtHome(name);
-        first.WaitFor("lblPlayerName \"" + name + "\"");
-        first.Dispose();
-        State st = GameSession.Server.State;
-        lock (st)
-        {
-            User u = st.ByNick(name);
-            UserActivity.Step(u, 8);
-            change(u);
-        }
-        GameSession game = new GameSession(first.Prefs);
-        game.WaitFor("Home(Clone)/lblGyroName");
-        return game;
-    }
-
     static GameSession ToStages(string name, string mode)
     {
-        GameSession game = AtHome(name);
+        GameSession game = Play.AtHome(name);
         game.Run("tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPveMode", "tap UiSelectPveMode." + mode);
         return game;
     }
@@ -219,7 +191,7 @@ public class BattleTests
         string rival = Play.UniqueName("c7r");
         Play.NewPlayerAtHome(rival).Dispose();
         string name = Play.UniqueName("c7");
-        using GameSession game = AtHome(name);
+        using GameSession game = Play.AtHome(name);
         game.Run("tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPvpMode", "wait 1", "tap UiSelectPvpMode.GoToShadowBattleMode");
         string shadow = game.WaitFor("labelRatingGet");
         Assert.Contains("playerRankValue \"500\"", shadow);
@@ -251,7 +223,7 @@ public class BattleTests
     {
         string name = Play.UniqueName("c4");
         // A returning player who has equipped a repair kit (B3) since the first start.
-        using GameSession game = Returning(name, u => u.Potions[0] = "IM046");
+        using GameSession game = Play.Returning(name, u => u.Potions[0] = "IM046");
         game.Run("tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPveMode", "tap UiSelectPveMode.ShowPveNormalMode");
         game.WaitFor("TRAINING GROUND");
         game.Run("tap StageList.ShowPopUp", "wait 1", "tap UiPveStageSelection.ToBattle");
@@ -268,7 +240,7 @@ public class BattleTests
     public void C2_AStageNeedsItsEnergy()
     {
         string name = Play.UniqueName("c2e");
-        using GameSession game = Returning(name, u =>
+        using GameSession game = Play.Returning(name, u =>
         {
             u.Energy = 3;
             u.EnergyAt = State.NowMs / 1000;

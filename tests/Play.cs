@@ -2,6 +2,7 @@
 // (language, EULA, guest login, server, nickname, avatar, gyro) to the home screen.
 using System;
 using System.Threading;
+using GameServer;
 
 public static class Play
 {
@@ -35,6 +36,35 @@ public static class Play
             "tap TutorialManager.OnClick48aSelectGyro", "tap TutorialManager.OnClick49aConfirmationGyro", "wait 1",
             "tap TutorialManager.OnClick410aConfirmation", "tap TutorialManager.OnClick410bEnterStageTutorial",
             "tap TutorialManager.OnFinishTutorial");
+        return game;
+    }
+
+    // A new player past the tutorial, on the home screen (the header's gyro list and its back button lead there).
+    public static GameSession AtHome(string name)
+    {
+        GameSession game = NewPlayerAtHome(name);
+        game.WaitFor("lblPlayerName \"" + name + "\"");
+        game.Run("tap UiHeader.GoToGyroList", "wait 0.5", "tap UiHeader.ClickBackButton");
+        game.WaitFor("Home(Clone)/lblGyroName");
+        return game;
+    }
+
+    // A player who has since changed (a change the server records), starting the game again on the
+    // home screen; the server counts the tutorial as done, as the steps NewPlayerAtHome skips would.
+    public static GameSession Returning(string name, Action<User> change = null)
+    {
+        GameSession first = NewPlayerAtHome(name);
+        first.WaitFor("lblPlayerName \"" + name + "\"");
+        first.Dispose();
+        State st = GameSession.Server.State;
+        lock (st)
+        {
+            User u = st.ByNick(name);
+            UserActivity.Step(u, 8);
+            change?.Invoke(u);
+        }
+        GameSession game = new GameSession(first.Prefs);
+        game.WaitFor("Home(Clone)/lblGyroName");
         return game;
     }
 }

@@ -8,36 +8,12 @@ using Xunit;
 public class SocialTests
 {
     // New players past the tutorial, on the home screen, made side by side.
-    static GameSession[] AtHome(params string[] names)
-    {
-        return names.Select(name => Task.Run(() =>
-        {
-            GameSession game = Play.NewPlayerAtHome(name);
-            game.WaitFor("lblPlayerName \"" + name + "\"");
-            // The header's gyro icon opens the gyro list; its back button leads home.
-            game.Run("tap UiHeader.GoToGyroList", "wait 0.5", "tap UiHeader.ClickBackButton");
-            game.WaitFor("Home(Clone)/lblGyroName");
-            return game;
-        })).ToArray().Select(t => t.Result).ToArray();
-    }
+    static GameSession[] AtHome(params string[] names) =>
+        names.Select(name => Task.Run(() => Play.AtHome(name))).ToArray().Select(t => t.Result).ToArray();
 
     // A returning player who has earned these items (e.g. crystals from rewards) since the first start.
-    static GameSession Returning(string name, string items)
-    {
-        GameSession first = Play.NewPlayerAtHome(name);
-        first.WaitFor("lblPlayerName \"" + name + "\"");
-        first.Dispose();
-        State st = GameSession.Server.State;
-        lock (st)
-        {
-            User u = st.ByNick(name);
-            UserActivity.Step(u, 8);
-            st.GiveAll(u, State.ParseItems(items));
-        }
-        GameSession game = new GameSession(first.Prefs);
-        game.WaitFor("Home(Clone)/lblGyroName");
-        return game;
-    }
+    static GameSession Returning(string name, string items) =>
+        Play.Returning(name, u => GameSession.Server.State.GiveAll(u, State.ParseItems(items)));
 
     static bool Pending(State st, string to)
     {

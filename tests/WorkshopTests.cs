@@ -6,39 +6,20 @@ using Xunit;
 
 public class WorkshopTests
 {
-    // A new player past the tutorial, on the home screen (the header's gyro icon opens the gyro
-    // list, whose back button leads home).
-    static GameSession AtHome(string prefix, out string name)
-    {
-        name = Play.UniqueName(prefix);
-        GameSession game = Play.NewPlayerAtHome(name);
-        game.WaitFor("lblPlayerName \"" + name + "\"");
-        game.Run("tap UiHeader.GoToGyroList", "wait 0.5", "tap UiHeader.ClickBackButton");
-        game.WaitFor("Home(Clone)/lblGyroName");
-        return game;
-    }
+    static GameSession AtHome(string prefix, out string name) => Play.AtHome(name = Play.UniqueName(prefix));
 
     // A player whose items have since changed (earned in battles, which are not this area's, or
     // spent: a negative count), starting the game again.
     static GameSession Returning(string prefix, string changes, out string name, System.Action<User> since = null)
     {
-        name = Play.UniqueName(prefix);
-        GameSession first = Play.NewPlayerAtHome(name);
-        first.WaitFor("lblPlayerName \"" + name + "\"");
-        first.Dispose();
         State st = GameSession.Server.State;
-        lock (st)
+        return Play.Returning(name = Play.UniqueName(prefix), u =>
         {
-            User u = st.ByNick(name);
-            UserActivity.Step(u, 8);
             foreach (var item in State.ParseItems(changes))
                 if (item.Value < 0) st.Take(u, item.Key, -item.Value);
                 else st.Give(u, item.Key, item.Value);
             since?.Invoke(u);
-        }
-        GameSession game = new GameSession(first.Prefs);
-        game.WaitFor("Home(Clone)/lblGyroName");
-        return game;
+        });
     }
 
     // What the stand-in server holds for the player.

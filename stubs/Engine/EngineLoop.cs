@@ -132,6 +132,8 @@ namespace UnityEngine
             lock (printLock) capture = sb;
             try
             {
+                // Input reaches a frame after the Start of what the last frames made, as in Unity.
+                Lifecycle.RunStarts();
                 List<string> words = Split(line ?? "");
                 string rest = string.Join(" ", words.Skip(1));
                 switch (words.FirstOrDefault())
