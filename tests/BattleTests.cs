@@ -13,15 +13,8 @@ public class BattleTests
     // (convert, build, chip, potion) to the gyro it built, and home.
     static GameSession ThroughTutorial(string name)
     {
-        GameSession game = Play.NewGuestConnected();
-        game.WaitFor("registerBtn");
-        game.Run("tap TutorialManager.OnClick41aMakePlayerInfo", "type nickname " + name, "tap UiNickname.ClickRegister");
-        game.WaitFor("battleCardName \"" + name + "\"");
-        game.Run("tap TutorialManager.OnClick43aConfirmation", "tap avatar2:AvatarListTutorial.SelectAvatar", "wait 1",
-            "tap TutorialManager.OnClick47aSelectGyro", "tap gyroGD004:GyroListTutorial.SelectGyro",
-            "tap TutorialManager.OnClick48aSelectGyro", "tap TutorialManager.OnClick49aConfirmationGyro", "wait 1",
-            "tap TutorialManager.OnClick410aConfirmation", "tap TutorialManager.OnClick410bEnterStageTutorial",
-            "tap TutorialManager.OnClick52aClickBattle", "tap TutorialManager.OnClick57ClickPVE",
+        GameSession game = Play.NewPlayerInTutorial(name);
+        game.Run("tap TutorialManager.OnClick52aClickBattle", "tap TutorialManager.OnClick57ClickPVE",
             "tap TutorialManager.OnClick59ClickBattleMode", "wait 1", "tap TutorialManager.OnClick510aSelectStage",
             "tap TutorialManager.OnClick512aClickBattle");
         game.WaitFor("lblEnemyName \"VORTEX\"");

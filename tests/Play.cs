@@ -24,8 +24,8 @@ public static class Play
         return game;
     }
 
-    // A8: nickname, avatar and gyro of the tutorial, then its last step to the home screen.
-    public static GameSession NewPlayerAtHome(string name)
+    // A8: nickname, avatar and gyro of the tutorial, up to its stage.
+    public static GameSession NewPlayerInTutorial(string name)
     {
         GameSession game = NewGuestConnected();
         game.WaitFor("registerBtn");
@@ -34,8 +34,15 @@ public static class Play
         game.Run("tap TutorialManager.OnClick43aConfirmation", "tap avatar2:AvatarListTutorial.SelectAvatar", "wait 1",
             "tap TutorialManager.OnClick47aSelectGyro", "tap gyroGD004:GyroListTutorial.SelectGyro",
             "tap TutorialManager.OnClick48aSelectGyro", "tap TutorialManager.OnClick49aConfirmationGyro", "wait 1",
-            "tap TutorialManager.OnClick410aConfirmation", "tap TutorialManager.OnClick410bEnterStageTutorial",
-            "tap TutorialManager.OnFinishTutorial");
+            "tap TutorialManager.OnClick410aConfirmation", "tap TutorialManager.OnClick410bEnterStageTutorial");
+        return game;
+    }
+
+    // ...then the tutorial's last step to the home screen.
+    public static GameSession NewPlayerAtHome(string name)
+    {
+        GameSession game = NewPlayerInTutorial(name);
+        game.Run("tap TutorialManager.OnFinishTutorial");
         return game;
     }
 
