@@ -33,13 +33,13 @@ namespace GameServer
                     break;
                 case 4:
                     s.AchievementsLoaded = true;
-                    r.PutUtfString("j", Json(new JObject { ["c"] = st.Data("achievements") }));
+                    r.PutUtfString("j", State.Json(new JObject { ["c"] = st.Data("achievements") }));
                     break;
                 case 5:
-                    r.PutUtfString("j", Json(Counter(st, u, u.LastCounter == 0 ? Keys(st).FirstOrDefault() : u.LastCounter)));
+                    r.PutUtfString("j", State.Json(Counter(st, u, u.LastCounter == 0 ? Keys(st).FirstOrDefault() : u.LastCounter)));
                     break;
                 case 7:
-                    r.PutUtfString("j", Json(new JObject { ["c"] = new JArray(Keys(st).Select(k => Counter(st, u, k))) }));
+                    r.PutUtfString("j", State.Json(new JObject { ["c"] = new JArray(Keys(st).Select(k => Counter(st, u, k))) }));
                     break;
                 case 8:
                 case 9:
@@ -47,14 +47,14 @@ namespace GameServer
                     break;
                 case 10:
                     Reset(st, u);
-                    r.PutUtfString("j", Json(new JObject { ["c"] = new JArray(u.Claims.Select(kv => new JObject { ["id"] = kv.Key, ["ca"] = kv.Value })) }));
+                    r.PutUtfString("j", State.Json(new JObject { ["c"] = new JArray(u.Claims.Select(kv => new JObject { ["id"] = kv.Key, ["ca"] = kv.Value })) }));
                     break;
                 case 11:
                     JArray missions = new JArray(st.Data("missions").OfType<JObject>().Select(m => new JObject(m) { ["d"] = DateTime.Today.ToString("yyyy-MM-dd") }));
-                    r.PutUtfString("j", Json(new JObject { ["c"] = missions }));
+                    r.PutUtfString("j", State.Json(new JObject { ["c"] = missions }));
                     break;
                 case 12:
-                    r.PutUtfString("j", Json(new JObject { ["c"] = new JArray(u.Stages.Select(kv => new JObject { ["sid"] = kv.Key, ["w"] = kv.Value[0], ["l"] = kv.Value[1] })) }));
+                    r.PutUtfString("j", State.Json(new JObject { ["c"] = new JArray(u.Stages.Select(kv => new JObject { ["sid"] = kv.Key, ["w"] = kv.Value[0], ["l"] = kv.Value[1] })) }));
                     break;
                 case 13:
                     r.PutBool("bs", u.InBattle);
@@ -113,7 +113,7 @@ namespace GameServer
                 st.Give(u, (string)offer["iid"], (int)offer["q"]);
                 offer["c"] = ++u.AdsCount;
             }
-            if (c != 2) r.PutUtfString("j", Json(offer));
+            if (c != 2) r.PutUtfString("j", State.Json(offer));
         }
 
         private static void Claim(State st, User u, int type, string id, SFSObject r)
@@ -145,7 +145,7 @@ namespace GameServer
             st.Users.Remove(u.Uid);
             u.Uid = uid;
             st.Users[uid] = u;
-            r.PutUtfString("j", Json(login));
+            r.PutUtfString("j", State.Json(login));
         }
 
         // Missions count per day: a new day clears their counters and claims.
@@ -183,10 +183,8 @@ namespace GameServer
             SFSObject o = new SFSObject();
             o.PutInt("c", c);
             o.PutInt("s", 1);
-            o.PutUtfString("j", Json(counter));
+            o.PutUtfString("j", State.Json(counter));
             return o;
         }
-
-        private static string Json(JObject o) { return o.ToString(Newtonsoft.Json.Formatting.None); }
     }
 }

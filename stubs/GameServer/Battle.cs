@@ -90,7 +90,7 @@ namespace GameServer
             else if (u.Stages.TryGetValue(sid, out record)) record[1]++;
             int defeated = win ? f.Enemies.Length : f.Wave;
             if (defeated > 0) Activity.Advance(st, u, Activity.Achievement, 12, defeated); // DEFEAT_ENEMIES_PVE
-            j["its"] = new JArray(items.Select(kv => new JObject { ["id"] = kv.Key, ["q"] = kv.Value }));
+            j["its"] = State.ItemArray(items);
         }
 
         private static IEnumerable<JObject> Drops(State st, string sid)
@@ -273,7 +273,7 @@ namespace GameServer
                         break;
                     case 3:
                         t.InvincibleUntil = now.AddSeconds(cd / 2f);
-                        effects.Add(new JObject { ["v"] = 0, ["s"] = 3, ["d"] = cd / 2f, ["sdi"] = sdi, ["it"] = target }); // INVINCIBLE
+                        effects.Add(Stat(3, 0, cd / 2f, sdi, target)); // INVINCIBLE
                         break;
                 }
             }

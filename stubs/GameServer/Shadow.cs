@@ -36,13 +36,13 @@ namespace GameServer
             switch (c)
             {
                 case 101:
-                    r.PutUtfString("j", Json(new JObject { ["c"] = st.Data("shadowRewards") }));
+                    r.PutUtfString("j", State.Json(new JObject { ["c"] = st.Data("shadowRewards") }));
                     break;
                 case 102:
-                    r.PutUtfString("j", Json(Info(st, u)));
+                    r.PutUtfString("j", State.Json(Info(st, u)));
                     break;
                 case 103:
-                    r.PutUtfString("j", Json(new JObject { ["c"] = new JArray(Ranked(st).Take(10).Select(x => Info(st, x))) }));
+                    r.PutUtfString("j", State.Json(new JObject { ["c"] = new JArray(Ranked(st).Take(10).Select(x => Info(st, x))) }));
                     break;
                 case 104:
                 case 105:
@@ -54,7 +54,7 @@ namespace GameServer
                     {
                         if (c == 105 && l.Free > 0) l.Free--;
                         else if (c == 105) st.Take(u, State.Bit, RefreshPrice);
-                        r.PutUtfString("j", Json(UserData(st, u, l)));
+                        r.PutUtfString("j", State.Json(UserData(st, u, l)));
                     }
                     break;
                 case 6:
@@ -92,9 +92,9 @@ namespace GameServer
                 Activity.Advance(st, u, Activity.Mission, 8, 1);      // WIN_SHADOW_BATTLE
                 Activity.Advance(st, u, Activity.Achievement, 11, 1); // DEFEAT_ENEMIES_PVP
             }
-            j["its"] = new JArray(items.Select(kv => new JObject { ["id"] = kv.Key, ["q"] = kv.Value }));
-            end.PutUtfString("j2", Json(Info(st, u)));
-            end.PutUtfString("j3", Json(UserData(st, u, Of(u))));
+            j["its"] = State.ItemArray(items);
+            end.PutUtfString("j2", State.Json(Info(st, u)));
+            end.PutUtfString("j3", State.Json(UserData(st, u, Of(u))));
         }
 
         private static Ladder Of(User u)
@@ -147,7 +147,5 @@ namespace GameServer
             int[] stake = Stake(u, l.Opponent);
             return new JObject { ["fc"] = l.Free, ["rat"] = stake[0], ["rad"] = stake[1], ["refp"] = RefreshPrice, ["sbi"] = Info(st, l.Opponent) };
         }
-
-        private static string Json(JObject o) { return o.ToString(Newtonsoft.Json.Formatting.None); }
     }
 }

@@ -214,8 +214,16 @@ namespace GameServer
         // N_Items JSON: {"c":[{"id","q"}]}.
         public static string NItems(IEnumerable<KeyValuePair<string, int>> items)
         {
-            return new JObject { ["c"] = new JArray(items.Select(kv => new JObject { ["id"] = kv.Key, ["q"] = kv.Value })) }.ToString(Newtonsoft.Json.Formatting.None);
+            return Json(new JObject { ["c"] = ItemArray(items) });
         }
+
+        // N_Item[]: [{"id","q"}].
+        public static JArray ItemArray(IEnumerable<KeyValuePair<string, int>> items)
+        {
+            return new JArray(items.Select(kv => new JObject { ["id"] = kv.Key, ["q"] = kv.Value }));
+        }
+
+        public static string Json(JObject o) { return o.ToString(Newtonsoft.Json.Formatting.None); }
 
         public static List<KeyValuePair<string, int>> One(string id, int q)
         {
