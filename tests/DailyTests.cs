@@ -40,11 +40,6 @@ public class DailyTests
         u.DailyLast = u.DailyStart = DateTime.Today.AddDays(-1);
     }
 
-    static int Count(string name, string item)
-    {
-        lock (State) return State.Count(State.ByNick(name), item);
-    }
-
     [Fact]
     public void E1_DailyRewardShownAfterTheNewsAndAddedOncePerDay()
     {
@@ -61,7 +56,7 @@ public class DailyTests
         next.WaitFor("nextButtonOn");
         next.Run("tap UiNewsPopup.Hide", "wait 1");
         Assert.Contains("lblValue \"x2\"", next.WaitFor("lblItemName \"REPAIR KIT\""));
-        Assert.Equal(7, Count(name, "IM046"));
+        Assert.Equal(7, Play.Count(name, "IM046"));
 
         // Another start the same day brings nothing more.
         next.Dispose();
@@ -69,7 +64,7 @@ public class DailyTests
         same.WaitFor("nextButtonOn");
         same.Run("tap UiNewsPopup.Hide", "wait 1");
         Assert.DoesNotContain("RewardPopUp", same.WaitFor("btnMailbox"));
-        Assert.Equal(7, Count(name, "IM046"));
+        Assert.Equal(7, Play.Count(name, "IM046"));
     }
 
     [Fact]
@@ -119,7 +114,7 @@ public class DailyTests
         Assert.Contains("lblMissionCounter \"Collect: <color=#00ff0f>1000</color>/<color=#00ff0f>1000</color>\"", screen);
         game.Run("tap MissionList.ClaimMission");
         Assert.Contains("lblValue \"x1\"", game.WaitFor("lblItemName \"ENERGY PACK S\""));
-        Assert.Equal(1, Count(name, "IM131"));
+        Assert.Equal(1, Play.Count(name, "IM131"));
     }
 
     [Fact]
@@ -133,8 +128,8 @@ public class DailyTests
         game.WaitFor("lblAmountBit \"2000\"");
         // The claimed row moves last; the first row is now "Regular", 1 of 3 days.
         game.Run("tap UiAchievement.CloseRewardPopUp", "wait 1", "tap AchievementList.ClaimAchievement", "wait 1");
-        Assert.Equal(2000, Count(name, "IM001"));
-        Assert.Equal(0, Count(name, "IM087"));
+        Assert.Equal(2000, Play.Count(name, "IM001"));
+        Assert.Equal(0, Play.Count(name, "IM087"));
         lock (State)
         {
             User u = State.ByNick(name);
@@ -208,7 +203,7 @@ public class DailyTests
         game.WaitFor("That nickname is already taken");
         game.Run("tap UiMessagePopup.YesButton", "type nameInputField " + renamed, "tap UIRenamePopup.SubmitName");
         game.WaitFor("lblPlayerName \"" + renamed + "\"");
-        Assert.Equal(0, Count(renamed, "IM175"));
+        Assert.Equal(0, Play.Count(renamed, "IM175"));
         // The tool is used up.
         game.Run("type nameInputField " + renamed + "X", "tap UIRenamePopup.SubmitName");
         game.WaitFor("You need a rename tool");

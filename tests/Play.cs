@@ -46,6 +46,13 @@ public static class Play
         return game;
     }
 
+    // How many of an item the stand-in server holds for the player.
+    public static int Count(string name, string item)
+    {
+        State st = GameSession.Server.State;
+        lock (st) return st.Count(st.ByNick(name), item);
+    }
+
     // A new player past the tutorial, on the home screen (the header's gyro list and its back button lead there).
     public static GameSession AtHome(string name)
     {

@@ -297,7 +297,6 @@ public class SocialTests
         ga.Run("tap UiWorkshopMenu.UseToolsItem", "type inputField Hello everyone", "tap UiPublicBroadcast.SendBroadcast");
         Assert.Contains("Broadcast(Clone)/lblSender \"" + a + "\"", gb.WaitFor("Broadcast(Clone)/lblMessage \"Hello everyone\""));
         ga.WaitFor("Broadcast(Clone)/lblMessage \"Hello everyone\"");
-        State st = GameSession.Server.State;
-        lock (st) Assert.Equal(0, st.Count(st.ByNick(a), "IM176"));
+        Assert.Equal(0, Play.Count(a, "IM176"));
     }
 }

@@ -22,13 +22,6 @@ public class WorkshopTests
         });
     }
 
-    // What the stand-in server holds for the player.
-    static int Count(string name, string item)
-    {
-        State st = GameSession.Server.State;
-        lock (st) return st.Count(st.ByNick(name), item);
-    }
-
     static User Player(string name)
     {
         State st = GameSession.Server.State;
@@ -122,7 +115,7 @@ public class WorkshopTests
         Assert.DoesNotContain("nameAugmentedChip_2 \"Locked\"", screen);
         Assert.Contains("nameAugmentedChip_3 \"Locked\"", screen);
         Assert.Equal("0", Player(name).Chips[2]);
-        Assert.Equal(2404, Count(name, "IM001"));
+        Assert.Equal(2404, Play.Count(name, "IM001"));
         // The next slot costs 16000.
         game.Run("tap UiWorkshopMenu.OpenChooseAugmented 3");
         game.WaitFor("labelPriceSlot \"16000\"");
@@ -137,7 +130,7 @@ public class WorkshopTests
         game.Run("tap UiWorkshopMenu.BuildBlueprint");
         game.WaitFor("lblGetGyro \"You got Nova!\"");
         Assert.Contains("GD034", Player(name).Gyros);
-        Assert.Equal(0, Count(name, "IM015"));
+        Assert.Equal(0, Play.Count(name, "IM015"));
 
         game.Run("tap UiConvert.BackButton", "wait 0.5", "tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowManageGyroList",
             "click toggleOwned", "tap GyroListItem.ClickBtn");
@@ -145,7 +138,7 @@ public class WorkshopTests
         game.Run("tap UiManageGyroInfo.EvolveButton");
         game.WaitFor("lblGetGyro \"Tempest evolved to <color=#BA68C8>Mega</color>!\"");
         Assert.Contains("GD005", Player(name).Gyros);
-        Assert.Equal(0, Count(name, "IM020"));
+        Assert.Equal(0, Play.Count(name, "IM020"));
     }
 
     [Fact]
@@ -161,14 +154,14 @@ public class WorkshopTests
         string got = game.WaitFor("youGotPopUp/containerItemUnpack1/itemsListPrefab(Clone)/amountLbl \"x3000\"");
         Assert.Contains("labelName \"Bit\"", got);
         game.WaitFor("lblAmountBit \"4500\"");
-        Assert.Equal(0, Count(name, "IM089"));
-        Assert.Equal(4500, Count(name, "IM001"));
+        Assert.Equal(0, Play.Count(name, "IM089"));
+        Assert.Equal(4500, Play.Count(name, "IM001"));
 
         // A potion does nothing outside a battle: the server says so and keeps it.
         game.Run("tap UiWorkshopMenu.ClosePopUp", "click togglePotion", "tap UiWorkshopMenu.OpenInventoryPotion",
             "tap ItemListWorkshop.ShowDescription", "tap UiWorkshopMenu.UseItem");
         game.WaitFor("lblMessage \"This item cannot be used now\"");
-        Assert.Equal(5, Count(name, "IM046"));
+        Assert.Equal(5, Play.Count(name, "IM046"));
     }
 
     [Fact]
@@ -182,8 +175,8 @@ public class WorkshopTests
         string screen = game.WaitFor("lblAmountBit \"1540\"");
         Assert.Contains("sold \"Sold for 40 Bit\"", screen);
         game.WaitFor("amountLabel \"3\"");
-        Assert.Equal(3, Count(name, "IM046"));
-        Assert.Equal(1540, Count(name, "IM001"));
+        Assert.Equal(3, Play.Count(name, "IM046"));
+        Assert.Equal(1540, Play.Count(name, "IM001"));
     }
 
     [Fact]
@@ -197,8 +190,8 @@ public class WorkshopTests
         game.WaitFor("getConvertName \"NOVA BLUEPRINT\"");
         game.Run("tap UiWorkshopMenu.ConvertGyroData");
         game.WaitFor("lblItemGetConvert \"NOVA BLUEPRINT\"");
-        Assert.Equal(1, Count(name, "IM015"));
-        Assert.Equal(0, Count(name, "IM003") + Count(name, "IM061"));
+        Assert.Equal(1, Play.Count(name, "IM015"));
+        Assert.Equal(0, Play.Count(name, "IM003") + Play.Count(name, "IM061"));
     }
 
     [Fact]
@@ -214,8 +207,8 @@ public class WorkshopTests
         Assert.Contains("getConvertName \"RANDOM BLUEPRINT\"", game.Send("screen"));
         game.Run("tap UiWorkshopMenu.ConvertGyroData");
         game.WaitFor("lblItemGetConvert \"RANDOM BLUEPRINT\"");
-        Assert.Equal(0, Count(name, "IM049"));
-        Assert.Equal(1, Count(name, "IM003"));
+        Assert.Equal(0, Play.Count(name, "IM049"));
+        Assert.Equal(1, Play.Count(name, "IM003"));
     }
 
     [Fact]
@@ -237,13 +230,13 @@ public class WorkshopTests
         string bought = game.WaitFor("labelItemQuantity \"x2\"");
         Assert.Contains("labelItemName \"RANDOM BLUEPRINT\"", bought);
         game.WaitFor("lblAmountBit \"600\"");
-        Assert.Equal(3, Count(name, "IM003") + Count(name, "IM015"));
+        Assert.Equal(3, Play.Count(name, "IM003") + Play.Count(name, "IM015"));
 
         // A Nova blueprint costs crystals the player does not have.
         game.Run("tap UiShopMenu.ClosePurchasedPopUp", "tap UiShopMenu.ShowEliteShop", "wait 0.3", "click shopVerticalPrefab(Clone)/button",
             "tap UiShopMenu.BuyItem");
         game.WaitFor("lblMessageTitle \"NOT ENOUGH CRYSTALS\"");
-        Assert.Equal(0, Count(name, "IM004"));
+        Assert.Equal(0, Play.Count(name, "IM004"));
     }
 
     [Fact]
@@ -256,15 +249,15 @@ public class WorkshopTests
         game.Run("tap UiShopMenu.BuyItem");
         game.WaitFor("lblAmountBit \"2500\"");
         Assert.Contains("lblAmountCrystal \"50\"", game.Send("screen"));
-        Assert.Equal(2500, Count(name, "IM001"));
-        Assert.Equal(0, Count(name, "IM088"));
+        Assert.Equal(2500, Play.Count(name, "IM001"));
+        Assert.Equal(0, Play.Count(name, "IM088"));
 
         game.Run("tap UiShopMenu.ClosePurchasedPopUp", "tap UiShopMenu.ShowBattleShop", "wait 0.3", "click shopVerticalPrefab(Clone)/button");
         game.WaitFor("popUpPrice \"7\"");
         game.Run("tap UiShopMenu.BuyItem");
         game.WaitFor("labelValueBattleToken \"43\"");
-        Assert.Equal(1, Count(name, "IM018"));
-        Assert.Equal(43, Count(name, "IM174"));
+        Assert.Equal(1, Play.Count(name, "IM018"));
+        Assert.Equal(43, Play.Count(name, "IM174"));
     }
 
     [Fact]
@@ -284,7 +277,7 @@ public class WorkshopTests
         game.WaitFor("OfferPopup(Clone)/priceItem \"USD 0.99\"");
         Assert.Matches("purchase pr_pack_[12]: cancelled", game.Run("tap UiOfferPopup.BuyItem", "wait 0.5"));
         Assert.Contains("= False", game.Send("tap UIManager.IsLoadingProccesActive"));
-        Assert.Equal(0, Count(name, "IM087"));
+        Assert.Equal(0, Play.Count(name, "IM087"));
     }
 
     [Fact]
@@ -312,6 +305,6 @@ public class WorkshopTests
         game.Run("wait 0.5", "tap UiRewardPopup.Hide", "tap UiHome.ShowWorkshopMenu", "wait 1", "click togglePotion",
             "tap UiWorkshopMenu.OpenInventoryPotion", "tap ItemListWorkshop.ShowDescription");
         game.WaitFor("amountLabel \"7\"");
-        Assert.Equal(7, Count(name, "IM046"));
+        Assert.Equal(7, Play.Count(name, "IM046"));
     }
 }
