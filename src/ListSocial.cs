@@ -195,8 +195,8 @@ public class ListSocial : MonoBehaviour
                 SingletonMonoBehaviour<UIManager>.Instance.GetHeaderUI().GetUiNotificationBar().SetFriendAccepted(nSocial.Nickname);
 			    gameObject.SetActive(false);
                 DataViewManager.Instance.AddFriend(nSocial);
-                socialMenu.AddFriend(nSocial);
                 socialMenu.SubstractPendingFriendRequest(nSocial);
+                socialMenu.AddFriend(nSocial);
             }
             else
             {

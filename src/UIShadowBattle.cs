@@ -429,6 +429,16 @@ public class UIShadowBattle : MonoBehaviour
 
     public void ShowRankSytemPopUp()
     {
+        DataManager dm = DataManager.Instance;
+        string message = string.Empty;
+        foreach (N_ShadowBattleReward rankReward in GetRewards())
+        {
+            message += dm.GetLabel("lbl_rank") + " " + rankReward.RankPosition + ":";
+            foreach (N_Item item in rankReward.items.Collections)
+                message += " " + DataViewManager.Instance.GetItemByID(item.ItemID).name + " x" + item.Quantity;
+            message += "\n";
+        }
+        UIManager.Instance.ShowMessagePopUp(dm.GetLabel("lbl_rank"), message, dm.GetLabel("lbl_okay"));
     }
 
     /// <summary>

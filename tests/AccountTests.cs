@@ -4,7 +4,6 @@ using System;
 using System.IO;
 using System.Text.RegularExpressions;
 using GameServer;
-using Sfs2X.Entities.Data;
 using Xunit;
 
 public class AccountTests
@@ -72,7 +71,7 @@ public class AccountTests
         again.Run("tap UiSettingsPopup.SelectLanguage 0");
         again.WaitFor("restartPopup/btnRestart");
         again.Run("tap UiSettingsPopup.CloseSelectLanguage", "tap UiSettingsPopup.ExitGame");
-        again.WaitFor("Quit the game?");
+        again.WaitFor("Keluar dari game?");
         again.Run("wait 0.6", "tap UiMessagePopup.YesButton");
         Assert.True(again.Exited);
     }
@@ -176,14 +175,7 @@ public class AccountTests
         }
         game.WaitFor("lblPlayerName \"" + name + "\"");
 
-        OnServer(name, u =>
-        {
-            SFSObject kick = new SFSObject();
-            kick.PutInt("c", 0);
-            kick.PutUtfString("reason", "Cheating detected");
-            u.Session.Push("kick", kick);
-            u.Session.Close("kick");
-        });
+        GameSession.Server.Kick(name, "Cheating detected");
         Assert.Contains("YOU WERE REMOVED FROM THE SERVER.", game.WaitFor("Cheating detected"));
         game.Run("wait 0.6", "tap UiMessagePopup.YesButton");
         Assert.True(game.Exited);

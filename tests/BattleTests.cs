@@ -82,6 +82,11 @@ public class BattleTests
         using GameSession game = ThroughTutorial(name);
         Assert.True(Server(name, u => u.Tutorial == 8 && u.Gyro == "GD034" && u.Stages.ContainsKey("SE999") && !u.InBattle
             && u.Items["IM047"] == 2 && u.Items["IM048"] == 2 && u.Potions[0] == "IM046"));
+        // After the news, the first day's reward: the header and the server count it once.
+        game.WaitFor("nextButtonOn");
+        game.Run("tap UiNewsPopup.Hide", "wait 1");
+        game.WaitFor("lblItemName \"BIT\"");
+        Assert.Equal(Server(name, u => u.Bits), HeaderBits(game));
     }
 
     [Fact]
@@ -190,6 +195,10 @@ public class BattleTests
         Assert.Contains("playerRankValue \"500\"", shadow);
         Assert.Contains("playerTierLabel \"Bronze\"", shadow);
         Assert.Contains("refreshPrice \"0\"", shadow);
+        // The rewards of each rank.
+        game.Run("tap UIShadowBattle.ShowRankSytemPopUp");
+        Assert.Contains("Rank 1: Crystal x100 Battle Token x50\nRank 2:", game.WaitFor("Rank 10: Crystal x20 Battle Token x10"));
+        game.Run("tap UiMessagePopup.YesButton", "wait 0.6");
         // Three free refreshes a day, then each costs bits.
         int bits = Server(name, u => u.Bits), shown = HeaderBits(game);
         for (int i = 0; i < 4; i++)

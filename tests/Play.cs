@@ -43,6 +43,9 @@ public static class Play
     {
         GameSession game = NewPlayerInTutorial(name);
         game.Run("tap TutorialManager.OnFinishTutorial");
+        // The server counts the tutorial as done (with the daily reward it held), as the skipped steps would.
+        State st = GameSession.Server.State;
+        lock (st) UserActivity.Step(st, st.ByNick(name), 8);
         return game;
     }
 
@@ -64,7 +67,7 @@ public static class Play
     }
 
     // A player who has since changed (a change the server records), starting the game again on the
-    // home screen; the server counts the tutorial as done, as the steps NewPlayerAtHome skips would.
+    // home screen.
     public static GameSession Returning(string name, Action<User> change = null)
     {
         GameSession first = NewPlayerAtHome(name);
@@ -73,9 +76,7 @@ public static class Play
         State st = GameSession.Server.State;
         lock (st)
         {
-            User u = st.ByNick(name);
-            UserActivity.Step(u, 8);
-            change?.Invoke(u);
+            change?.Invoke(st.ByNick(name));
         }
         GameSession game = new GameSession(first.Prefs);
         game.WaitFor("Home(Clone)/lblGyroName");

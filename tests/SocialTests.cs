@@ -47,9 +47,9 @@ public class SocialTests
     [Fact]
     public void D3_D2_D4_D1_SearchRequestAcceptAndBothFriendLists()
     {
-        string a = Play.UniqueName("sa"), b = Play.UniqueName("sb");
-        GameSession[] games = AtHome(a, b);
-        using GameSession ga = games[0], gb = games[1];
+        string a = Play.UniqueName("sa"), b = Play.UniqueName("sb"), c = Play.UniqueName("sc");
+        GameSession[] games = AtHome(a, b, c);
+        using GameSession ga = games[0], gb = games[1], gc = games[2];
 
         Social(gb);
         // Fewer than 4 characters: the code's notice, no search.
@@ -60,14 +60,23 @@ public class SocialTests
         gb.WaitFor(Row("lblPlayerName \"" + a + "\""));
         gb.Run("click addFriendBtn");
         ga.WaitFor("New friend request from " + b + ".");
+        Social(gc);
+        gc.Run("click searchBtnTab", "type inputFieldComponent " + a, "click searchBtn");
+        gc.WaitFor(Row("lblPlayerName \"" + a + "\""));
+        gc.Run("click addFriendBtn");
+        ga.WaitFor("New friend request from " + c + ".");
 
+        // Of the two requests a accepts b's: the friend list shows b alone.
         Social(ga);
         ga.Run("click applicationBtnTab");
-        ga.WaitFor(Row("lblPlayerName \"" + b + "\""));
-        string s = ga.Run("click acceptFriendBtn", "wait 1", "screen");
+        string requests = ga.WaitFor(Row("lblPlayerName \"" + c + "\""));
+        int row = requests.Split('\n').Where(l => l.Contains(Row("lblPlayerName"))).ToList().FindIndex(l => l.Contains(b)) + 1;
+        string s = ga.Run("click acceptFriendBtn#" + row, "wait 1", "screen");
         Assert.Contains("You are now friends with " + b + ".", s);
         Assert.Contains(Row("lblPlayerName \"" + b + "\""), s);
         Assert.Contains(Row("lastLoginLbl \"Online\""), s);
+        Assert.DoesNotContain(Row("lblPlayerName \"" + c + "\""), s);
+        Assert.DoesNotContain("You have no friends yet.", s);
 
         // The other side sees the new friend the next time it opens its list.
         gb.Run("tap UiHeader.ClickBackButton", "wait 0.5");
@@ -285,7 +294,7 @@ public class SocialTests
         // The tool is sold in the shop's item tab for bits.
         ga.Run("tap UiHome.ShowShopMenu", "wait 1", "tap UiShopMenu.ShowPotionShop");
         ga.WaitFor("lblItemName \"BROADCAST TOOL\"");
-        ga.Run("click shopVerticalPrefab(Clone)/button");
+        ga.Run("click shopVerticalPrefab(Clone)/button#2");
         ga.WaitFor("popUpItemName \"BROADCAST TOOL\"");
         ga.Run("tap UiShopMenu.BuyItem");
         ga.WaitFor("labelItemName \"BROADCAST TOOL\"");

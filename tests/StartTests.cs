@@ -10,11 +10,12 @@ public class StartTests
         Assert.Contains("versionLabel \"Version 28\"", game.WaitFor("Version 28"));
         game.Run("tap UiTitleScreen.SelectLanguage 0");
         // The database's labels and the config fetch reach the title screen.
-        game.WaitFor("Connecting to server...");
+        Assert.Contains("lbl_garsavo_all_rights_reserved \"All rights reserved.\"", game.WaitFor("Connecting to server..."));
         game.Dispose();
         using GameSession again = new GameSession(game.Prefs);
         Assert.DoesNotContain("! ", again.Run("wait 3", "tap UiTitleScreen.EnableButtonEeula"));
         again.WaitFor("Connecting to server...");
+        Assert.DoesNotContain("NullReferenceException", again.All.ToString());
     }
 
     [Fact]

@@ -1,7 +1,8 @@
 // Stand-in for the Unity player's main loop and input system (the host API used by Player and the
 // tests): Configure, RedirectHost, CreateSceneObject (a scene object with its placeholders), Frame
 // (one frame in Unity's order), RunFor (frames in real time), QuitRequested, and Execute, the typed
-// input: `tap [<object>:]<Component>.<Method> [args]`, `click <object>`, `type <object> <text>`, `screen`.
+// input: `tap [<object>:]<Component>.<Method> [args]`, `click <object>`, `type <object> <text>`, `screen`
+// (an object name may end in #<n>: the n-th active object of that name).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -193,6 +194,16 @@ namespace UnityEngine
 
         static bool Named(GameObject go, string name) => go.name == name || go.transform.PathEndsWith(name);
 
+        // The active object of that name that fits, or with a name ending in #<n> the n-th such, in
+        // the order `screen` prints them (list rows are clones of one name).
+        static GameObject Find(string name, Func<GameObject, bool> fits)
+        {
+            int n = 1, hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n) && n > 0) name = name.Substring(0, hash);
+            else n = 1;
+            return Hierarchy().Where(g => Named(g, name) && fits(g)).Skip(n - 1).FirstOrDefault();
+        }
+
         static bool IsType(Type t, string name)
         {
             for (; t != null; t = t.BaseType)
@@ -208,8 +219,9 @@ namespace UnityEngine
             int dot = target.LastIndexOf('.');
             if (dot <= 0) { Print("! expected <Component>.<Method>: " + target); return; }
             string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
-            Component comp = Hierarchy().Where(g => objectName == null || Named(g, objectName))
-                .SelectMany(g => g.components).FirstOrDefault(c => !c.destroyed && IsType(c.GetType(), typeName));
+            Func<Component, bool> fits = c => !c.destroyed && IsType(c.GetType(), typeName);
+            Component comp = (objectName == null ? Hierarchy() : new[] { Find(objectName, g => g.components.Any(fits)) }.Where(g => g != null))
+                .SelectMany(g => g.components).FirstOrDefault(fits);
             if (comp == null) { Print("! no active " + typeName + (objectName == null ? "" : " on " + objectName)); return; }
             MethodInfo[] candidates = comp.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
                 .Where(m => m.Name == methodName).ToArray();
@@ -258,7 +270,7 @@ namespace UnityEngine
             if (t == typeof(double) && double.TryParse(s, NumberStyles.Float, inv, out double d)) { value = d; return true; }
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
-                GameObject go = Hierarchy().FirstOrDefault(g => Named(g, s) && (t == typeof(GameObject) || g.GetComponent(t) != null));
+                GameObject go = Find(s, g => t == typeof(GameObject) || g.GetComponent(t) != null);
                 value = go == null ? null : t == typeof(GameObject) ? (object)go : go.GetComponent(t);
                 return go != null;
             }
@@ -267,7 +279,7 @@ namespace UnityEngine
 
         static void Click(string name)
         {
-            GameObject go = Hierarchy().FirstOrDefault(g => Named(g, name) && (g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null));
+            GameObject go = Find(name, g => g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null);
             if (go == null) { Print("! no active button or toggle " + name); return; }
             Selectable s = go.GetComponent<Button>() ?? (Selectable)go.GetComponent<Toggle>();
             if (!s.interactable) { Print("! " + name + " is not interactable"); return; }
@@ -277,7 +289,7 @@ namespace UnityEngine
 
         static void TypeText(string name, string text)
         {
-            GameObject go = Hierarchy().FirstOrDefault(g => Named(g, name) && (g.GetComponent<InputField>() != null || g.GetComponent<TMP_InputField>() != null));
+            GameObject go = Find(name, g => g.GetComponent<InputField>() != null || g.GetComponent<TMP_InputField>() != null);
             if (go == null) { Print("! no active input field " + name); return; }
             InputField field = go.GetComponent<InputField>();
             if (field != null)

@@ -2,7 +2,8 @@
 // [SerializeField] fields only (no properties), in declaration order; enums as ints; nested classes,
 // arrays and List<T>; a missing key keeps the constructed value (parameterless constructor, else an
 // uninitialized object); unknown keys ignored; FromJson of null or "" and of an array type give null;
-// ToJson writes null strings as "" and skips object, interface and UnityEngine.Object fields.
+// ToJson writes null strings as "", null [Serializable] classes with their defaults and skips object,
+// interface and UnityEngine.Object fields.
 // Plain (non-[Serializable]) nested classes are serialized too.
 using System;
 using System.Collections;
@@ -37,7 +38,7 @@ namespace UnityEngine
                 JsonProperty p = base.CreateProperty(member, memberSerialization);
                 p.Readable = p.Writable = true;
                 Type t = p.PropertyType;
-                if (t == typeof(string) || t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+                if (t == typeof(string) || t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || Serializable(t))
                     p.ValueProvider = new EmptyValue(p.ValueProvider, t);
                 return p;
             }
@@ -55,14 +56,24 @@ namespace UnityEngine
             }
         }
 
-        // Unity writes a null string as "" and a null array or list as [].
+        // A class marked [Serializable] (itself or a base class).
+        static bool Serializable(Type t)
+        {
+            for (; t != null && t.IsClass && !t.IsAbstract; t = t.BaseType)
+                if (t.IsSerializable && t != typeof(object)) return true;
+            return false;
+        }
+
+        // Unity writes a null string as "", a null array or list as [] and a null [Serializable]
+        // class as that class with its default values.
         sealed class EmptyValue : IValueProvider
         {
             readonly IValueProvider inner;
             readonly Type type;
             public EmptyValue(IValueProvider inner, Type type) { this.inner = inner; this.type = type; }
             public object GetValue(object target) => inner.GetValue(target)
-                ?? (type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
+                ?? (type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0)
+                    : Serializable(type) ? Serialization.New(type) : Activator.CreateInstance(type));
             public void SetValue(object target, object value) => inner.SetValue(target, value);
         }
 

@@ -85,7 +85,7 @@ namespace GameServer
                 bool boss = (int)stage["t"] == 2;
                 Activity.Advance(st, u, Activity.Achievement, boss ? 2 : 3, 1); // CLEAR_BOSS_STAGE / CLEAR_NORMAL_STAGE
                 Activity.Advance(st, u, Activity.Mission, boss ? 5 : 3, 1);     // CLEAR_BOSS_MODE / CLEAR_NORMAL_MODE
-                if (sid == TutorialStage) UserActivity.Step(u, 3);
+                if (sid == TutorialStage) UserActivity.Step(st, u, 3);
             }
             else if (u.Stages.TryGetValue(sid, out record)) record[1]++;
             int defeated = win ? f.Enemies.Length : f.Wave;

@@ -1,6 +1,6 @@
 // Stand-in game server: daily logins and news. The daily-login calendar (dai c1) is a cycle of the
 // days in data/daily.json starting on the user's first login of the cycle; each day's reward is
-// granted on the first post-login of that day (the j1 of r) and reported again by su c7. News (nws)
+// granted on the first post-login of that day (the j1 of r) or by su c7 in the tutorial. News (nws)
 // is data/news.json without deleted (idd) or expired (ed, epoch ms) entries.
 using System;
 using System.Linq;
@@ -35,7 +35,9 @@ namespace GameServer
             r.PutUtfString("j", new JObject { ["c"] = news }.ToString(Newtonsoft.Json.Formatting.None));
         }
 
-        // Grants today's reward if not granted yet: returns it with its day number, or null.
+        // Grants today's reward if not granted yet: returns it with its day number, or null. The
+        // client adds the tutorial's reward (su c7) only when the tutorial is done, after the syncs of
+        // the tutorial's battle, so the server holds it back till then (UserActivity.Step).
         public static string Grant(State st, User u, out int day)
         {
             day = 0;
@@ -44,7 +46,8 @@ namespace GameServer
             day = (DateTime.Today - Start(u, days.Count)).Days + 1;
             u.DailyLast = DateTime.Today;
             string reward = (string)days[day - 1]["r"];
-            st.GiveAll(u, State.ParseItems(reward));
+            if (u.Tutorial < 8) u.DailyHeld = reward;
+            else st.GiveAll(u, State.ParseItems(reward));
             Activity.Advance(st, u, Activity.Achievement, 1, 1); // DAILY_LOGIN
             return reward;
         }

@@ -37,7 +37,7 @@ namespace GameServer
                     r.PutUtfString("o", u.Gyro);
                     u.Gyro = g;
                     r.PutUtfString("n", g);
-                    UserActivity.Step(u, 8);
+                    UserActivity.Step(st, u, 8);
                     break;
                 case 3:
                     string[] p = (q.GetUtfString("i") ?? "").Split(';');
@@ -51,7 +51,7 @@ namespace GameServer
                     r.PutUtfString("o", string.Join(";", u.Potions));
                     u.Potions = p;
                     r.PutUtfString("n", string.Join(";", p));
-                    UserActivity.Step(u, 7);
+                    UserActivity.Step(st, u, 7);
                     break;
                 case 4:
                     string[] c = (q.GetUtfString("ac") ?? "").Split(';');
@@ -69,7 +69,7 @@ namespace GameServer
                     }
                     u.Chips = c;
                     r.PutUtfString("n", string.Join(";", c));
-                    UserActivity.Step(u, 6);
+                    UserActivity.Step(st, u, 6);
                     break;
                 case 5:
                     int next = Array.IndexOf(u.Chips, "-1");

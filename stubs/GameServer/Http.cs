@@ -25,8 +25,8 @@ namespace GameServer
             {
                 // X_Client.URL_CONFIG: "host;port;" then name;ipv6;ipv4;status per server (Initializer.check).
                 { "/game-version-control/gyro.php", q => "127.0.0.1;" + tcpPort() + ";Local;127.0.0.1;127.0.0.1;UP" },
-                // PlatformScript.GYRO_STATUS: an empty body means the service is up.
-                { "/status", q => "" },
+                // PlatformScript.GYRO_STATUS: an empty body means the service is up, else it is the message shown.
+                { "/status", q => { lock (state) return state.Status; } },
                 // CPMenu: the other apps of the asking platform (plt), the asking app (pkg) left out, as a JSON array.
                 { "/crosspromotion/serve_ads.php", q => { lock (state) return new JArray(state.Data("apps").Where(a => (string)a["Platform"] == Query(q, "plt")
                     && (string)a["Package"] != Query(q, "pkg"))).ToString(Newtonsoft.Json.Formatting.None); } },

@@ -41,6 +41,8 @@ namespace GameServer
         public readonly State State;
         private readonly TcpListener listener;
         private readonly List<Session> sessions = new List<Session>();
+        private Timer idleTimer;
+        public int IdleSeconds;
 
         public Server(State state, int port)
         {
@@ -54,12 +56,38 @@ namespace GameServer
         {
             listener.Start();
             new Thread(Accept) { IsBackground = true, Name = "GameServer accept" }.Start();
+            idleTimer = new Timer(_ => CloseIdle(), null, 1000, 1000);
         }
 
         public void Stop()
         {
+            idleTimer.Dispose();
             listener.Stop();
             lock (State) foreach (Session s in sessions.ToArray()) s.Close(null);
+        }
+
+        // Closes as idle each session that sent no request (pings aside) for IdleSeconds.
+        private void CloseIdle()
+        {
+            lock (State)
+                foreach (Session s in sessions.ToArray())
+                    if (IdleSeconds > 0 && (DateTime.UtcNow - s.LastRequest).TotalSeconds >= IdleSeconds) s.Close("idle");
+        }
+
+        // Tells the player's game why (the kick push) and closes its session.
+        public bool Kick(string nick, string reason)
+        {
+            lock (State)
+            {
+                User u = State.ByNick(nick);
+                if (u == null || u.Session == null) return false;
+                SFSObject kick = new SFSObject();
+                kick.PutInt("c", 0);
+                kick.PutUtfString("reason", reason);
+                u.Session.Push("kick", kick);
+                u.Session.Close("kick");
+                return true;
+            }
         }
 
         public static void Fail(SFSObject r, string message)
@@ -113,6 +141,7 @@ namespace GameServer
 
         private void Receive(Session s, WireMessage m)
         {
+            if (m.A != "ping") s.LastRequest = DateTime.UtcNow;
             switch (m.A)
             {
                 case "login":
@@ -167,6 +196,7 @@ namespace GameServer
         public readonly Server Server;
         public readonly string Ip;
         public User User;
+        public DateTime LastRequest = DateTime.UtcNow;
         public bool AchievementsLoaded; // the client has its achievement list, so counter pushes are safe (GameManager.cs:1768)
         private readonly TcpClient client;
         private readonly StreamWriter writer;

@@ -30,6 +30,7 @@ namespace GameServer
         public readonly Dictionary<string, long> Claims = new Dictionary<string, long>(); // achievement/mission id → claimed at (ms)
         public int LastCounter;
         public DateTime MissionDay, DailyStart, DailyLast, AdsDay;
+        public string DailyHeld; // today's reward, granted when the tutorial is done
         public int AdsCount;
         public bool AdStarted;
         public readonly Dictionary<string, int[]> Stages = new Dictionary<string, int[]>(); // stage id → {wins, losses}
@@ -56,6 +57,7 @@ namespace GameServer
         public readonly List<Letter> Mails = new List<Letter>();
         public int NextUserId = 1, NextMailId = 1;
         public int RequiredVersion = Login.Version;
+        public string Status = "";
         private readonly Dictionary<string, JArray> data = new Dictionary<string, JArray>();
 
         public State(string dbFolder)

@@ -42,10 +42,10 @@ namespace GameServer
                         break;
                     }
                     u.Avatar = q.GetInt("ca");
-                    Step(u, 1);
+                    Step(st, u, 1);
                     break;
                 case 4:
-                    if (q.ContainsKey("ts")) Step(u, q.GetInt("ts"));
+                    if (q.ContainsKey("ts")) Step(st, u, q.GetInt("ts"));
                     r.PutUtfString("j", Login.PUser(u));
                     break;
                 case 5:
@@ -64,9 +64,14 @@ namespace GameServer
         }
 
         // Tutorial steps: 1 avatar, 2 gyro, 3 first battle won, 4 convert, 5 build, 6 chips, 7 potions, 8 done.
-        public static void Step(User u, int step)
+        // The daily reward held back during the tutorial is granted when it is done.
+        public static void Step(State st, User u, int step)
         {
-            if (u.Tutorial < 8) u.Tutorial = Math.Max(u.Tutorial, Math.Min(step, 8));
+            if (u.Tutorial >= 8) return;
+            u.Tutorial = Math.Max(u.Tutorial, Math.Min(step, 8));
+            if (u.Tutorial < 8 || u.DailyHeld == null) return;
+            st.GiveAll(u, State.ParseItems(u.DailyHeld));
+            u.DailyHeld = null;
         }
 
         // The tutorial's pick (GyroListTutorial.intGyro) is the number of a Kilo gyro: 4 → GD004.
@@ -81,7 +86,7 @@ namespace GameServer
             }
             st.AddGyro(u, id);
             u.Gyro = id;
-            Step(u, 2);
+            Step(st, u, 2);
             r.PutUtfString("m", id);
         }
 
@@ -127,7 +132,7 @@ namespace GameServer
             st.Take(u, id, 1);
             st.Take(u, RandomBlueprint, 1);
             st.Give(u, blueprint, 1);
-            Step(u, 4);
+            Step(st, u, 4);
             return State.One(blueprint, 1);
         }
 
@@ -150,7 +155,7 @@ namespace GameServer
             }
             st.Take(u, id, 1);
             st.Give(u, result, 1);
-            Step(u, 5);
+            Step(st, u, 5);
             return State.One(result, 1);
         }
 
