@@ -194,13 +194,7 @@ public class DailyTests
         lock (State) State.NewUser(taken).Nick = taken;
         using GameSession game = AtHome(name);
         // The tool is sold in the shop's item tab for bits, beside the broadcast tool.
-        game.Run("tap UiHome.ShowShopMenu", "wait 1", "tap UiShopMenu.ShowPotionShop");
-        game.WaitFor("lblItemName \"RENAME TOOL\"");
-        game.Run("click shopVerticalPrefab(Clone)/button", "tap UiShopMenu.BuyItem");
-        game.WaitFor("labelItemName \"RENAME TOOL\"");
-        game.Run("tap UiShopMenu.ClosePurchasedPopUp", "tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowWorkshopMenu", "wait 1",
-            "tap UiWorkshopMenu.OpenInventoryTools", "wait 1", "tap ItemListWorkshop.ShowDescription");
-        game.WaitFor("itemName \"RENAME TOOL\"");
+        Play.BuyToolAndOpenIt(game, "RENAME TOOL", "shopVerticalPrefab(Clone)/button");
         game.Run("tap UiWorkshopMenu.UseToolsItem");
         game.WaitFor("nameInputField");
 

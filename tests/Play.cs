@@ -49,6 +49,20 @@ public static class Play
         return game;
     }
 
+    // From home: buys a tool in the shop's item tab (its buy button there) and opens it in the workshop's tools.
+    public static void BuyToolAndOpenIt(GameSession game, string tool, string button)
+    {
+        game.Run("tap UiHome.ShowShopMenu", "wait 1", "tap UiShopMenu.ShowPotionShop");
+        game.WaitFor("lblItemName \"" + tool + "\"");
+        game.Run("click " + button);
+        game.WaitFor("popUpItemName \"" + tool + "\"");
+        game.Run("tap UiShopMenu.BuyItem");
+        game.WaitFor("labelItemName \"" + tool + "\"");
+        game.Run("tap UiShopMenu.ClosePurchasedPopUp", "tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowWorkshopMenu", "wait 1",
+            "tap UiWorkshopMenu.OpenInventoryTools", "wait 1", "tap ItemListWorkshop.ShowDescription");
+        game.WaitFor("itemName \"" + tool + "\"");
+    }
+
     // How many of an item the stand-in server holds for the player.
     public static int Count(string name, string item)
     {

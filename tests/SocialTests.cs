@@ -291,18 +291,10 @@ public class SocialTests
         GameSession[] games = AtHome(a, b);
         using GameSession ga = games[0], gb = games[1];
 
-        // The tool is sold in the shop's item tab for bits.
-        ga.Run("tap UiHome.ShowShopMenu", "wait 1", "tap UiShopMenu.ShowPotionShop");
-        ga.WaitFor("lblItemName \"BROADCAST TOOL\"");
-        ga.Run("click shopVerticalPrefab(Clone)/button#2");
-        ga.WaitFor("popUpItemName \"BROADCAST TOOL\"");
-        ga.Run("tap UiShopMenu.BuyItem");
-        ga.WaitFor("labelItemName \"BROADCAST TOOL\"");
+        // The tool is sold in the shop's item tab for bits (the second row, after the rename tool).
+        Play.BuyToolAndOpenIt(ga, "BROADCAST TOOL", "shopVerticalPrefab(Clone)/button#2");
 
         // Used from the workshop's tools: the broadcast pop-up; every player sees the banner.
-        ga.Run("tap UiShopMenu.ClosePurchasedPopUp", "tap UiHeader.ClickBackButton", "wait 0.5", "tap UiHome.ShowWorkshopMenu", "wait 1",
-            "tap UiWorkshopMenu.OpenInventoryTools", "wait 1", "tap ItemListWorkshop.ShowDescription");
-        ga.WaitFor("itemName \"BROADCAST TOOL\"");
         ga.Run("tap UiWorkshopMenu.UseToolsItem", "type inputField Hello everyone", "tap UiPublicBroadcast.SendBroadcast");
         Assert.Contains("Broadcast(Clone)/lblSender \"" + a + "\"", gb.WaitFor("Broadcast(Clone)/lblMessage \"Hello everyone\""));
         ga.WaitFor("Broadcast(Clone)/lblMessage \"Hello everyone\"");

@@ -198,8 +198,8 @@ namespace UnityEngine
         // the order `screen` prints them (list rows are clones of one name).
         static GameObject Find(string name, Func<GameObject, bool> fits)
         {
-            int n = 1, hash = name.LastIndexOf('#');
-            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n) && n > 0) name = name.Substring(0, hash);
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n) && n > 0) name = name.Substring(0, hash);
             else n = 1;
             return Hierarchy().Where(g => Named(g, name) && fits(g)).Skip(n - 1).FirstOrDefault();
         }

@@ -47,11 +47,7 @@ namespace GameServer
             {
                 Session old = u.Session;
                 old.User = null;
-                SFSObject kick = new SFSObject();
-                kick.PutInt("c", 0);
-                kick.PutUtfString("reason", "dual_login");
-                old.Push("kick", kick);
-                old.Close("kick");
+                old.Kick("dual_login");
             }
             u.Session = s;
             s.User = u;

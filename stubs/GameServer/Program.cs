@@ -27,7 +27,7 @@ namespace GameServer
         // The status check's answer: empty while the service is up, else the message the game shows (maintenance).
         public string Status { get { return State.Status; } set { State.Status = value; } }
 
-        // Seconds without a request after which a session is closed as idle (0: never).
+        // Seconds without a request after which a session is closed as idle (0: never; set before Start).
         public int IdleSeconds { get { return server.IdleSeconds; } set { server.IdleSeconds = value; } }
 
         public bool Kick(string nick, string reason) { return server.Kick(nick, reason); }

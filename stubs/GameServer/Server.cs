@@ -56,12 +56,12 @@ namespace GameServer
         {
             listener.Start();
             new Thread(Accept) { IsBackground = true, Name = "GameServer accept" }.Start();
-            idleTimer = new Timer(_ => CloseIdle(), null, 1000, 1000);
+            if (IdleSeconds > 0) idleTimer = new Timer(_ => CloseIdle(), null, 1000, 1000);
         }
 
         public void Stop()
         {
-            idleTimer.Dispose();
+            idleTimer?.Dispose();
             listener.Stop();
             lock (State) foreach (Session s in sessions.ToArray()) s.Close(null);
         }
@@ -71,21 +71,17 @@ namespace GameServer
         {
             lock (State)
                 foreach (Session s in sessions.ToArray())
-                    if (IdleSeconds > 0 && (DateTime.UtcNow - s.LastRequest).TotalSeconds >= IdleSeconds) s.Close("idle");
+                    if ((DateTime.UtcNow - s.LastRequest).TotalSeconds >= IdleSeconds) s.Close("idle");
         }
 
-        // Tells the player's game why (the kick push) and closes its session.
+        // Kicks the player's session, if it is online.
         public bool Kick(string nick, string reason)
         {
             lock (State)
             {
                 User u = State.ByNick(nick);
                 if (u == null || u.Session == null) return false;
-                SFSObject kick = new SFSObject();
-                kick.PutInt("c", 0);
-                kick.PutUtfString("reason", reason);
-                u.Session.Push("kick", kick);
-                u.Session.Close("kick");
+                u.Session.Kick(reason);
                 return true;
             }
         }
@@ -223,6 +219,16 @@ namespace GameServer
 
         // An extension message from the server: a reply, or a push the client did not ask for.
         public void Push(string cmd, SFSObject o) { Send(new WireMessage("ext", cmd, null, o)); }
+
+        // Tells the client why it is kicked (the kick push) and closes the connection.
+        public void Kick(string reason)
+        {
+            SFSObject kick = new SFSObject();
+            kick.PutInt("c", 0);
+            kick.PutUtfString("reason", reason);
+            Push("kick", kick);
+            Close("kick");
+        }
 
         // Closes the connection, first telling the client why ("kick", "idle", ...) when a reason is given.
         public void Close(string reason)
