@@ -60,6 +60,7 @@ public class SocialTests
         gb.WaitFor(Row("lblPlayerName \"" + a + "\""));
         gb.Run("click addFriendBtn");
         ga.WaitFor("New friend request from " + b + ".");
+        gb.WaitFor("Friend request sent to " + a);
         Social(gc);
         gc.Run("click searchBtnTab", "type inputFieldComponent " + a, "click searchBtn");
         gc.WaitFor(Row("lblPlayerName \"" + a + "\""));

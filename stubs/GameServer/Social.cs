@@ -46,8 +46,7 @@ namespace GameServer
                     ok = Of(u, t) == 0 && Of(t, u) == 0;
                     if (!ok) break;
                     u.Relations[t.Id] = Pending;
-                    r.PutInt("id", t.Id);
-                    r.PutUtfString("nn", t.Nick);
+                    r.PutInt("id", t.Id); // no nickname: the client takes an ADD with one as a request to it
                     Push(t, 2, u);
                     break;
                 case 3:
