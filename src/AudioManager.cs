@@ -107,8 +107,8 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager> {
             bgmSource.loop = true;
         }
 
-        ChangeBGMVolume(PlayerPrefs.GetFloat("bgmSaved", 0.9f));
-        ChangeSFXVolume(PlayerPrefs.GetFloat("sfxSaved", maxBgmVol));
+        ChangeBGMVolume(PlayerPrefs.GetFloat("bgmSaved", maxBgmVol));
+        ChangeSFXVolume(PlayerPrefs.GetFloat("sfxSaved", 0.9f));
         sfxSource.mute = !isSFXEnabled;
         bgmSource.mute = !isBGMEnabled;
         isFirstTime = true;
@@ -325,7 +325,7 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager> {
 
         for (int i = 0; i < vfxIDs.Length; i++) {
             if (loadedSkillSfx.ContainsKey (vfxIDs [i])) {
-                yield break;
+                continue;
             }
             rr = Resources.LoadAsync (sfxSkillPath + X_Client.Instance.DatabaseManager.vfxs.GetSfxByID (vfxIDs [i]));
             while (!rr.isDone) {
