@@ -190,6 +190,7 @@ public class CPMenu : MonoBehaviour {
             // JsonUtility cannot read a bare top-level array, so the response is wrapped in an
             // object under an apps key.
             string json = "{\"apps\":" + www.text + "}";
+            www.Dispose();
             appData = JsonUtility.FromJson<B_Apps>(json).Apps;
 
             size = appData.Length;
@@ -216,6 +217,8 @@ public class CPMenu : MonoBehaviour {
                 }
             }
 
+            loadingObject.SetActive(false);
+
             // Closing is enabled only once every entry exists, because _CloseMenu indexes into
             // apps.
             btnClose.interactable = true;
@@ -225,6 +228,8 @@ public class CPMenu : MonoBehaviour {
         else if (www.error != null)
         {
             Debug.LogError(www.error);
+            www.Dispose();
+            loadingObject.SetActive(false);
 
             isLoaded = false;
 
@@ -239,11 +244,12 @@ public class CPMenu : MonoBehaviour {
         WWW imageWWW = new WWW(imageUrl + appData[index].AppPackage + ".png?dt=" + System.DateTime.Now.Ticks);
         yield return imageWWW;
 
-        if (imageWWW != null)
+        if (imageWWW.error == null)
         {
             var texture = imageWWW.texture;
             apps[index].appIcon.texture = texture;
         }
+        imageWWW.Dispose();
 
     }
 

@@ -18,7 +18,7 @@ namespace UnityEngine
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields));
     }
 
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         internal static readonly Dictionary<string, string> redirects = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -46,6 +46,12 @@ namespace UnityEngine
         public string error => done ? err : null;
         // No image decoding here: a blank texture.
         public Texture2D texture => tex ?? (tex = (Texture2D)Activator.CreateInstance(typeof(Texture2D), true));
+        // Releases what the request holds.
+        public void Dispose()
+        {
+            body = Array.Empty<byte>();
+            tex = null;
+        }
 
         static string Redirect(string url)
         {
