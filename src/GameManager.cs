@@ -58,6 +58,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
     public TutorialManager tutorialManager;
     public bool postLogined = false;
     private int retryCount = 0;
+    private Coroutine connectRoutine;
 
     private bool isDailyRewardWait = false;
     private P_Item[] itemDailyReward;
@@ -906,8 +907,11 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
         else
         {
             SingletonMonoBehaviour<UIManager>.Instance.HidePopup(UIManager.Popup.Login);
-            StopCoroutine(readyToConnect(uid, token));
-            StartCoroutine(readyToConnect(uid, token));
+            if (connectRoutine != null)
+            {
+                StopCoroutine(connectRoutine);
+            }
+            connectRoutine = StartCoroutine(readyToConnect(uid, token));
         }
     }
 
@@ -1567,7 +1571,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
         else if (packet.status == 0)
         {
             SingletonMonoBehaviour<UIManager>.Instance.ActivateLoadingProcess(false);
-            if (packet._msg == 1)
+            if (packet._msg == 1 || packet._msg == 5)
             {
                 if (packet.msg != null && !packet.msg.Equals(string.Empty))
                 {
@@ -1586,6 +1590,11 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
                         X_Client.Instance.DatabaseManager.uis.GetContentByName(Enums.UI_STRING.lbl_equip_process_failed),
                         X_Client.Instance.DatabaseManager.uis.GetContentByName(Enums.UI_STRING.lbl_okay));
                 }
+            }
+            if (packet._msg == 5 && onOpenedSlot != null)
+            {
+                onOpenedSlot(false);
+                onOpenedSlot = null;
             }
         }
     }
@@ -2156,10 +2165,10 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
 						if (obj.inBattleStage == false)
 						{
 							SingletonMonoBehaviour<GameplayManager>.Instance.Lose();
-							if (obj.inBattleStage == true)
-							{
-								StartCoroutine(CheckStillBattle());
-							}
+						}
+						else if (obj.inBattleStage == true)
+						{
+							StartCoroutine(CheckStillBattle());
 						}
 
 						break;
@@ -2168,10 +2177,10 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
 						if (obj.inBattleStage == false)
 						{
 							SingletonMonoBehaviour<GameplayManager>.Instance.Lose();
-							if (obj.inBattleStage == true)
-							{
-								StartCoroutine(CheckStillBattle());
-							}
+						}
+						else if (obj.inBattleStage == true)
+						{
+							StartCoroutine(CheckStillBattle());
 						}
 						break;
 
@@ -2179,10 +2188,10 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
 						if (obj.inBattleShadowFight == false)
 						{
 							SingletonMonoBehaviour<GameplayManager>.Instance.Lose();
-							if (obj.inBattleShadowFight == true)
-							{
-								StartCoroutine(CheckStillBattle());
-							}
+						}
+						else if (obj.inBattleShadowFight == true)
+						{
+							StartCoroutine(CheckStillBattle());
 						}
 						break;
 
@@ -2839,10 +2848,10 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
         }
         else if (packet.obj is N_EnterStage)
         {
-            UserDataManager.SetEnergy(currentStageCost);
-            SingletonMonoBehaviour<UIManager>.Instance.GetHeaderUI().SetData();
             if (packet.status == 1)
             {
+                UserDataManager.SetEnergy(currentStageCost);
+                SingletonMonoBehaviour<UIManager>.Instance.GetHeaderUI().SetData();
                 N_EnterStage nEnterStage = (N_EnterStage)packet.obj;
                 currStageId = nEnterStage.stageId;
                 SingletonMonoBehaviour<GameplayManager>.Instance.EnterStage(nEnterStage.stageId, nEnterStage.duration, nEnterStage.rewards, nEnterStage.enemyIds, SingletonMonoBehaviour<UIManager>.Instance.HideLoading, OnGameplayAction);
