@@ -236,7 +236,7 @@ public class GameplayManager : SingletonMonoBehaviour<GameplayManager> {
 		targetGyro = GetGyroById(indexTarget);
 		
 		for (int i = 0; i < gyros.Length; i++) {
-			if ( gyro != null && gyro.GyroIndexInServer == gyros[i].GyroIndexInServer && gyro.isInvincible == false && targetGyro != null && !targetGyro.isDisableAttack ) {
+			if ( gyro != null && gyros[i] != null && gyro.GyroIndexInServer == gyros[i].GyroIndexInServer && gyro.isInvincible == false && targetGyro != null && !targetGyro.isDisableAttack ) {
 				
 				if (useFloatingText) {
 					gyro.ShowFloating( ( gyro.Health - health ).ToString() , type);
@@ -280,7 +280,7 @@ public class GameplayManager : SingletonMonoBehaviour<GameplayManager> {
 	/// Refresh UI berdasarkan HP Gyro.
 	/// </summary>
 	public void RefreshUI () {
-		if ( gyros.Length == 2 ) {
+		if ( gyros.Length == 2 && gyros[1] != null ) {
 			ui.UpdateHealthUI(gyros[0].HealthPercentage, gyros[1].HealthPercentage);
 		}
 	}
