@@ -44,6 +44,7 @@ public class Gyro3DView : MonoBehaviour
     Dictionary<string, GameObject> loadedGyros = new Dictionary<string, GameObject>();
 
     string lastGyro;
+    int lastMenu = -1;
 
     [SerializeField]
     GameObject destroyGyroFx;
@@ -169,9 +170,10 @@ public class Gyro3DView : MonoBehaviour
 
     public IEnumerator DisplayGyro(string gyroDetailId,int menu, int vfx, UiConvert convertUI = null)
     {
-        if (lastGyro != gyroDetailId)
+        if (lastGyro != gyroDetailId || lastMenu != menu)
         {
             lastGyro = gyroDetailId;
+            lastMenu = menu;
             if (menu == 0)
             {
                 if (activeGyro != null)
@@ -188,12 +190,17 @@ public class Gyro3DView : MonoBehaviour
                 else
                 {
                    
-                    yield return StartCoroutine(LoadGameObject(gyroDetailId));
-                    GameObject ng = Instantiate(resourceRequest.asset as GameObject, gyroContainer);
+                    Coroutine load = StartCoroutine(LoadGameObject(gyroDetailId));
+                    ResourceRequest request = resourceRequest;
+                    yield return load;
+                    if (!loadedGyros.TryGetValue(gyroDetailId, out newGyro))
+                    {
+                    GameObject ng = Instantiate(request.asset as GameObject, gyroContainer);
                     Gyro gs = ng.GetComponent<Gyro>();
                     gs.SetAsDisplay();
                     loadedGyros.Add(gyroDetailId, ng);
                     newGyro = ng;
+                    }
                     
                     
                 }
@@ -217,8 +224,10 @@ public class Gyro3DView : MonoBehaviour
 
                 GameObject newGyro = null;
 
-                yield return StartCoroutine(LoadGameObject(gyroDetailId));
-                GameObject ng = Instantiate(resourceRequest.asset as GameObject, convertGyroContainer);
+                Coroutine load = StartCoroutine(LoadGameObject(gyroDetailId));
+                ResourceRequest request = resourceRequest;
+                yield return load;
+                GameObject ng = Instantiate(request.asset as GameObject, convertGyroContainer);
                 Gyro gs = ng.GetComponent<Gyro>();
                 gs.SetAsDisplay();
                 newGyro = ng;
