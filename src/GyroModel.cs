@@ -14,11 +14,13 @@ public class GyroModel : MonoBehaviour
     {
         this.rotTime = rotTime;
 
+        LeanTween.cancel(gameObject, lt);
         lt = LeanTween.rotateAround(gameObject, Vector3.up, 360, this.rotTime).setLoopClamp().uniqueId;
     }
 
     void Start()
     {
+        LeanTween.cancel(gameObject, lt);
         lt = LeanTween.rotateAroundLocal(gameObject, Vector3.up, 360, rotTime).setLoopClamp().uniqueId;
     }
 }

@@ -76,6 +76,13 @@ public class LeanTween : MonoBehaviour
         }
     }
 
+    // Drops the pending tweens on the object (or its components), or only the one with that id.
+    public static void cancel(GameObject gameObject, int uniqueId = -1)
+    {
+        tweens.RemoveAll(d => (d.target == gameObject || (d.target is Component c && c != null && c.gameObject == gameObject))
+            && (uniqueId < 0 || d.uniqueId == uniqueId));
+    }
+
     public static LTDescr move(RectTransform rectTrans, Vector3 to, float time)
     {
         return Add(rectTrans, to, v => rectTrans.anchoredPosition3D = v);
