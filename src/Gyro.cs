@@ -637,7 +637,10 @@ public class Gyro: MonoBehaviour {
 
 		NavMeshHit navHit = new NavMeshHit();
 
-		NavMesh.SamplePosition(randDirection, out navHit, dist, layermask);
+		if (!NavMesh.SamplePosition(randDirection, out navHit, dist, layermask))
+		{
+			return origin;
+		}
 
 		return navHit.position;
 	}

@@ -289,7 +289,10 @@ public class GyroScript : MonoBehaviour
 
 		NavMeshHit navHit;
 
-		NavMesh.SamplePosition(randDirection, out navHit, dist, layermask);
+		if (!NavMesh.SamplePosition(randDirection, out navHit, dist, layermask))
+		{
+			return origin;
+		}
 
 		return navHit.position;
 	}
