@@ -94,7 +94,7 @@ public class GyroStatUI : MonoBehaviour
                 }
                 else if (charge.fillAmount > val)
                 {
-                    charge.fillAmount -= (val / chargeRateCons) * Time.timeScale;
+                    charge.fillAmount = Mathf.MoveTowards(charge.fillAmount, val, Time.timeScale / chargeRateCons);
                     r = 255 * charge.fillAmount;
                     charge.color = new Color32(255, System.Convert.ToByte(r), 0, 255);
                 }
