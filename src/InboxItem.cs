@@ -34,7 +34,7 @@ public class InboxItem : MonoBehaviour
         nis = _nis;
 
         senderText.text = _senderName;
-        subjectText.text = _subject;
+        subjectText.text = subject;
         readStatus = _isRead;
 
         SetIconNew(_isRead);
