@@ -175,7 +175,7 @@ public class Initializer : MonoBehaviour
             {
                 X_Client.Instance.serverAddress = X_Client.Instance.configs[3];
             }
-            int len = X_Client.Instance.configs.Length / 4;
+            int len = (X_Client.Instance.configs.Length - 2) / 4;
             X_Client.Instance.servers.Clear();
             for (int i = 0; i < len; i++)
             {
