@@ -153,9 +153,9 @@ public class ItemListWorkshop : MonoBehaviour
         }
 
         string formattedString = X_Client.Instance.DatabaseManager.uis.GetContentByName(amountLbl.name);
-        string modifiedString = Util.GetFormattedString(formattedString, amount);
+        string modifiedString = Util.GetFormattedString(formattedString, this.amount);
         amountLbl.text = modifiedString;
-        workshop.GetAmountLabel().text = amount.ToString();
+        workshop.GetAmountLabel().text = this.amount.ToString();
 
         // When the row is active, the deferred coroutine then writes the formatted total.
         if (gameObject.activeInHierarchy)
