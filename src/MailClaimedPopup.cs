@@ -27,6 +27,7 @@ public class MailClaimedPopup : MonoBehaviour {
     public void SetData(N_Items _items) {
         this.dimmer.SetActive(true);
         this.gameObject.SetActive(true);
+        this.btnOK.onClick.RemoveListener(ClickOK);
         this.btnOK.onClick.AddListener(ClickOK);
 
         items = _items;
