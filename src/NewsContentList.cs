@@ -13,6 +13,8 @@ public class NewsContentList : MonoBehaviour {
 	string urlImage;
 	string htmlString;
 	bool isImage;
+	TextMeshProUGUI labelInstance;
+	Image imageInstance;
 	public void SetData(string data)
 	{
 		htmlString = data;
@@ -28,10 +30,10 @@ public class NewsContentList : MonoBehaviour {
 	}
 	void OnEnable(){
 		if(isImage){
-			Instantiate(imagePrefab,SingletonMonoBehaviour<UIManager>.Instance.ContainerNewsOpened());
+			imageInstance = Instantiate(imagePrefab,SingletonMonoBehaviour<UIManager>.Instance.ContainerNewsOpened());
 			StartCoroutine(LoadImage());
 		}else{
-			Instantiate(labelPrefab,SingletonMonoBehaviour<UIManager>.Instance.ContainerNewsOpened());
+			labelInstance = Instantiate(labelPrefab,SingletonMonoBehaviour<UIManager>.Instance.ContainerNewsOpened());
 			StartCoroutine(Loadtext());
 		}
 	}
@@ -39,9 +41,8 @@ public class NewsContentList : MonoBehaviour {
 	private IEnumerator Loadtext(){
 		WWW www = new WWW(htmlString);
 		yield return www;
-		Instantiate(labelPrefab,SingletonMonoBehaviour<UIManager>.Instance.ContainerNewsOpened());
-		labelPrefab.text = htmlString;
-		labelPrefab.gameObject.SetActive(true);
+		labelInstance.text = htmlString;
+		labelInstance.gameObject.SetActive(true);
 		Destroy(this.gameObject);
 	}
 
@@ -50,9 +51,9 @@ public class NewsContentList : MonoBehaviour {
 
 		WWW www = new WWW(urlImage);
 		yield return www;
-		imagePrefab.sprite = Sprite.Create(www.texture,new Rect(0,0,www.texture.width,www.texture.height),new Vector2(0,0)) ;
-		imagePrefab.SetNativeSize();
-		imagePrefab.gameObject.SetActive(true);
+		imageInstance.sprite = Sprite.Create(www.texture,new Rect(0,0,www.texture.width,www.texture.height),new Vector2(0,0)) ;
+		imageInstance.SetNativeSize();
+		imageInstance.gameObject.SetActive(true);
 		Destroy(this.gameObject);
 	}
 
