@@ -6,7 +6,7 @@ public class P_Inspector {
 	public void print() {
         server.SLogger.Inspector(JsonUtility.ToJson(this));
 	}
-	public string ToString() {
+	public override string ToString() {
 		return JsonUtility.ToJson(this);
 	}
 }
