@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class P_Vfx : P_Inspector {
@@ -21,7 +22,7 @@ public class P_Vfx : P_Inspector {
         var arr = str.Split (',');
         int l = arr.Length;
         if (l >= 3)
-            return new Vector3 (float.Parse (arr [0]), float.Parse (arr [1]), float.Parse (arr [2]));
+            return new Vector3 (float.Parse (arr [0], CultureInfo.InvariantCulture), float.Parse (arr [1], CultureInfo.InvariantCulture), float.Parse (arr [2], CultureInfo.InvariantCulture));
         else
             return Vector3.zero;
     }
