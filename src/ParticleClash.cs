@@ -85,7 +85,7 @@ public class ParticleClash : MonoBehaviour
                         {
                             vfxClash = Instantiate(particleSkill.GetOnClashVfx(), other.transform.position, Quaternion.identity);
 
-                            StartCoroutine(DestroySkill(duration, vfxClash));
+                            Destroy(vfxClash, duration);
 
                         }
 
@@ -95,7 +95,7 @@ public class ParticleClash : MonoBehaviour
 
                             vfxOpponent.AddComponent<FollowGameObject>().SetParent (other.transform);
 
-                            StartCoroutine(DestroySkill(duration, vfxOpponent));
+                            Destroy(vfxOpponent, duration);
                         }
 
                         if (this.gameObject.GetComponent<DestroyParticleCollision>() != null)
@@ -145,7 +145,7 @@ public class ParticleClash : MonoBehaviour
                         {
                             vfxClash = Instantiate(particleSkill.GetOnClashVfx(), other.transform.position, Quaternion.identity);
 
-                            StartCoroutine(DestroySkill(duration, vfxClash));
+                            Destroy(vfxClash, duration);
                         }
 
                         if (particleSkill.GetOnOpponentVfx() != null && vfxOpponent == null)
@@ -154,7 +154,7 @@ public class ParticleClash : MonoBehaviour
 
                             vfxOpponent.AddComponent<FollowGameObject>().SetParent (other.transform);
 
-                            StartCoroutine(DestroySkill(duration, vfxOpponent));
+                            Destroy(vfxOpponent, duration);
                         }
 
                         if (this.gameObject.GetComponent<DestroyParticleCollision>() != null)
