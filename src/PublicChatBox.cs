@@ -34,7 +34,7 @@ public class PublicChatBox : MonoBehaviour
 
         int chatCount = chatsView.Length;
         int chatIdx = 0;
-        for (int i = chatCount - 1; i > 0; i--)
+        for (int i = chatCount - 1; i >= 0; i--)
         {
             if (!string.IsNullOrEmpty(latestChats[i].msg))
             {
