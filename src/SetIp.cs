@@ -74,6 +74,13 @@ public class SetIp : MonoBehaviour {
 		
 		getConfig = www.text;
 		string[] s = getConfig.Split(':');
+		if (!string.IsNullOrEmpty(www.error) || s.Length < 2)
+		{
+			buttonProduction.SetActive (true);
+			buttonLocal.SetActive (true);
+			buttonOnCOnfig.SetActive (true);
+			yield break;
+		}
 		ipGet = s[0];
 		portGet = s[1];
 		yield return new WaitForSeconds (.1f);
