@@ -54,6 +54,7 @@ public class ShopList : MonoBehaviour {
 	}
 	public void SetData(UiShopMenu shopMenu,P_Shop item,bool isUnit)
 	{
+		savedString = null;
 		if(item.ShopTabID == 1){
 			savedString = NotificationManager.SHOP_RECOMMEND + item.DateOpen;
 			openedInt = PlayerPrefs.GetInt(savedString,0);
@@ -112,7 +113,10 @@ public class ShopList : MonoBehaviour {
 			}
 		}
 		openedInt = 1;
-		PlayerPrefs.SetInt(savedString,openedInt);
+		if (savedString != null)
+		{
+			PlayerPrefs.SetInt(savedString,openedInt);
+		}
 	}
 
 	public void SetDataIAP(B_IAP bIAP)
