@@ -38,8 +38,8 @@ public class SkillManager : MonoBehaviour
 			float horizontalValue = CnControls.CnInputManager.GetAxis("Horizontal");
 			float verticalValue = CnControls.CnInputManager.GetAxis("Vertical");
 			Vector3 vector = new Vector3(horizontalValue, 0, verticalValue);
-			Quaternion toRotationSkillPlayer = new Quaternion();
-			Quaternion toRotationSkillEnemy = new Quaternion();
+			Quaternion toRotationSkillPlayer = rotationSkillPlayer;
+			Quaternion toRotationSkillEnemy = rotationSkillEnemy;
 			if (vector != Vector3.zero)
 			{
 				toRotationSkillPlayer = Quaternion.LookRotation(vector);
@@ -115,7 +115,7 @@ public class SkillManager : MonoBehaviour
 				case Enums.STAT_MODIFIER.CHARGE_RATE:
 					break;
 				case Enums.STAT_MODIFIER.DAMAGE:
-					SingletonMonoBehaviour<UIManager>.Instance.SetBuff(value, Enums.STAT_MODIFIER.ATK.ToString(), 1, indexTarget);
+					SingletonMonoBehaviour<UIManager>.Instance.SetBuff(value, Enums.STAT_MODIFIER.DAMAGE.ToString(), 1, indexTarget);
 					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(indexTarget, indexActor, value, FloatingTextManager.TextType.DamageOut, false, EffectType.DAMAGE_OUT);
 					gyroTarget.ShowFloating(((int)value).ToString(), FloatingTextManager.TextType.DamageOut);
 					break;
@@ -356,7 +356,18 @@ public class SkillManager : MonoBehaviour
 		{
 
 			Material mat = Resources.Load("Materials/" + "Mat_FX_Gyro_Invisible", typeof(Material)) as Material;
-			savedMaterialPlayer = gyro.gyroMaterial.materials[0];
+			if (!gyro.isGhost)
+			{
+				if (indexTarget == gyros[0].GyroIndexInServer)
+				{
+					savedMaterialPlayer = gyro.gyroMaterial.materials[0];
+				}
+				else
+				{
+					savedMaterialEnemy = gyro.gyroMaterial.materials[0];
+				}
+			}
+			Material savedMaterial = indexTarget == gyros[0].GyroIndexInServer ? savedMaterialPlayer : savedMaterialEnemy;
 			gyro.isGhost = true;
 			SingletonMonoBehaviour<UIManager>.Instance.SetBuff(value, "GHOST", duration, indexTarget);
 			if (ic == Enums.IGNORE_COLLISION.GYRO_COLLISION)
@@ -407,7 +418,7 @@ public class SkillManager : MonoBehaviour
 
 			if (duration > 0)
 			{
-				StartCoroutine(DisableGhost(duration, indexTarget, savedMaterialPlayer));
+				StartCoroutine(DisableGhost(duration, indexTarget, savedMaterial));
 			}
 		}
 	}
@@ -677,8 +688,9 @@ public class SkillManager : MonoBehaviour
 		else if (isLerp == true)
 		{
 			gyro.SetMovementSpeed(0, 0, false);
-			gyro.GetAgent().speed = value / duration;
-			gyro.GetAgent().acceleration = value / duration;
+			float lerpDuration = duration > 0 ? duration : .5f;
+			gyro.GetAgent().speed = value / lerpDuration;
+			gyro.GetAgent().acceleration = value / lerpDuration;
 			gyro.SetEndBasicAttack(duration);
 		}
 		gyro.BasicAttack(targetGyroPosition.transform.position);
