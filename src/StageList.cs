@@ -256,11 +256,10 @@ public class StageList : MonoBehaviour
 
             pStage = stg;
 
-            // The icon always comes from the last enemy in the list, whether or not earlier slots
-            // were null.
-            gyroIconTop.sprite = SingletonMonoBehaviour<ResourceManager>.Instance.GetSprite(stg.enemies[stg.enemies.Length - 1].id);
+            // The icon always comes from the last non-null enemy in the list.
+            gyroIconTop.sprite = SingletonMonoBehaviour<ResourceManager>.Instance.GetSprite(mainEnemy.id);
 
-            gyroIconBottom.sprite = SingletonMonoBehaviour<ResourceManager>.Instance.GetSprite(stg.enemies[stg.enemies.Length - 1].id);
+            gyroIconBottom.sprite = SingletonMonoBehaviour<ResourceManager>.Instance.GetSprite(mainEnemy.id);
 
             P_StageDrop e = stg.stageDrop;
             // Drop details are copied only when the stage has a drop table; otherwise dropItem
