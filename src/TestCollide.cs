@@ -7,7 +7,8 @@ public class TestCollide : MonoBehaviour
 {
     private void OnTriggerEnter(Collider other)
     {
-        if (other.GetComponent<Gyro>().Type == GyroType.Enemy)
+        Gyro gyro = other.GetComponent<Gyro>();
+        if (gyro != null && gyro.Type == GyroType.Enemy)
         {
         }
     }
