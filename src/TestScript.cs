@@ -110,7 +110,7 @@ public class TestScript : MonoBehaviour
         yield return new WaitForFixedUpdate();
         File.WriteAllBytes(fileName, jpgBytes);
 
-        WWW wwwTex = new WWW(fileName);
+        WWW wwwTex = new WWW("file://" + fileName);
         yield return wwwTex;
 
         if (wwwTex.texture != null)
