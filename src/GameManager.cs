@@ -3485,7 +3485,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
                 X_Client.Instance.PostLogin();
                 hasCalledPostLogin = true;
 
-                if (user.Nickname == string.Empty)
+                if (string.IsNullOrEmpty(user.Nickname))
                 {
                     CheckIfTutorial();
                 }

@@ -158,7 +158,7 @@ public class TutorialManager : MonoBehaviour
 		}else if (pUser != null) {
             UIManager.Instance.GetHeaderUI().SetData();
             
-			if (pUser.Nickname == string.Empty) { 
+			if (string.IsNullOrEmpty(pUser.Nickname)) { 
                 step41a.SetActive (false);
                 step41b.SetActive (true);
 			}

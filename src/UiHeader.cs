@@ -117,7 +117,7 @@ public class UiHeader : MonoBehaviour
 
     private void SetText()
     {
-        if (UserDataManager.Nickname != string.Empty)
+        if (!string.IsNullOrEmpty(UserDataManager.Nickname))
             lblPlayerName.text = UserDataManager.Nickname.ToUpper();
 
         // Both branches produce the number's text, so zero shows as "0".
