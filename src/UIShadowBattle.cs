@@ -225,7 +225,7 @@ public class UIShadowBattle : MonoBehaviour
             }
         }
         StopCoroutine("SetSearchNameAndGyro");
-        StartCoroutine(SetSearchNameAndGyro(1));
+        StartCoroutine("SetSearchNameAndGyro", 1);
         yield return new WaitForSeconds(0.1f);
         yield return new WaitForSeconds(second);
         fxBack.SetActive(true);
@@ -252,11 +252,11 @@ public class UIShadowBattle : MonoBehaviour
         serachGyroName.text = randomStringGyro[get - 1];
         if (getInt < randomString.Length)
         {
-            StartCoroutine(SetSearchNameAndGyro(getInt + 1));
+            StartCoroutine("SetSearchNameAndGyro", getInt + 1);
         }
         else if (getInt >= randomString.Length)
         {
-            StartCoroutine(SetSearchNameAndGyro(1));
+            StartCoroutine("SetSearchNameAndGyro", 1);
         }
         yield break;
     }
@@ -349,7 +349,7 @@ public class UIShadowBattle : MonoBehaviour
             second = UnityEngine.Random.Range(1, 5);
 
             StopCoroutine("SetEnemyTransition");
-            StartCoroutine(SetEnemyTransition());
+            StartCoroutine("SetEnemyTransition");
         } else
         {
             SetEnemy();                        

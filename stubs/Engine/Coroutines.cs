@@ -45,6 +45,7 @@ namespace UnityEngine
 
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string name;
         internal bool done;
         internal Wait wait;
         internal int frame;
@@ -54,7 +55,7 @@ namespace UnityEngine
 
         Coroutine() { }
 
-        internal static Coroutine Begin(MonoBehaviour owner, IEnumerator routine)
+        internal static Coroutine Begin(MonoBehaviour owner, IEnumerator routine, string name = null)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (owner.destroyed || !owner.gameObject.Live)
@@ -62,7 +63,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = owner, routine = routine };
+            Coroutine c = new Coroutine { owner = owner, routine = routine, name = name };
             running.Add(c);
             c.Step();
             return c;

@@ -15,10 +15,16 @@ namespace UnityEngine
         internal bool awoken, started, enabledState;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Begin(this, routine);
+        // By name: the method (private too) is found by reflection; only such coroutines stop by name.
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return Coroutine.Begin(this, (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }), methodName);
+        }
         public void StopCoroutine(IEnumerator routine) => Coroutine.Stop(c => c.owner == this && c.routine == routine);
         public void StopCoroutine(Coroutine routine) => Coroutine.Stop(c => c == routine);
-        // Unity stops by name only coroutines started by name; none are.
-        public void StopCoroutine(string methodName) { }
+        public void StopCoroutine(string methodName) => Coroutine.Stop(c => c.owner == this && c.name == methodName);
         public void StopAllCoroutines() => Coroutine.Stop(c => c.owner == this);
 
         public void Invoke(string methodName, float time) => Lifecycle.AddInvoke(this, methodName, time, -1f);
