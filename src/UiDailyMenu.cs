@@ -248,7 +248,14 @@ public class UiDailyMenu : MonoBehaviour {
 
 	public void ShowRewardMissionPopUp(N_Item[] itm){
 		SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX (SFX.button);
-		ClearListMission();
+		if (rewardListDailyMission != null) {
+			for (int i = 0; i < rewardListDailyMission.Length; i++) {
+				if (rewardListDailyMission[i] != null) {
+					Destroy (rewardListDailyMission [i].gameObject);
+				}
+			}
+			rewardListDailyMission = null;
+		}
 		SingletonMonoBehaviour<UIManager>.Instance.makeDimmerForPopup ();
 		this.popUpRewardDailyMission.transform.SetParent (SingletonMonoBehaviour<UIManager>.Instance.canvas.transform);
 		this.popUpRewardDailyMission.transform.SetAsLastSibling ();
