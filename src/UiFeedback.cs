@@ -131,12 +131,12 @@ public class UiFeedback : MonoBehaviour
         //팝업 끄기
         AudioManager.Instance.PlaySFX(SFX.button);
 
-        LeanTween.scale(frameMenuFeedBack, new Vector3(1.1f, 1.1f, 1f), 0.4f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1, 1, 1));
-        LeanTween.scale(frameMenuFeedBack, new Vector3(0.3f, 0.3f, 0.3f), 0.4f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1.1f, 1.1f, 1.1f));
+        LeanTween.scale(frameMenuFeedBack, new Vector3(1.1f, 1.1f, 1f), 0.1f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1, 1, 1));
+        LeanTween.scale(frameMenuFeedBack, new Vector3(0.3f, 0.3f, 0.3f), 0.2f).setDelay(0.1f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1.1f, 1.1f, 1.1f));
         LeanTween.alpha(frameMenuFeedBack, 0, 0.3f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1, 1, 1));
 
-        LeanTween.scale(popupFeedback, new Vector3(1.1f, 1.1f, 1f), 0.4f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1, 1, 1));
-        LeanTween.scale(popupFeedback, new Vector3(0.3f, 0.3f, 0.3f), 0.4f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1.1f, 1.1f, 1.1f));
+        LeanTween.scale(popupFeedback, new Vector3(1.1f, 1.1f, 1f), 0.1f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1, 1, 1));
+        LeanTween.scale(popupFeedback, new Vector3(0.3f, 0.3f, 0.3f), 0.2f).setDelay(0.1f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1.1f, 1.1f, 1.1f));
         LeanTween.alpha(popupFeedback, 0, 0.3f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1, 1, 1));
 
         UIManager.Instance.RemoveDimmerForPopup();
@@ -154,12 +154,12 @@ public class UiFeedback : MonoBehaviour
     //팝업 닫기
     public void ClickBtnClose()
     {
-        LeanTween.scale(frameMenuFeedBack, new Vector3(1.1f, 1.1f, 1f), 0.4f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1, 1, 1));
-        LeanTween.scale(frameMenuFeedBack, new Vector3(0.3f, 0.3f, 0.3f), 0.4f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1.1f, 1.1f, 1.1f));
+        LeanTween.scale(frameMenuFeedBack, new Vector3(1.1f, 1.1f, 1f), 0.1f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1, 1, 1));
+        LeanTween.scale(frameMenuFeedBack, new Vector3(0.3f, 0.3f, 0.3f), 0.2f).setDelay(0.1f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1.1f, 1.1f, 1.1f));
         LeanTween.alpha(frameMenuFeedBack, 0, 0.3f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1, 1, 1));
 
-        LeanTween.scale(popupFeedback, new Vector3(1.1f, 1.1f, 1f), 0.4f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1, 1, 1));
-        LeanTween.scale(popupFeedback, new Vector3(0.3f, 0.3f, 0.3f), 0.4f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1.1f, 1.1f, 1.1f));
+        LeanTween.scale(popupFeedback, new Vector3(1.1f, 1.1f, 1f), 0.1f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1, 1, 1));
+        LeanTween.scale(popupFeedback, new Vector3(0.3f, 0.3f, 0.3f), 0.2f).setDelay(0.1f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1.1f, 1.1f, 1.1f));
         LeanTween.alpha(popupFeedback, 0, 0.3f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1, 1, 1));
 
         AudioManager.Instance.PlaySFX(SFX.back_button);
