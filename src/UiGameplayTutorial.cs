@@ -52,6 +52,11 @@ public class UiGameplayTutorial : MonoBehaviour
             buff = Instantiate(buffListPrefab, playerBuffContainer);
             buff.SetData(buffIcon, duration, target);
         }
+        else
+        {
+            buff = Instantiate(buffListPrefab, enemyBuffContainer);
+            buff.SetData(buffIcon, duration, target);
+        }
     }
 
     public void SetData(P_Gyro pg, P_Gyro eg)
