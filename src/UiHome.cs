@@ -168,8 +168,7 @@ public class UiHome : MonoBehaviour
             }
 
             // This block runs after the elite block, so it sets the final state of
-            // notificationShop: elite 1 and recommend 0 leaves the elite badge on but the shop
-            // button badge off.
+            // notificationShop: the shop button badge stays on while either counter is 1 or more.
             if(intOpenedShopRecommend >= 1)
             {
                 notificationShop.SetActive(true);
@@ -177,7 +176,7 @@ public class UiHome : MonoBehaviour
             }
             else if(intOpenedShopRecommend <= 0)
             {
-                notificationShop.SetActive(false);
+                notificationShop.SetActive(intOpenedShopElite >= 1);
                 SingletonMonoBehaviour<UIManager>.Instance.GetShop().notificationRecommend.SetActive(false);
             }
         }
@@ -426,8 +425,10 @@ public class UiHome : MonoBehaviour
     /// </summary>
     public void Show()
     {
-        // Resets the flag without moving buttonAnimate[0], so the next toggle always plays the
-        // opening slide.
+        // Puts buttonAnimate[0] back at its closed position if it was left open and resets the
+        // flag, so the next toggle plays the opening slide.
+        if (isMenuButtonOpened)
+            buttonAnimate[0].anchoredPosition3D = new Vector3(478, -30.50998f, 0);
         isMenuButtonOpened = false;
         gameObject.SetActive(true);
         // Each button rises from y -37.215 to its row in 0.1 seconds. Buttons 2 and 4 then spread
