@@ -17,6 +17,7 @@ public class UiLoading : MonoBehaviour
 
     bool isStillLoading = false;
     private Coroutine timeOutRoutine;
+    private Coroutine hideRoutine;
     void Start()
     {
         for (int i=0;i<19;i++) {
@@ -33,6 +34,15 @@ public class UiLoading : MonoBehaviour
     public void Show()
     {
         gameObject.SetActive(true);
+        if (timeOutRoutine != null)
+        {
+            StopCoroutine(timeOutRoutine);
+        }
+        if (hideRoutine != null)
+        {
+            StopCoroutine(hideRoutine);
+            hideRoutine = null;
+        }
         timeOutRoutine = StartCoroutine(timeOut());
         StartCoroutine(tipsLoading());
         
@@ -48,12 +58,17 @@ public class UiLoading : MonoBehaviour
         }
         if (gameObject.activeInHierarchy)
         {
-            StartCoroutine(HideLoading());
+            if (hideRoutine != null)
+            {
+                StopCoroutine(hideRoutine);
+            }
+            hideRoutine = StartCoroutine(HideLoading());
         }
     }
     IEnumerator HideLoading()
     {
         yield return new WaitForSeconds(1f);
+        hideRoutine = null;
         if (gameObject.activeInHierarchy)
         {
             gameObject.SetActive(false);
