@@ -75,6 +75,8 @@ public class UiLogin : MonoBehaviour {
     public void failed(string msg)
     {
         StartCoroutine(hideErrorMessage());
+        this.errorMessage.text = msg;
+        this.errorMessage.gameObject.SetActive(true);
     }
 
     public void ForgetPassword()
@@ -100,5 +102,6 @@ public class UiLogin : MonoBehaviour {
     {
         yield return new WaitForSeconds(2.0f);
         SingletonMonoBehaviour<UIManager>.Instance.HideLoading();
+        this.errorMessage.gameObject.SetActive(false);
     }
 }
