@@ -130,6 +130,7 @@ public class UiManageGyroInfo : MonoBehaviour
         }
         else
         {
+            SingletonMonoBehaviour<UIManager>.Instance.ActivateLoadingProcess(false);
         }
     }
     public void ShowSkillDesc (int skill)
