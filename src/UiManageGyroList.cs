@@ -120,7 +120,7 @@ public class UiManageGyroList : MonoBehaviour
 
 		if (gyroListItems != null) {
 			for (int i = 0; i < gyroListItems.Length; i++) {
-				if (!switchList) {
+				if (!switchList && topList != null && count < topList.Length) {
 					if (topList[count] != null) {
 						if (topList[count].gameObject.activeInHierarchy) {
 							var speed = GetSpeedAnimate(count);
@@ -134,7 +134,7 @@ public class UiManageGyroList : MonoBehaviour
 						}
 					}
 				}else {
-					if(switchList) {
+					if (bottomList != null && count < bottomList.Length) {
 						if (bottomList[count] != null) {
 							if (bottomList[count].gameObject.activeInHierarchy) {
 								var speed = GetSpeedAnimate(count);
@@ -388,6 +388,7 @@ public class UiManageGyroList : MonoBehaviour
 						gyroListItems[i].Show(false);
 					}
 				}
+				currViewState = gyroListItems.Where(item => item.GetIsHave()).Select(item => item.GyroState).ToArray();
 
 				totalGyro = DataViewManager.Instance.GetAllGyro().Length;
 				StartCoroutine (WaitForLabel(haveGyro));

@@ -57,6 +57,12 @@ public class WorkshopTests
         game.Run("tap UiHeader.ClickBackButton");
         game.WaitFor("Home(Clone)/lblGyroName \"NOVA\"");
         Assert.Equal("GD034", Player(name).Gyro);
+
+        // In the owned view the arrows go through the owned gyros.
+        game.Run("tap UiHome.ShowManageGyroList", "click toggleOwned", "tap GyroListItem.ClickBtn");
+        game.WaitFor("ManageGyroInfo(Clone)/lblGyroName \"TEMPEST\"");
+        game.Run("click nextBtn");
+        game.WaitFor("ManageGyroInfo(Clone)/lblGyroName \"NOVA\"");
     }
 
     [Fact]
