@@ -14,7 +14,7 @@ public class UiMatching1vs1 : MonoBehaviour
 
     void Update()
     {
-        lblCount.text = (countdown - 1f * Time.timeScale).ToString();
+        lblCount.text = (countdown -= Time.deltaTime).ToString("0");
     }
 
     private void OnEnable()
