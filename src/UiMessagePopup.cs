@@ -35,7 +35,7 @@ public class UiMessagePopup : MonoBehaviour {
 			SingletonMonoBehaviour<UIManager>.Instance.SetBackButtonDevice(null);
 			canClick = false;
 			LeanTween.scale (frame, new Vector3 (1.1f,1.1f,1), 0.1f).setEase (LeanTweenType.easeInQuad).setFrom (new Vector3 (1f,1f,1f));
-			LeanTween.scale (frame, new Vector3 (0.3f,0.3f,0.3f), 0.1f).setEase (LeanTweenType.easeInQuad).setFrom (new Vector3 (1.1f,1.1f,1.1f));
+			LeanTween.scale (frame, new Vector3 (0.3f,0.3f,0.3f), 0.1f).setDelay (0.1f).setEase (LeanTweenType.easeInQuad).setFrom (new Vector3 (1.1f,1.1f,1.1f));
 			LeanTween.alpha (frame, 0, 0.2f).setEase (LeanTweenType.easeInQuad).setFrom (new Vector3 (1,1,1));
 			
             SingletonMonoBehaviour<UIManager>.Instance.RemoveDimmerForPopup();
