@@ -39,7 +39,7 @@ public class UiNews : MonoBehaviour
         char split = ';';
         string[] data = news.Title.Split(split);
         lblTitleNewsOpened.text = data[0];
-        lblSubTitleNewsOpened.text = data[1];
+        lblSubTitleNewsOpened.text = data.Length > 1 ? data[1] : string.Empty;
 
         //date
         var dtDateTime = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
