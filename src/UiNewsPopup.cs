@@ -58,6 +58,10 @@ public class UiNewsPopup : MonoBehaviour
                     StartCoroutine(StartLoadWebView());
                     SingletonMonoBehaviour<UIManager>.Instance.SetBackButtonDevice(Hide);
                 }
+                else
+                {
+                    SingletonMonoBehaviour<GameManager>.Instance.ShowDailyReward();
+                }
             }
             else
             {
@@ -77,7 +81,7 @@ public class UiNewsPopup : MonoBehaviour
     {
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.button);
         prevButton.SetActive(true);
-        if (listLoaded < listUrl.Length - 1 && listUrl[listLoaded] != null && listUrl[listLoaded] != string.Empty)
+        if (listLoaded < listUrl.Length - 1 && listUrl[listLoaded + 1] != null && listUrl[listLoaded + 1] != string.Empty)
         {
             listLoaded++;
             webView.m_url = listUrl[listLoaded];
@@ -92,7 +96,7 @@ public class UiNewsPopup : MonoBehaviour
     {
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.back_button);
         nextButtonOn.SetActive(true);
-        if (listLoaded >0&& listUrl[listLoaded] != null && listUrl[listLoaded] != string.Empty)
+        if (listLoaded >0&& listUrl[listLoaded - 1] != null && listUrl[listLoaded - 1] != string.Empty)
         {
             listLoaded--;
             webView.m_url = listUrl[listLoaded];
