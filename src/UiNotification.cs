@@ -172,43 +172,43 @@ public class UiNotification : MonoBehaviour
   public void SetMailSent()
   {
     StopCoroutine("ShowMailSent");
-    StartCoroutine(ShowMailSent());
+    StartCoroutine("ShowMailSent");
   }
 
   public void SetMailDeleted()
   {
     StopCoroutine("ShowMailDelete");
-    StartCoroutine(ShowMailDelete());
+    StartCoroutine("ShowMailDelete");
   }
 
   public void SetFriendRequestSent(string nickname)
   {
     StopCoroutine("ShowFriendRequestSent");
-    StartCoroutine(ShowFriendRequestSent(nickname));
+    StartCoroutine("ShowFriendRequestSent", nickname);
   }
 
   public void SetFriendAccepted(string nickname)
   {
     StopCoroutine("ShowFriendRequestAccepted");
-    StartCoroutine(ShowFriendRequestAccepted(nickname));
+    StartCoroutine("ShowFriendRequestAccepted", nickname);
   }
 
   public void SetFriendRejected(string nickname)
   {
     StopCoroutine("ShowFriendRequestRejected");
-    StartCoroutine(ShowFriendRequestRejected(nickname));
+    StartCoroutine("ShowFriendRequestRejected", nickname);
   }
 
   public void SetFriendRemoved(string name)
   {
     StopCoroutine("ShowRemovedFriend");
-    StartCoroutine(ShowRemovedFriend(name));
+    StartCoroutine("ShowRemovedFriend", name);
   }
 
   public void SetItemSold(string bit)
   {
     StopCoroutine("ShowItemSold");
-    StartCoroutine(ShowItemSold(bit));
+    StartCoroutine("ShowItemSold", bit);
   }
 
   public void SetHaveMessage()
@@ -590,12 +590,11 @@ public class UiNotification : MonoBehaviour
   public void ShowNotification()
   {
     StopCoroutine("StartNotification");
-    StartCoroutine(StartNotification());
+    StartCoroutine("StartNotification");
   }
 
   IEnumerator StartNotification()
   {
-    notreadyNewNotif = false;
     yield return StartCoroutine(ShowAchievement());
     yield return StartCoroutine(ShowDailyMission());
     yield return StartCoroutine(ShowGotMail());
@@ -609,6 +608,11 @@ public class UiNotification : MonoBehaviour
   {
     StopCoroutine("StartNotification");
     frameRectTransform.gameObject.SetActive(false);
+  }
+
+  void OnDisable()
+  {
+    notreadyNewNotif = false;
   }
 
   void Animate()
