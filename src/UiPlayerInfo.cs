@@ -240,7 +240,7 @@ public class UiPlayerInfo : MonoBehaviour
     public void AddFriend()
     {
         AudioManager.Instance.PlaySFX(SFX.button);
-        if (currPlayerInfoData.playerName != null && currPlayerInfoData.playerName != string.Empty)
+        if (nSocialOtherPlayer != null && currPlayerInfoData.playerName != null && currPlayerInfoData.playerName != string.Empty)
             GameManager.Instance.AddFriend(idOtherPlayer, currPlayerInfoData.playerName, OnAddFriendSended);
     }
 
