@@ -51,11 +51,11 @@ public class UiQuit : MonoBehaviour
         SingletonMonoBehaviour<UIManager>.Instance.GetGyro3dView().GetGyroboAI().SetActiveDeactiveGyrobo(true);
         SingletonMonoBehaviour<GameManager>.Instance.EndBattle();
 
-        // A coroutine can only start on an active object, so the sync has to begin here, before
-        // Hide below deactivates this one.
-        if (gameObject.activeInHierarchy)
+        // A coroutine can only start on an active object, so the sync runs on the game manager,
+        // which stays active after Hide below deactivates this one.
+        if (SingletonMonoBehaviour<GameManager>.Instance.gameObject.activeInHierarchy)
         {
-            StartCoroutine(SingletonMonoBehaviour<GameManager>.Instance.SyncEnergy());
+            SingletonMonoBehaviour<GameManager>.Instance.StartCoroutine(SingletonMonoBehaviour<GameManager>.Instance.SyncEnergy());
         }
 
         Hide();
