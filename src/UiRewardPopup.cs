@@ -213,6 +213,7 @@ public class UiRewardPopup : MonoBehaviour
                 {
                     Destroy(dailyRewardsList[i].gameObject);
                 }
+                dailyRewardsList = null;
             }
 
             if (items != null)
