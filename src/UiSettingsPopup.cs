@@ -225,7 +225,7 @@ public class UiSettingsPopup : MonoBehaviour
                 .setFrom(new Vector3(1, 1, 1));
             SingletonMonoBehaviour<UIManager>.Instance.RemoveDimmerForPopup();
             StartCoroutine(HideAnimation());
-            canCLick = true;
+            canCLick = false;
         }
     }
 
@@ -408,8 +408,8 @@ public class UiSettingsPopup : MonoBehaviour
         SingletonMonoBehaviour<UIManager>.Instance.fromShopCount = 0;
 
         SingletonMonoBehaviour<GameManager>.Instance.BA = false;
-        canCLick = false;
         Hide();
+        canCLick = false;
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.negative_button);
         X_Client.Instance.resetConnection();
         PlayerPrefs.DeleteKey("u_d");
