@@ -281,13 +281,31 @@ public class UiSocialMenu : MonoBehaviour
                 Array.ForEach(currActiveViews, DisableItem);
 
             int arrLen = datas.Length;
-            if (views == null)
+            if (views == null || views.Length != arrLen)
             {
+                if (views != null)
+                {
+                    for (int i = 0; i < views.Length; i++)
+                    {
+                        if (views[i] != null)
+                            Destroy(views[i].gameObject);
+                    }
+                }
+
                 views = new ListSocial[arrLen];
                 for (int i = 0; i < arrLen; i++)
                 {
                     views[i] = Instantiate(listSocialPrefab, viewer.listContainer);
                 }
+
+                if (socialListType == ListSocial.ListType.FRIEND)
+                    friendListViews = views;
+                else if (socialListType == ListSocial.ListType.APPLICATION)
+                    applicationListViews = views;
+                else if (socialListType == ListSocial.ListType.BLACKLIST)
+                    blackListViews = views;
+                else if (socialListType == ListSocial.ListType.SEARCH)
+                    searchedListViews = views;
             }
             else
             {

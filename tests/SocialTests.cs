@@ -82,6 +82,14 @@ public class SocialTests
         // The other side sees the new friend the next time it opens its list.
         gb.Run("tap UiHeader.ClickBackButton", "wait 0.5");
         Assert.Contains(Row("lblPlayerName \"" + a + "\""), Social(gb));
+
+        // A friend who removes you is gone from your list the next time you open it.
+        gb.Run("click removeFriendBtn", "tap UiSocialMenu.RemoveFriend");
+        gb.WaitFor("was removed");
+        ga.Run("tap UiHeader.ClickBackButton", "wait 0.5");
+        s = Social(ga);
+        Assert.Contains("You have no friends yet.", s);
+        Assert.DoesNotContain(Row("lblPlayerName \"" + b + "\""), s);
     }
 
     [Fact]
