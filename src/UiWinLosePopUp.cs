@@ -310,7 +310,7 @@ public class UiWinLosePopUp : MonoBehaviour {
             {
                 ratingOld += 1;
 
-                if (isRankChange(ratingOld))
+                if (isRankChange(ratingOld) && isRankChange(ratingOld - 1))
                 {
                     StartCoroutine(AnimateFxRankChange(true,ratingNew));
                 }
@@ -332,7 +332,7 @@ public class UiWinLosePopUp : MonoBehaviour {
             {
                 ratingOld -= 1;
 
-                if (isRankChange(ratingOld))
+                if (isRankChange(ratingOld) && isRankChange(ratingOld + 1))
                 {
                     StartCoroutine(AnimateFxRankChange(false, ratingNew));
                 }
@@ -718,7 +718,6 @@ public class UiWinLosePopUp : MonoBehaviour {
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.menu_button);
         Hide();
         SingletonMonoBehaviour<AudioManager>.Instance.ChangeBGMClip(BGM.menu);
-        SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.menu_button);
 
         if (rewardList != null)
         {
