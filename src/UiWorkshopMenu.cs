@@ -509,8 +509,8 @@ public class UiWorkshopMenu : MonoBehaviour
         LeanTween.rotateAround(circleAnimateAugmented[1], new Vector3(0, 0, 1), 359f, 8f).setRepeat(-1);
         LeanTween.rotateAround(circleAnimateAugmented[2], new Vector3(0, 0, 1), 359f, 4f).setRepeat(-1);
         LeanTween.rotateAround(circleAnimateAugmented[3], new Vector3(0, 0, 1), 359f, 3f).setRepeat(-1);
-        // The fifth ring pulses its alpha from 200 towards 255 once per second, repeating forever.
-        LeanTween.alpha(circleAnimateAugmented[4].gameObject, 255, 1f).setFrom(new Vector3(200f, 0, 0)).setRepeat(-1);
+        // The fifth ring pulses its alpha from 200/255 towards full opacity once per second, repeating forever.
+        LeanTween.alpha(circleAnimateAugmented[4].gameObject, 1f, 1f).setFrom(new Vector3(200f / 255f, 0, 0)).setRepeat(-1);
 
     }
     /// <summary>
@@ -864,6 +864,10 @@ public class UiWorkshopMenu : MonoBehaviour
         getConvertDesc.gameObject.SetActive(false);
         // The gyro data slot icon is shown by default; the "IM049" branch below hides it.
         iconGyroData.gameObject.SetActive(true);
+        if (gyroDataId == "IM049" && randomBlueprintId != "IM049")
+        {
+            gyroDataId = null;
+        }
         // Normal path: both ids must be non-null and non-empty before a result is previewed and
         // the button enabled.
         if (gyroDataId != null && randomBlueprintId != null && gyroDataId != string.Empty && randomBlueprintId != string.Empty)
@@ -1697,7 +1701,10 @@ public class UiWorkshopMenu : MonoBehaviour
             lblSellValue.text = DataManager.Instance.GetLabel("lbl_owned") + ": " + amountOwned.ToString();
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.button);
         }
-        SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.negative_button);
+        else
+        {
+            SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.negative_button);
+        }
     }
     /// <summary>
     /// Lowers the sell amount by one, never below 1, and recomputes the price the same way.
@@ -1717,7 +1724,10 @@ public class UiWorkshopMenu : MonoBehaviour
             lblSellValue.text = DataManager.Instance.GetLabel("lbl_owned") + ": " + amountOwned.ToString();
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.button);
         }
-        SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.negative_button);
+        else
+        {
+            SingletonMonoBehaviour<AudioManager>.Instance.PlaySFX(SFX.negative_button);
+        }
     }
     /// <summary>
     /// Finds the user's owned entry for an item by trying type predicates in order: potion, part,
@@ -1979,7 +1989,7 @@ public class UiWorkshopMenu : MonoBehaviour
                             potionEquippedName[a].text = pItemPotion[a].name;
                         }
                     }
-                    if (potionEquippedId[a] == null && potionEquippedId[a] == string.Empty)
+                    if (potionEquippedId[a] == null || potionEquippedId[a] == string.Empty)
                     {
                         potionEquippedIcon[a].enabled = true;
                         potionEquippedIcon[a].sprite = ResourceManager.Instance.GetSprite("symbol_add");
@@ -2543,8 +2553,15 @@ public class UiWorkshopMenu : MonoBehaviour
                     else if (randomBlueprintId == "IM049")
                     {
                         UserDataManager.Instance.SubstractBlueprintItemAmount(itm, 25);
+                        for (int b = 0; b < blueprintViews.Length; b++)
+                        {
+                            if (blueprintViews[b] != null && blueprintViews[b].GetId() == "IM049")
+                            {
+                                blueprintViews[b].SubtractAmount(25);
+                            }
+                        }
                     }
-                    randomBlueprintList[a].Substract(1);
+                    randomBlueprintList[a].Substract(randomBlueprintId == "IM049" ? 25 : 1);
                     blueprintAmount = randomBlueprintList[a].GetAmount();
                 }
             }
@@ -2747,9 +2764,13 @@ public class UiWorkshopMenu : MonoBehaviour
             itemSell.quantity = 0;
         }
         tempQuantity = itemSell.quantity;
-        // The input field text is parsed with int.Parse, replacing the value built with the plus
-        // and minus buttons.
-        quantitySell = int.Parse(inputFieldSell.text);
+        // The input field text, when it parses, replaces the value built with the plus and minus
+        // buttons.
+        int parsedQuantity;
+        if (int.TryParse(inputFieldSell.text, out parsedQuantity))
+        {
+            quantitySell = parsedQuantity;
+        }
         SingletonMonoBehaviour<GameManager>.Instance.DoSellItem(itemSelectedId, quantitySell);
         ClosePopUp();
     }

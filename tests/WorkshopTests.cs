@@ -183,6 +183,11 @@ public class WorkshopTests
         game.WaitFor("amountLabel \"3\"");
         Assert.Equal(3, Play.Count(name, "IM046"));
         Assert.Equal(1540, Play.Count(name, "IM001"));
+
+        // A cleared amount field sells the amount the buttons set: one as the popup opens.
+        game.Run("tap UiWorkshopMenu.OpenSellItem", "type inputFieldSell", "tap UiWorkshopMenu.SellItem");
+        game.WaitFor("lblAmountBit \"1560\"");
+        Assert.Equal(2, Play.Count(name, "IM046"));
     }
 
     [Fact]
