@@ -78,7 +78,8 @@ public class UserDataManager
         int count = 0;
         for (int i = 0; i < userData.gyrosState.Length; i++)
         {
-            if (userData.gyrosState[i].state == UnlockGyroState.Unlocked)
+            if (userData.gyrosState[i].state == UnlockGyroState.Unlocked &&
+                userData.gyrosState[i].current_rank == rank)
             {
                 count += 1;
             }
@@ -1250,7 +1251,8 @@ public class UserData
         int count = 0;
         for (int i = 0; i < gyrosState.Length; i++)
         {
-            if (gyrosState[i].state == UnlockGyroState.Unlocked)
+            if (gyrosState[i].state == UnlockGyroState.Unlocked &&
+                gyrosState[i].current_rank == rank)
             {
                 count += 1;
             }
