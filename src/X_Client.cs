@@ -100,14 +100,19 @@ public class X_Client : MonoBehaviour
         string result = string.Empty;
         string[] parts = ip.Split('.');
         int i = 0;
+        int group = 0;
         foreach(string part in parts)
         {
-            result += int.Parse(part).ToString("x");
+            group = (group << 8) | int.Parse(part);
             if (i == 1)
-                result += ":";
+            {
+                result += group.ToString("x") + ":";
+                group = 0;
+            }
 
             i++;
         }
+        result += group.ToString("x");
 
         return result;
     }
@@ -392,10 +397,13 @@ public class X_Client : MonoBehaviour
         resetConnection();
     }
 
+    private Coroutine retryCoroutine;
+
     public void Retry()
     {
-        StopCoroutine(_Retry());
-        StartCoroutine(_Retry());
+        if (retryCoroutine != null)
+            StopCoroutine(retryCoroutine);
+        retryCoroutine = StartCoroutine(_Retry());
     }
 
     public IEnumerator _Retry()
@@ -500,7 +508,7 @@ public class X_Client : MonoBehaviour
         {
             if (onLoginCompleted != null)
             {
-                onLoginCompleted(NetworkEnum.LOGIN_RESULT.SUCCESS, user);
+                onLoginCompleted(NetworkEnum.LOGIN_RESULT.FAILED, string.Empty);
             }
             this.isLoggedIn = false;
             return;
@@ -1106,7 +1114,7 @@ public class X_Client : MonoBehaviour
                         string enemies_ = packet.sfsObj.GetUtfString("en");
                         P_StageMultipliers psm_ = JsonUtility.FromJson<P_StageMultipliers>(packet.sfsObj.GetUtfString("psm"));
                         nes.stageMultipliers = psm_;
-                        string[] rewardItems_ = rewards_.Split(';');
+                        string[] rewardItems_ = rewards_.Split(new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
                         nes.enemyIds = enemies_.Split(';');
 
                         if (rewardItems_.Length > 0)
