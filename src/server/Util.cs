@@ -78,6 +78,7 @@ namespace server
             catch (Exception e)
             {
                 SLogger.E(e.ToString());
+                throw;
             }
             finally
             {
