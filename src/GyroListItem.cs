@@ -80,7 +80,10 @@ public class GyroListItem : MonoBehaviour
         LeanTween.scale(frameGyro, new Vector3(1, 1, 1), 0.1f).setDelay((count / 30f)+0.1f).setEase(LeanTweenType.easeInQuad).setFrom(new Vector3(1, 1.1f, 1));
 
         if(gyroIcon != null)
+        {
+            LeanTween.cancel(gyroIcon.gameObject);
             LeanTween.moveLocalY(gyroIcon.gameObject, 23, 2f).setDelay(count).setFrom(26).setRepeat(-1).setLoopPingPong();
+        }
     }
 	// Use this for initialization
 	void Start () {

@@ -411,6 +411,8 @@ public class UiPveStageSelection : MonoBehaviour {
 
     // circleRank turns 359 degrees every 5 seconds, repeating without end, while the glow pulses
     // in and out over 1.5 s.
+    LeanTween.cancel(circleRank.gameObject);
+    LeanTween.cancel(battleButtonGlow.gameObject);
     LeanTween.rotateAround(circleRank, new Vector3(0,0,1), 359, 5)
       .setRepeat(-1);
 
