@@ -805,21 +805,21 @@ public class X_Client : MonoBehaviour
                 string Gyros = o.Gyros;
                 string GyrosE = o.GyrosE;
                 string AugChipsE = o.AugChipsE;
-                P_Item[] oo = X_Tractor.Items(Items);
-                P_Gyro[] oogyro = X_Tractor.Gyros(Gyros);
-                P_AugChipEquipped[] ooo = X_Tractor.AugChipsEquipped(AugChipsE);
+                P_Item[] itemList = X_Tractor.Items(Items);
+                P_Gyro[] gyroList = X_Tractor.Gyros(Gyros);
+                P_AugChipEquipped[] augChipsEquipped = X_Tractor.AugChipsEquipped(AugChipsE);
 
-                P_ItemEquipped[] oooo = X_Tractor.ItemsEquipped(ItemsE);
-                P_GyroEquipped[] ooooo = X_Tractor.GyrosEquipped(GyrosE);
-                packet.obj = oogyro;
+                P_ItemEquipped[] itemsEquipped = X_Tractor.ItemsEquipped(ItemsE);
+                P_GyroEquipped[] gyrosEquipped = X_Tractor.GyrosEquipped(GyrosE);
+                packet.obj = gyroList;
                 _onPacketReceived(packet);
-                packet.obj = oo;
+                packet.obj = itemList;
                 _onPacketReceived(packet);
-                packet.obj = oooo;
+                packet.obj = itemsEquipped;
                 _onPacketReceived(packet);
-                packet.obj = ooooo;
+                packet.obj = gyrosEquipped;
                 _onPacketReceived(packet);
-                packet.obj = ooo;
+                packet.obj = augChipsEquipped;
                 _onPacketReceived(packet);
             }
 
@@ -862,21 +862,21 @@ public class X_Client : MonoBehaviour
                         string ge_ = sync_.GE;
                         string ace_ = sync_.ACE;
                         string nsp_ = sync_.NSP;
-                        P_ItemEquipped[] oo = X_Tractor.ItemsEquipped(ie_);
-                        P_GyroEquipped[] ooo = X_Tractor.GyrosEquipped(ge_);
-                        P_AugChipEquipped[] oooo = X_Tractor.AugChipsEquipped(ace_);
+                        P_ItemEquipped[] itemsEquipped = X_Tractor.ItemsEquipped(ie_);
+                        P_GyroEquipped[] gyrosEquipped = X_Tractor.GyrosEquipped(ge_);
+                        P_AugChipEquipped[] augChipsEquipped = X_Tractor.AugChipsEquipped(ace_);
 
-                        packet.obj = oo;
+                        packet.obj = itemsEquipped;
                         _onPacketReceived(packet);
-                        packet.obj = ooo;
+                        packet.obj = gyrosEquipped;
                         _onPacketReceived(packet);
-                        packet.obj = oooo;
+                        packet.obj = augChipsEquipped;
                         _onPacketReceived(packet);
 
                         N_Item nsp = new N_Item();
-                        string[] nsp__ = nsp_.Split(',');
-                        nsp.ItemID = nsp__[0];
-                        nsp.Quantity = int.Parse(nsp__[1]);
+                        string[] nspParts = nsp_.Split(',');
+                        nsp.ItemID = nspParts[0];
+                        nsp.Quantity = int.Parse(nspParts[1]);
 
                         packet.obj = nsp;
                         _onPacketReceived(packet);
@@ -934,9 +934,9 @@ public class X_Client : MonoBehaviour
                 case Enums.EQUIPPED_COMMAND.CHANGE_AUG_CHIPS:
                     {
                         string newItems = packet.sfsObj.GetUtfString("n");
-                        P_AugChipEquipped[] oooo = X_Tractor.AugChipsEquipped(newItems);
+                        P_AugChipEquipped[] augChipsEquipped = X_Tractor.AugChipsEquipped(newItems);
 
-                        packet.obj = oooo;
+                        packet.obj = augChipsEquipped;
                         _onPacketReceived(packet);
                     }
                     break;
@@ -1123,10 +1123,10 @@ public class X_Client : MonoBehaviour
                             int i = 0;
                             foreach (string i_ in rewardItems_)
                             {
-                                string[] i__ = i_.Split(',');
+                                string[] rewardParts = i_.Split(',');
                                 N_Item n = new N_Item();
-                                n.ItemID = i__[0];
-                                n.Quantity = int.Parse(i__[1]);
+                                n.ItemID = rewardParts[0];
+                                n.Quantity = int.Parse(rewardParts[1]);
 
                                 nes.rewards[i] = n;
                                 i++;
