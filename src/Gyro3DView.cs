@@ -195,11 +195,11 @@ public class Gyro3DView : MonoBehaviour
                     yield return load;
                     if (!loadedGyros.TryGetValue(gyroDetailId, out newGyro))
                     {
-                    GameObject ng = Instantiate(request.asset as GameObject, gyroContainer);
-                    Gyro gs = ng.GetComponent<Gyro>();
-                    gs.SetAsDisplay();
-                    loadedGyros.Add(gyroDetailId, ng);
-                    newGyro = ng;
+                        GameObject ng = Instantiate(request.asset as GameObject, gyroContainer);
+                        Gyro gs = ng.GetComponent<Gyro>();
+                        gs.SetAsDisplay();
+                        loadedGyros.Add(gyroDetailId, ng);
+                        newGyro = ng;
                     }
                     
                     
