@@ -130,6 +130,8 @@ public class UiMailbox : MonoBehaviour {
         }
 
         if (pageNumber > totalPage)
+            pageNumber = totalPage;
+        if (pageNumber < 1)
             return;
 
         int howManyShow = mailPerPage;

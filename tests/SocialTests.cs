@@ -237,6 +237,17 @@ public class SocialTests
         gb.WaitFor("Total Mail(s): 0/60");
         gb.Run("click tabCompose", "click btnAttach1", "wait 0.5");
         Assert.Contains("isaPrefab(Clone)/txtItemQuantity \"7\"", gb.Run("screen"));
+
+        // D14 on the last page: deleting its only mail shows the page before, whole.
+        lock (st)
+            for (int i = 1; i <= 5; i++)
+                st.Mails.Add(new Letter { Id = st.NextMailId++, From = st.ByNick(a).Id, To = st.ByNick(b).Id, Subject = "M" + i, Body = "", Attach = "null", Read = 1, At = State.NowMs });
+        gb.Run("click tabInbox");
+        gb.WaitFor("Total Mail(s): 5/60");
+        gb.Run("click btnNextPage", "click inboxParent/inboxItemPrefab(Clone)", "wait 0.5", "tap UiMailbox.DeleteMail");
+        mail = gb.WaitFor("Total Mail(s): 4/60");
+        Assert.Contains("totalPageText \"1 of 1\"", mail);
+        Assert.Equal(4, mail.Split("inboxItemPrefab(Clone)/subjectText").Length - 1);
     }
 
     [Fact]
