@@ -1012,7 +1012,7 @@ public class GameplayManager : SingletonMonoBehaviour<GameplayManager> {
 		P_SkillDetail[] sDetails = skill.skillDetails;
 		for ( int i = 0; i < sDetails.Length; i++ ) {
 			if ( sDetails[i] != null ) {
-				if ( (sDetails[i].delay > 0) && (sDetails[i].delay.Equals(null))) {
+				if ( sDetails[i].delay > 0 ) {
 					sCommand = Enums.SKILL_COMMAND.CAST;
 					break;
 				}
