@@ -2836,7 +2836,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
                 N_Stat nStat = (N_Stat)packet.obj;
                 if (nStat.StatModifier == Enums.STAT_MODIFIER.HP)
                 {
-                    SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(-1, 1, nStat.Value, FloatingTextManager.TextType.Heal, false, 1);
+                    SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(-1, SingletonMonoBehaviour<GameplayManager>.Instance.GetSkillManager().gyros[1].GyroIndexInServer, nStat.Value, FloatingTextManager.TextType.Heal, false, 1);
                 }
                 else if (nStat.StatModifier == Enums.STAT_MODIFIER.ARMOR)
                 {
@@ -2985,17 +2985,17 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
 
 				if (isGetStatBuff && gyro != null)
 				{
-					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(currentActorId, 1, nStat.Value, FloatingTextManager.TextType.None, false, 1);
+					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(currentActorId, SingletonMonoBehaviour<GameplayManager>.Instance.GetSkillManager().gyros[1].GyroIndexInServer, nStat.Value, FloatingTextManager.TextType.None, false, 1);
 					gyro.ShowFloating(nStat.Value.ToString(), FloatingTextManager.TextType.Heal);
 				}
 				if (isGetStatDebuff && gyro != null)
 				{
-					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(currentActorId, 1, nStat.Value, FloatingTextManager.TextType.None, false, 2);
+					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(currentActorId, SingletonMonoBehaviour<GameplayManager>.Instance.GetSkillManager().gyros[1].GyroIndexInServer, nStat.Value, FloatingTextManager.TextType.None, false, 2);
 					gyro.ShowFloating(nStat.Value.ToString(), FloatingTextManager.TextType.DamageIn);
 				}
 				if (isGetStatSet && gyro != null)
 				{
-					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(currentActorId, 1, nStat.Value, FloatingTextManager.TextType.None, false, 0);
+					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(currentActorId, SingletonMonoBehaviour<GameplayManager>.Instance.GetSkillManager().gyros[1].GyroIndexInServer, nStat.Value, FloatingTextManager.TextType.None, false, 0);
 					gyro.ShowFloating(nStat.Value.ToString(), FloatingTextManager.TextType.None);
 				}
 				SetGetStats();

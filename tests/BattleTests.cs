@@ -167,13 +167,20 @@ public class BattleTests
     }
 
     [Fact]
-    public void C6_GauntletServerPushesEachWaveAndTheLastOneWins()
+    public void C6_C4_GauntletServerPushesEachWaveAPotionHealsInTheSecondAndTheLastOneWins()
     {
         string name = Play.UniqueName("c6");
-        using GameSession game = ToStages(name, "ShowPveBossMode");
+        // A returning player who has equipped a repair kit (B3) since the first start.
+        using GameSession game = Play.Returning(name, u => u.Potions[0] = "IM046");
+        game.Run("tap UiHome.ShowBattleMenu", "tap UiSelectMode.ShowSelectPveMode", "tap UiSelectPveMode.ShowPveBossMode");
         game.WaitFor("KILO GAUNTLET");
         game.Run("tap StageList.ShowPopUp", "wait 1", "tap UiPveStageSelection.ToBattle");
         game.WaitFor("lblEnemyName \"VORTEX\"");
+        // The first enemy's skill hits; in the second wave the repair kit heals 300.
+        game.WaitFor("playerStat/lblHP \"295\"", 20);
+        for (int i = 0; i < 60 && !game.Run("tap skillJoystick_0:SensitiveJoystick.Release", "wait 1", "screen").Contains("lblEnemyName \"TEMPEST\""); i++) { }
+        game.Run("wait 5", "tap UiGameplay.UsePotion 0");
+        Assert.Contains("playerStat/lblHP \"595\"", game.WaitFor("labelpotionValue_0 \"4\""));
         string won = FightToEnd(game);
         string all = game.All.ToString();
         Assert.True(all.IndexOf("lblEnemyName \"VORTEX\"") < all.IndexOf("lblEnemyName \"TEMPEST\""));
