@@ -202,7 +202,7 @@ public class UiMailbox : MonoBehaviour {
     public string GetDateTime(long _epoch) {
         string result = string.Empty;
 
-        DateTime dateTime = epoch.AddMilliseconds(Convert.ToDouble(_epoch));
+        DateTime dateTime = epoch.AddMilliseconds(Convert.ToDouble(_epoch)).ToLocalTime();
         string lblTime = dateTime.ToString("HH:mm");
         string lblTanggal = dateTime.ToString("dd MMMM yyyy");
         result = lblTime + ", " + lblTanggal;
