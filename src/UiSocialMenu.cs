@@ -196,7 +196,8 @@ public class UiSocialMenu : MonoBehaviour
             }
 
             applicationListViews = tmpAppListViews.ToArray();
-            ReinitPlayer(applications,applicationListViews,ListSocial.ListType.APPLICATION);
+            if (tabState == TabState.ApplicationList)
+                ReinitPlayer(applications,applicationListViews,ListSocial.ListType.APPLICATION);
         }
         CheckCurrActiveViews();
     }

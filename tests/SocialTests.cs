@@ -90,6 +90,14 @@ public class SocialTests
         s = Social(ga);
         Assert.Contains("You have no friends yet.", s);
         Assert.DoesNotContain(Row("lblPlayerName \"" + b + "\""), s);
+
+        // A request sent from the search tab while c's request waits: the search tab does not turn into c's request.
+        ga.Run("click applicationBtnTab");
+        ga.WaitFor(Row("lblPlayerName \"" + c + "\""));
+        ga.Run("click searchBtnTab", "type inputFieldComponent " + b, "click searchBtn");
+        ga.WaitFor(Row("lblPlayerName \"" + b + "\""));
+        ga.Run("click addFriendBtn");
+        Assert.DoesNotContain(Row("lblPlayerName \"" + c + "\""), ga.WaitFor("Friend request sent to " + b));
     }
 
     [Fact]
