@@ -2982,20 +2982,22 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
 				N_Stat nStat = (N_Stat)packet.obj;
 
 				Gyro gyro = SingletonMonoBehaviour<GameplayManager>.Instance.GetGyroById(nStat.IndexTarget);
+				// The enemy of the current wave.
+				int enemyIndex = SingletonMonoBehaviour<GameplayManager>.Instance.GetSkillManager().gyros[1].GyroIndexInServer;
 
 				if (isGetStatBuff && gyro != null)
 				{
-					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(currentActorId, SingletonMonoBehaviour<GameplayManager>.Instance.GetSkillManager().gyros[1].GyroIndexInServer, nStat.Value, FloatingTextManager.TextType.None, false, 1);
+					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(currentActorId, enemyIndex, nStat.Value, FloatingTextManager.TextType.None, false, 1);
 					gyro.ShowFloating(nStat.Value.ToString(), FloatingTextManager.TextType.Heal);
 				}
 				if (isGetStatDebuff && gyro != null)
 				{
-					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(currentActorId, SingletonMonoBehaviour<GameplayManager>.Instance.GetSkillManager().gyros[1].GyroIndexInServer, nStat.Value, FloatingTextManager.TextType.None, false, 2);
+					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(currentActorId, enemyIndex, nStat.Value, FloatingTextManager.TextType.None, false, 2);
 					gyro.ShowFloating(nStat.Value.ToString(), FloatingTextManager.TextType.DamageIn);
 				}
 				if (isGetStatSet && gyro != null)
 				{
-					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(currentActorId, SingletonMonoBehaviour<GameplayManager>.Instance.GetSkillManager().gyros[1].GyroIndexInServer, nStat.Value, FloatingTextManager.TextType.None, false, 0);
+					SingletonMonoBehaviour<GameplayManager>.Instance.UpdateHealthFromServer(currentActorId, enemyIndex, nStat.Value, FloatingTextManager.TextType.None, false, 0);
 					gyro.ShowFloating(nStat.Value.ToString(), FloatingTextManager.TextType.None);
 				}
 				SetGetStats();
