@@ -356,9 +356,10 @@ public class SkillManager : MonoBehaviour
 		{
 
 			Material mat = Resources.Load("Materials/" + "Mat_FX_Gyro_Invisible", typeof(Material)) as Material;
+			bool isPlayer = indexTarget == gyros[0].GyroIndexInServer;
 			if (!gyro.isGhost)
 			{
-				if (indexTarget == gyros[0].GyroIndexInServer)
+				if (isPlayer)
 				{
 					savedMaterialPlayer = gyro.gyroMaterial.materials[0];
 				}
@@ -367,7 +368,7 @@ public class SkillManager : MonoBehaviour
 					savedMaterialEnemy = gyro.gyroMaterial.materials[0];
 				}
 			}
-			Material savedMaterial = indexTarget == gyros[0].GyroIndexInServer ? savedMaterialPlayer : savedMaterialEnemy;
+			Material savedMaterial = isPlayer ? savedMaterialPlayer : savedMaterialEnemy;
 			gyro.isGhost = true;
 			SingletonMonoBehaviour<UIManager>.Instance.SetBuff(value, "GHOST", duration, indexTarget);
 			if (ic == Enums.IGNORE_COLLISION.GYRO_COLLISION)
